@@ -3,7 +3,7 @@ using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 using NetWork;
-using static NetWorkPayC;
+using NetWorkPayC;
 
 public class DepositInfoUI : InstanceMonoBase<DepositInfoUI>
 {

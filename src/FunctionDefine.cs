@@ -81,7 +81,7 @@ public class FunctionDefine : InstanceMonoBase<FunctionDefine>
         }
     }
 
-    public void OnChargeFailed(ChargeMallResponse.Commodity commodity, int errorCode, string errorMsg, bool isCallBack)
+    public void OnChargeFailed(ChargeMallResponse.Commodity commodity, int errorCode, string errorMsg, bool isCallBack = false)
     {
         DebugLog.Log(string.Format("OnChargeFailed commondity id = {0}", commodity.id));
         // The null-conditional skips the call when no listener is subscribed.
