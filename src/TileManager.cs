@@ -1,0 +1,14 @@
+using System;
+using UnityEngine;
+
+public class TileManager : MonoBehaviour
+{
+    /// <summary>
+    /// A spawner gives a plain tile of a random colour of the level.
+    /// </summary>
+    public TileData GetTileData(Grid spawnerGrid)
+    {
+        string color = Contance.LIST_COLOR[UnityEngine.Random.Range(0, Contance.LIST_COLOR.Count)].color;
+        return new TileData(TileData.TileType.match_object, (TileData.TileColor)Enum.Parse(typeof(TileData.TileColor), color));
+    }
+}
