@@ -1,0 +1,1 @@
+public static class PaymentScene { public static void Build(string[] args) { } }

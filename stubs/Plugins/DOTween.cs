@@ -1,0 +1,54 @@
+// Stands in for DOTween (DG.Tweening): DOScaleY, SetEase, SetDelay, OnComplete and DOKill, on the
+// engine clock through TweenRun.
+using System;
+using UnityEngine;
+
+namespace DG.Tweening
+{
+    public enum Ease { Linear, InSine, OutSine }
+    public delegate void TweenCallback();
+
+    public class Tween
+    {
+        internal TweenRun run;
+    }
+
+    public class Tweener : Tween { }
+
+    public static class ShortcutExtensions
+    {
+        public static Tweener DOScaleY(this Transform target, float endValue, float duration)
+        {
+            float from = 0;
+            var run = new TweenRun(target.gameObject) { duration = duration };
+            run.begin = () => from = target.localScale.y;
+            run.apply = f => { var s = target.localScale; s.y = from + (endValue - from) * f; target.localScale = s; };
+            return new Tweener { run = run };
+        }
+
+        /// <summary>Stops the object's tweens (completing them first if asked); returns how many.</summary>
+        public static int DOKill(this Component target, bool complete = false)
+        {
+            int n = 0;
+            foreach (var r in Engine.tweens.ToArray())
+            {
+                if (r.killed || !r.hasTarget || r.target != target.gameObject) continue;
+                if (complete) r.Finish(); else r.killed = true;
+                n++;
+            }
+            return n;
+        }
+    }
+
+    public static class TweenSettingsExtensions
+    {
+        public static T SetEase<T>(this T t, Ease ease) where T : Tween
+        {
+            string n = ease == Ease.InSine ? "easeInSine" : ease == Ease.OutSine ? "easeOutSine" : "linear";
+            t.run.ease = f => TweenRun.Ease(n, f);
+            return t;
+        }
+        public static T SetDelay<T>(this T t, float delay) where T : Tween { t.run.delay = delay; return t; }
+        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.run.complete = () => action(); return t; }
+    }
+}

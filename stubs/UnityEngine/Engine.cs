@@ -1,0 +1,352 @@
+// Stands in for Unity's player loop: one clock, the frame loop (Awake/OnEnable/Start/Update/OnDisable/
+// OnDestroy, coroutines, delayed calls, tweens, end-of-frame Destroy), Time, coroutines and
+// Object.Instantiate's deep copy. `Engine` itself is the host's hook (stand-in only).
+using System;
+using System.Collections;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public static class Engine
+    {
+        internal static readonly List<GameObject> objects = new List<GameObject>();
+        static readonly List<Coroutine> coroutines = new List<Coroutine>();
+        static readonly List<(float at, Action act, object owner)> delays = new List<(float, Action, object)>();
+        static readonly List<(Object obj, float at)> destroys = new List<(Object, float)>();
+        static readonly List<Action> updaters = new List<Action>();
+        internal static readonly List<TweenRun> tweens = new List<TweenRun>();
+        static readonly ConcurrentQueue<Action> posted = new ConcurrentQueue<Action>();
+        static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
+        internal static float time, deltaTime;
+        internal static int frameCount;
+        const float Eps = 1e-4f;
+
+        /// <summary>One frame: clock, Start, Update, coroutines, delayed calls, tweens, updaters, Destroys.</summary>
+        public static void Frame(float dt = 1 / 60f)
+        {
+            time += dt;
+            deltaTime = dt;
+            frameCount++;
+            while (posted.TryDequeue(out var a)) Guard(a);
+            var list = objects.ToList().SelectMany(g => g.comps.OfType<MonoBehaviour>()).ToList();
+            foreach (var b in list)
+            {
+                if (b.started || !b.isActiveAndEnabled) continue;
+                b.started = true;
+                if (Send(b, "Start", null) is IEnumerator e) StartCoroutine(b, e);
+            }
+            foreach (var b in list) if (b.started && b.isActiveAndEnabled) Send(b, "Update", null);
+            foreach (var c in coroutines.ToList())
+            {
+                if (c.stopped || c.done || !c.owner || !c.owner.gameObject.activeInHierarchy) { coroutines.Remove(c); continue; }
+                if (c.frame == frameCount || time + Eps < c.waitUntil || (c.waitFor != null && !c.waitFor.done)) continue;
+                c.waitFor = null;
+                Step(c);
+            }
+            foreach (var d in delays.Where(d => time + Eps >= d.at).ToList())
+            {
+                delays.Remove(d);
+                Guard(d.act);
+            }
+            foreach (var t in tweens.ToList()) if (t.Tick()) tweens.Remove(t);
+            foreach (var u in updaters.ToList()) Guard(u);
+            foreach (var d in destroys.Where(d => time + Eps >= d.at).ToList())
+            {
+                destroys.Remove(d);
+                DestroyNow(d.obj, true);
+            }
+        }
+
+        public static void Run(float seconds, float dt = 1 / 60f)
+        {
+            float end = time + seconds;
+            while (time + Eps < end) Frame(dt);
+        }
+
+        public static bool RunUntil(Func<bool> done, float maxSeconds, float dt = 1 / 60f)
+        {
+            float end = time + maxSeconds;
+            while (!done() && time + Eps < end) Frame(dt);
+            return done();
+        }
+
+        /// <summary>A fresh process: no objects (no OnDestroy), coroutines, tweens, prefs; clock at 0.</summary>
+        public static void Reset()
+        {
+            foreach (var g in objects)
+            {
+                g.destroyed = true;
+                foreach (var c in g.comps) c.destroyed = true;
+            }
+            objects.Clear(); coroutines.Clear(); delays.Clear(); destroys.Clear(); updaters.Clear(); tweens.Clear();
+            while (posted.TryDequeue(out _)) { }
+            time = deltaTime = 0; frameCount = 0;
+            PlayerPrefs.DeleteAll();
+            Application.platform = RuntimePlatform.WindowsEditor;
+            Application.openedUrls.Clear();
+            Input.Reset();
+            Android.Permission.granted.Clear();
+            SceneManagement.SceneManager.SetActiveScene(0, "");
+            UnityEngine.Random.InitState(Environment.TickCount);
+        }
+
+        public static void ApplicationPause(bool paused)
+        {
+            foreach (var b in objects.ToList().SelectMany(g => g.comps.OfType<MonoBehaviour>()).ToList())
+                if (b.isActiveAndEnabled) Send(b, "OnApplicationPause", paused);
+        }
+
+        public static void AddUpdater(Action a) { if (!updaters.Contains(a)) updaters.Add(a); }
+        public static void RemoveUpdater(Action a) { updaters.Remove(a); }
+        /// <summary>Runs the action on the frame loop at the next frame (any thread).</summary>
+        public static void Post(Action a) { posted.Enqueue(a); }
+
+        internal static void Delay(float t, Action a, object owner) { delays.Add((time + t, a, owner)); }
+        internal static void CancelDelays(object owner) { delays.RemoveAll(d => d.owner == owner); }
+
+        static void Guard(Action a)
+        {
+            try { a(); }
+            catch (Exception e) { LogException(e); }
+        }
+        static void LogException(Exception e)
+        {
+            if (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
+            Debug.LogError(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
+        }
+
+        /// <summary>Calls a message method by name (any visibility, also on base classes), as Unity does.</summary>
+        internal static object Send(Component c, string name, object arg)
+        {
+            var key = (c.GetType(), name);
+            if (!methods.TryGetValue(key, out var m))
+            {
+                for (var t = c.GetType(); t != null && m == null; t = t.BaseType)
+                    m = t.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                        .FirstOrDefault(x => x.Name == name && x.GetParameters().Length <= 1);
+                methods[key] = m;
+            }
+            if (m == null) return null;
+            try { return m.Invoke(c, m.GetParameters().Length == 1 ? new[] { arg } : null); }
+            catch (Exception e) { LogException(e); return null; }
+        }
+
+        internal static void Activate(Component c)
+        {
+            if (!(c is Behaviour b) || b.awoken) return;
+            b.awoken = true;
+            Send(b, "Awake", null);
+            if (b.enabled && b.gameObject.activeInHierarchy) Send(b, "OnEnable", null);
+        }
+
+        /// <summary>The subtree under t went active or inactive: Awake/OnEnable or OnDisable.</summary>
+        internal static void ActiveChanged(Transform t, bool nowActive)
+        {
+            foreach (var c in t.gameObject.comps.ToList())
+            {
+                if (!(c is Behaviour b)) continue;
+                if (nowActive && !b.awoken) Activate(b);
+                else if (b.awoken && b.enabled) Send(b, nowActive ? "OnEnable" : "OnDisable", null);
+            }
+            foreach (var ch in t.children.ToList()) if (ch.gameObject.activeSelf) ActiveChanged(ch, nowActive);
+        }
+
+        internal static void DestroyLater(Object obj, float t)
+        {
+            if (obj) destroys.Add((obj, time + t));
+        }
+
+        internal static void DestroyNow(Object obj, bool messages)
+        {
+            if (!obj) return;
+            if (obj is GameObject g)
+            {
+                if (messages && g.activeInHierarchy) ActiveChanged(g.transform, false);
+                foreach (var t in g.transform.SelfAndDescendants().Reverse().ToList())
+                {
+                    foreach (var c in t.gameObject.comps)
+                    {
+                        if (messages && c is Behaviour b && b.awoken) Send(b, "OnDestroy", null);
+                        c.destroyed = true;
+                    }
+                    t.gameObject.destroyed = true;
+                    objects.Remove(t.gameObject);
+                }
+                g.transform.parent?.children.Remove(g.transform);
+            }
+            else if (obj is Component c && !(c is Transform))
+            {
+                if (c is Behaviour b && b.awoken)
+                {
+                    if (b.isActiveAndEnabled) Send(b, "OnDisable", null);
+                    Send(b, "OnDestroy", null);
+                }
+                c.gameObject.comps.Remove(c);
+                c.destroyed = true;
+            }
+            else if (obj is Component tc) DestroyNow(tc.gameObject, messages);
+            else obj.destroyed = true;
+        }
+
+        /// <summary>Scene change: every object not kept by DontDestroyOnLoad goes.</summary>
+        internal static void UnloadScene()
+        {
+            foreach (var g in objects.Where(g => g.transform.parent == null && !g.keepOnLoad).ToList()) DestroyNow(g, true);
+        }
+
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
+        {
+            if (routine == null) return null;
+            var c = new Coroutine { owner = owner, root = routine };
+            c.stack.Push(routine);
+            coroutines.Add(c);
+            Step(c);
+            return c;
+        }
+
+        internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine)
+        {
+            foreach (var c in coroutines) if (c.owner == owner && (routine == null || c.root == routine)) c.stopped = true;
+        }
+
+        // Runs the coroutine to its next yield; a yielded IEnumerator runs nested at once.
+        static void Step(Coroutine c)
+        {
+            while (c.stack.Count > 0)
+            {
+                var top = c.stack.Peek();
+                bool more;
+                try { more = top.MoveNext(); }
+                catch (Exception e) { LogException(e); break; }
+                if (!more) { c.stack.Pop(); continue; }
+                var y = top.Current;
+                if (y is IEnumerator e2) { c.stack.Push(e2); continue; }
+                if (y is WaitForSeconds w) c.waitUntil = time + w.seconds;
+                else if (y is Coroutine k) c.waitFor = k;
+                c.frame = frameCount;
+                return;
+            }
+            c.done = true;
+        }
+    }
+
+    public static class Time
+    {
+        public static float time { get { return Engine.time; } }
+        public static float deltaTime { get { return Engine.deltaTime; } }
+        public static float unscaledDeltaTime { get { return Engine.deltaTime; } }
+        public static float realtimeSinceStartup { get { return Engine.time; } }
+        public static int frameCount { get { return Engine.frameCount; } }
+    }
+
+    public class YieldInstruction { }
+
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal readonly float seconds;
+        public WaitForSeconds(float seconds) { this.seconds = seconds; }
+    }
+
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal MonoBehaviour owner;
+        internal IEnumerator root;
+        internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        internal float waitUntil;
+        internal Coroutine waitFor;
+        internal int frame;
+        internal bool stopped, done;
+    }
+
+    /// <summary>Instantiate: copies the object tree; serialized fields that point inside it point at the copy.</summary>
+    static class Cloner
+    {
+        const BindingFlags All = BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+        public static T Clone<T>(T original, Transform parent, bool worldStays, Vector3? pos = null, Quaternion? rot = null) where T : Object
+        {
+            var srcGo = original as GameObject ?? (original as Component)?.gameObject;
+            if (srcGo == null) throw new ArgumentException("Instantiate: not a GameObject or Component");
+            var map = new Dictionary<Object, Object>();
+            var root = Make(srcGo.transform, null, map);
+            foreach (var kv in map.ToList())
+                if (kv.Key is Component sc) CopyFields(sc, (Component)kv.Value, map);
+            root.name = srcGo.name + "(Clone)";
+            var rt = root.transform;
+            if (worldStays)
+            {
+                rt.localPosition = pos ?? srcGo.transform.position;
+                rt.localEulerAngles = rot?.eulerAngles ?? srcGo.transform.eulerAngles;
+                rt.localScale = srcGo.transform.lossyScale;
+            }
+            if (parent != null) rt.SetParent(parent, worldStays);
+            root.activeSelfFlag = srcGo.activeSelf;
+            if (root.activeInHierarchy) Engine.ActiveChanged(rt, true);
+            return (T)map[original];
+        }
+
+        // Builds the copy's objects and components, inactive at the root so nothing wakes yet.
+        static GameObject Make(Transform src, Transform parent, Dictionary<Object, Object> map)
+        {
+            var g = new GameObject(src.name, src.GetType());
+            if (parent == null) g.activeSelfFlag = false;
+            else { g.transform.SetParent(parent, false); g.activeSelfFlag = src.gameObject.activeSelf; }
+            g.tag = src.gameObject.tag;
+            g.layer = src.gameObject.layer;
+            map[src.gameObject] = g;
+            map[src] = g.transform;
+            foreach (var c in src.gameObject.comps.Skip(1))
+            {
+                var nc = (Component)Activator.CreateInstance(c.GetType());
+                nc.go = g;
+                g.comps.Add(nc);
+                map[c] = nc;
+            }
+            foreach (var ch in src.children) Make(ch, g.transform, map);
+            return g;
+        }
+
+        static void CopyFields(object from, object to, Dictionary<Object, Object> map)
+        {
+            for (var t = from.GetType(); t != null && t != typeof(Object); t = t.BaseType)
+                foreach (var f in t.GetFields(All))
+                {
+                    if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true))) continue;
+                    var v = f.GetValue(from);
+                    if (Copyable(v)) f.SetValue(to, Copy(v, map));
+                }
+        }
+
+        // Unity serializes objects, values, strings, arrays and lists of them, and [Serializable] classes.
+        static bool Copyable(object v)
+        {
+            if (v == null || v is Object || v is string || v.GetType().IsValueType || v is Array) return true;
+            var t = v.GetType();
+            return (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) || (t.IsSerializable && !(v is Delegate));
+        }
+
+        static object Copy(object v, Dictionary<Object, Object> map)
+        {
+            if (v == null || v is string || v.GetType().IsValueType) return v;
+            if (v is Object o) return map.TryGetValue(o, out var m) ? m : o;
+            if (v is Array a)
+            {
+                var na = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
+                for (int i = 0; i < a.Length; i++) na.SetValue(Copy(a.GetValue(i), map), i);
+                return na;
+            }
+            if (v is IList list)
+            {
+                var nl = (IList)Activator.CreateInstance(v.GetType());
+                foreach (var x in list) nl.Add(Copy(x, map));
+                return nl;
+            }
+            var n = Activator.CreateInstance(v.GetType(), true);
+            CopyFields(v, n, map);
+            return n;
+        }
+    }
+}
