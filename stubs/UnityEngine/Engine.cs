@@ -314,7 +314,7 @@ namespace UnityEngine
             for (var t = from.GetType(); t != null && t != typeof(Object); t = t.BaseType)
                 foreach (var f in t.GetFields(All))
                 {
-                    if (f.IsInitOnly || f.IsNotSerialized || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true))) continue;
+                    if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false) || !(f.IsPublic || f.IsDefined(typeof(SerializeField), true))) continue;
                     var v = f.GetValue(from);
                     if (Copyable(v)) f.SetValue(to, Copy(v, map));
                 }
@@ -325,7 +325,7 @@ namespace UnityEngine
         {
             if (v == null || v is Object || v is string || v.GetType().IsValueType || v is Array) return true;
             var t = v.GetType();
-            return (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) || (t.IsSerializable && !(v is Delegate));
+            return (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) || (t.IsDefined(typeof(SerializableAttribute), false) && !(v is Delegate));
         }
 
         static object Copy(object v, Dictionary<Object, Object> map)
