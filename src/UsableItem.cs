@@ -1,0 +1,108 @@
+using Spine.Unity;
+using UnityEngine;
+
+/// <summary>
+/// How an item refills between uses. FILL_NONE items are limited by counter alone.
+/// </summary>
+public enum FillerType
+{
+    FILL_NONE,
+}
+
+/// <summary>
+/// An item the player drags from the bar onto the board. Pressing it picks it up when IsUsable;
+/// the subclass moves itemSprite after the pointer and keeps selectedGrid up to date. Releasing it
+/// over a grid runs Activate, any other release calls OnFailedToUse.
+/// </summary>
+public class UsableItem : MonoBehaviour
+{
+    public int counter;
+
+    public SpriteRenderer itemSprite;
+
+    public SkeletonAnimation skeleton;
+
+    /// <summary>
+    /// Layers raycast for the grid under the pointer.
+    /// </summary>
+    public LayerMask touchInputMask;
+
+    public FillerType fillerType = FillerType.FILL_NONE;
+
+    public float filler;
+
+    protected bool isSelected;
+    protected Vector3 lastPosition;
+    protected Grid selectedGrid;
+    protected RaycastHit2D hit;
+
+    public virtual bool IsUsable()
+    {
+        return counter > 0;
+    }
+
+    public virtual void OnFailedToUse()
+    {
+    }
+
+    public virtual bool Activate(Grid grid = null)
+    {
+        return false;
+    }
+
+    public virtual void MoveSpriteBackToRoot()
+    {
+        itemSprite.transform.localPosition = Vector3.zero;
+    }
+
+    public virtual void ShowTutorialCombo(Grid grid)
+    {
+    }
+
+    /// <summary>
+    /// A spent item is drawn half transparent.
+    /// </summary>
+    public void UpdateDisplay()
+    {
+        if (itemSprite != null)
+        {
+            itemSprite.color = counter > 0 ? Color.white : new Color(1f, 1f, 1f, 0.5f);
+        }
+    }
+
+    public void OnMouseDown()
+    {
+        if (IsUsable())
+        {
+            isSelected = true;
+        }
+        else
+        {
+            OnFailedToUse();
+        }
+    }
+
+    public void OnMouseUp()
+    {
+        if (!isSelected)
+        {
+            return;
+        }
+        isSelected = false;
+
+        if (selectedGrid != null)
+        {
+            // Activate sends the sprite back itself, after the effect.
+            if (!Activate(selectedGrid))
+            {
+                OnFailedToUse();
+            }
+        }
+        else
+        {
+            MoveSpriteBackToRoot();
+            OnFailedToUse();
+        }
+        selectedGrid = null;
+    }
+}
