@@ -70,7 +70,7 @@ public class UsableItem : MonoBehaviour
         }
     }
 
-    public void OnMouseDown()
+    private void OnMouseDown()
     {
         if (IsUsable())
         {
@@ -82,7 +82,7 @@ public class UsableItem : MonoBehaviour
         }
     }
 
-    public void OnMouseUp()
+    private void OnMouseUp()
     {
         if (!isSelected)
         {
