@@ -74,9 +74,16 @@ public class ComboController
         {
             count++;
             Tile tile = next.GetTile();
-            if (next.gridData.gridType != GridData.GridType.NULL_GRID && tile != null && !tile.isMoving && !tile.isOnClearingProcess)
+            if (next.gridData.gridType == GridData.GridType.NULL_GRID || tile == null || tile.isMoving || tile.isOnClearingProcess)
             {
-                GamePlayController.gamePlayController.mapController.ExecuteTile(tile, next, false, false);
+                continue;
+            }
+            GamePlayController.gamePlayController.mapController.ExecuteTile(tile, next, false, false);
+            // Colour sugar counts the blast in the colour of the dropped-on tile.
+            if (tile.tileData.tileModifierType == TileData.TileModifierType.color)
+            {
+                tile.tileData.data--;
+                tile.UpdateTileDisplay(grid.GetTile().tileData.tileColor.ToString());
             }
         }
         return count;

@@ -175,9 +175,15 @@ public class GamePlayController : MonoBehaviour, IGameInputControl
     }
 
     /// <summary>
-    /// A bonus star that lands turns its tile into a random type.
+    /// A bonus star that lands turns its tile into a random breaker of its colour.
     /// </summary>
     public void RandomTileType(Tile tile)
     {
+        TileData.TileType[] types = { TileData.TileType.row_breaker, TileData.TileType.column_breaker, TileData.TileType.bomb_breaker };
+        tile.TransformInto(new TileData(types[Random.Range(0, types.Length)], tile.tileData.tileColor));
+        LeanTween.rotateAround(tile.gameObject, Vector3.forward, 360f, 0.2f).setOnComplete(delegate()
+        {
+            tile.isTransforming = false;
+        });
     }
 }
