@@ -48,9 +48,9 @@ public class GamePlayController : MonoBehaviour, IGameInputControl
         mapController.LoadMap(levelName);
         // The level's orders go to the classic checker, or to the boss in a boss battle.
         LoadModeGame orders = (GameManager.gameMode == GameManager.GameMode.BOSS_BATTLE) ? effectControll.bossScript : effectControll.loadModeGame;
-        if (orders != null)
+        if (orders != null && mapController.levelData.goals != null)
         {
-            orders.listGoal = (mapController.levelData.goals != null) ? mapController.levelData.goals : new List<P_Goal_Object>();
+            orders.listGoal = mapController.levelData.goals;
             objectiveCheckers.Add(orders);
         }
         if (MusicController.music != null)

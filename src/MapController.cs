@@ -247,11 +247,11 @@ public class MapController : MonoBehaviour, IGameInputProcessor
     private IEnumerator SwapTiles(Grid grid1, Grid grid2, bool executable)
     {
         GamePlayController.gamePlayController.gameInterceptorCount++;
-        yield return new WaitForSeconds(SwapGridTiles(grid1, grid2));
+        yield return SwapGridTiles(grid1, grid2);
         if (!executable)
         {
             // Swapped back.
-            yield return new WaitForSeconds(SwapGridTiles(grid1, grid2));
+            yield return SwapGridTiles(grid1, grid2);
         }
         GamePlayController.gamePlayController.gameInterceptorCount--;
         if (executable)
@@ -262,14 +262,18 @@ public class MapController : MonoBehaviour, IGameInputProcessor
         }
     }
 
-    private float SwapGridTiles(Grid grid1, Grid grid2)
+    private IEnumerator SwapGridTiles(Grid grid1, Grid grid2)
     {
         Tile tile1 = grid1.GetTile();
-        grid1.SetTile(grid2.GetTile(), animate: false);
+        Tile tile2 = grid2.GetTile();
+        grid1.SetTile(tile2, animate: false);
         grid2.SetTile(tile1, animate: false);
         grid1.MoveTileToCenter(0.2f, Tile.MoveFinishType.NO_ACTION);
         grid2.MoveTileToCenter(0.2f, Tile.MoveFinishType.NO_ACTION);
-        return 0.2f;
+        while (tile1.isMoving || tile2.isMoving)
+        {
+            yield return null;
+        }
     }
 
     /// <summary>
