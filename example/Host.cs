@@ -74,12 +74,12 @@ public static class Host
             case "move": Pointer(GameEnum.InputState.MOVE, a); break;
             case "release": Pointer(GameEnum.InputState.END, a); break;
             case "click":
-                var b = At(a[0])?.GetComponent<Button>();
-                Console.WriteLine(b == null ? "no button at " + a[0] : b.Click() ? "clicked " + a[0] : a[0] + " is not clickable");
+                var b = GameObject.Find(a[0])?.GetComponent<Button>();
+                Console.WriteLine(b == null ? "no active button at " + a[0] : b.Click() ? "clicked " + a[0] : a[0] + " is not clickable");
                 break;
             case "type":
-                var f = At(a[0])?.GetComponent<InputField>();
-                if (f == null) Console.WriteLine("no input field at " + a[0]);
+                var f = GameObject.Find(a[0])?.GetComponent<InputField>();
+                if (f == null) Console.WriteLine("no active input field at " + a[0]);
                 else f.text = string.Join(" ", a.Skip(1));
                 break;
             case "wait": Engine.Run(float.Parse(a[0], System.Globalization.CultureInfo.InvariantCulture)); return;
@@ -91,13 +91,6 @@ public static class Host
             default: Console.WriteLine(Help); return;
         }
         Engine.Run(FrameSeconds);
-    }
-
-    static GameObject At(string path)
-    {
-        var g = GameObject.Find(path);
-        if (g == null) Console.WriteLine("no active object at " + path);
-        return g;
     }
 
     /// <summary>Pointer at a world position: the engine's mouse messages, then the game's input controls.</summary>

@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace DG.Tweening
 {
-    public enum Ease { Linear, InSine, OutSine }
+    public enum Ease { InSine, OutSine }
     public delegate void TweenCallback();
 
     public class Tween
@@ -44,7 +44,7 @@ namespace DG.Tweening
     {
         public static T SetEase<T>(this T t, Ease ease) where T : Tween
         {
-            string n = ease == Ease.InSine ? "easeInSine" : ease == Ease.OutSine ? "easeOutSine" : "linear";
+            string n = ease == Ease.InSine ? "easeInSine" : "easeOutSine";
             t.run.ease = f => TweenRun.Ease(n, f);
             return t;
         }

@@ -6,10 +6,7 @@ using UnityEngine;
 
 namespace Spine
 {
-    public class AtlasPage
-    {
-        public string name;
-    }
+    public class AtlasPage { }
 }
 
 namespace Spine.Unity
@@ -44,13 +41,9 @@ namespace OneSignalPush.MiniJSON
 namespace GoogleMobileAds.Api
 {
     public class AdRequest { }
-    public class AdSize
-    {
-        public int Width, Height;
-        public AdSize(int width, int height) { Width = width; Height = height; }
-    }
+    public class AdSize { }
     public enum AdPosition { Top, Bottom, TopLeft, TopRight, BottomLeft, BottomRight, Center }
-    public class AdFailedToLoadEventArgs : EventArgs { public string Message; }
+    public class AdFailedToLoadEventArgs : EventArgs { }
     public class CustomNativeEventArgs : EventArgs { }
 }
 

@@ -4,7 +4,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 
-public enum LeanTweenType { notUsed, linear, easeOutSine, easeInSine }
+public enum LeanTweenType { linear, easeOutSine }
 
 public class LTDescr
 {
@@ -14,7 +14,6 @@ public class LTDescr
     /// <summary>Back and forth, endless until setRepeat says how many legs.</summary>
     public LTDescr setLoopPingPong() { run.pingPong = true; run.loops = -1; return this; }
     public LTDescr setRepeat(int repeat) { run.loops = repeat; return this; }
-    public LTDescr setDelay(float delay) { run.delay = delay; return this; }
     public LTDescr setOnComplete(Action onComplete) { run.complete = onComplete; return this; }
     public LTDescr setEase(LeanTweenType easeType) { var n = easeType.ToString(); run.ease = t => TweenRun.Ease(n, t); return this; }
 }

@@ -1,5 +1,5 @@
 // Stands in for iTween: Hash, MoveTo (position or path) and ScaleTo on the engine clock, with
-// easetype, delay, looptype and the oncomplete message sent by name (SendMessage) to
+// easetype, looptype and the oncomplete message sent by name (SendMessage) to
 // oncompletetarget or the tweened object, with oncompleteparams.
 using System;
 using System.Collections;
@@ -7,8 +7,8 @@ using UnityEngine;
 
 public class iTween : MonoBehaviour
 {
-    public enum EaseType { easeOutExpo, linear, easeOutBack, easeOutSine, easeInSine }
-    public enum LoopType { none, loop, pingPong }
+    public enum EaseType { easeOutExpo, linear, easeOutBack }
+    public enum LoopType { none, loop }
 
     public static Hashtable Hash(params object[] args)
     {
@@ -20,9 +20,7 @@ public class iTween : MonoBehaviour
     public static void MoveTo(GameObject target, Hashtable args)
     {
         var t = target.transform;
-        bool local = args["islocal"] is bool b && b;
         Vector3 from = Vector3.zero;
-        Action<Vector3> set = v => { if (local) t.localPosition = v; else t.position = v; };
         var run = Run(target, args);
         if (args["path"] is Vector3[] path)
         {
@@ -31,13 +29,13 @@ public class iTween : MonoBehaviour
             path.CopyTo(pts, 1);
             pts[0] = path[0];
             pts[pts.Length - 1] = path[path.Length - 1];
-            run.apply = f => set(TweenRun.Spline(pts, f));
+            run.apply = f => t.position = TweenRun.Spline(pts, f);
         }
         else
         {
             var to = (Vector3)args["position"];
-            run.begin = () => from = local ? t.localPosition : t.position;
-            run.apply = f => set(Vector3.Lerp(from, to, f));
+            run.begin = () => from = t.position;
+            run.apply = f => t.position = Vector3.Lerp(from, to, f);
         }
     }
 
@@ -58,10 +56,8 @@ public class iTween : MonoBehaviour
         var run = new TweenRun(target)
         {
             duration = args["time"] != null ? Convert.ToSingle(args["time"]) : 1f,
-            delay = args["delay"] != null ? Convert.ToSingle(args["delay"]) : 0f,
             ease = f => TweenRun.Ease(ease.ToString(), f),
             loops = loop == LoopType.none ? 1 : -1,
-            pingPong = loop == LoopType.pingPong,
         };
         if (args["oncomplete"] is string method)
         {

@@ -14,7 +14,7 @@ namespace UnityEngine
     {
         internal static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        static readonly List<(float at, Action act, object owner)> delays = new List<(float, Action, object)>();
+        static readonly List<(float at, Action act)> delays = new List<(float, Action)>();
         static readonly List<(Object obj, float at)> destroys = new List<(Object, float)>();
         static readonly List<Action> updaters = new List<Action>();
         internal static readonly List<TweenRun> tweens = new List<TweenRun>();
@@ -104,8 +104,7 @@ namespace UnityEngine
         /// <summary>Runs the action on the frame loop at the next frame (any thread).</summary>
         public static void Post(Action a) { posted.Enqueue(a); }
 
-        internal static void Delay(float t, Action a, object owner) { delays.Add((time + t, a, owner)); }
-        internal static void CancelDelays(object owner) { delays.RemoveAll(d => d.owner == owner); }
+        internal static void Delay(float t, Action a) { delays.Add((time + t, a)); }
 
         static void Guard(Action a)
         {

@@ -87,7 +87,6 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) { return button == 0 && held; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && downFrame == Time.frameCount; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && upFrame == Time.frameCount; }
-        public static int touchCount { get { return 0; } }
 
         public static void PointerDown(Vector3 p)
         {
@@ -113,7 +112,6 @@ namespace UnityEngine
     /// <summary>Screen units are world units: the screen/world conversions keep the point.</summary>
     public class Camera : Behaviour
     {
-        public float orthographicSize = 5f;
         public static Camera main
         {
             get { return Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera")); }
@@ -163,7 +161,6 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Collider2D collider;
-        public Vector2 point;
         public Transform transform { get { return collider ? collider.transform : null; } }
         public static implicit operator bool(RaycastHit2D hit) { return hit.collider; }
     }
@@ -173,7 +170,7 @@ namespace UnityEngine
     {
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = Mathf.Infinity, int layerMask = -1)
         {
-            return new RaycastHit2D { collider = OverlapPoint(origin, layerMask), point = origin };
+            return new RaycastHit2D { collider = OverlapPoint(origin, layerMask) };
         }
         public static Collider2D OverlapPoint(Vector2 point, int layerMask = -1)
         {
@@ -185,9 +182,6 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        public Color color = Color.white;
-        public Material() { }
-        public Material(Material source) { name = source.name; color = source.color; }
     }
 
     public class Renderer : Component
@@ -205,7 +199,7 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX, flipY;
+        public bool flipX;
     }
 
     /// <summary>Blank placeholder art: a sprite is its name.</summary>
