@@ -27,6 +27,7 @@ namespace UnityEngine
         /// <summary>One frame: clock, Start, Update, coroutines, delayed calls, tweens, updaters, Destroys.</summary>
         public static void Frame(float dt = 1 / 60f)
         {
+            ApplyDestroys();   // those asked for between frames go before this frame starts anything
             time += dt;
             deltaTime = dt;
             frameCount++;
@@ -53,6 +54,11 @@ namespace UnityEngine
             }
             foreach (var t in tweens.ToList()) if (t.Tick()) tweens.Remove(t);
             foreach (var u in updaters.ToList()) Guard(u);
+            ApplyDestroys();
+        }
+
+        static void ApplyDestroys()
+        {
             foreach (var d in destroys.Where(d => time + Eps >= d.at).ToList())
             {
                 destroys.Remove(d);
