@@ -4,7 +4,8 @@ public static class Program
 {
     public static void Main(string[] args)
     {
-        Host.Start(args);
+        try { Host.Start(args); }
+        catch (System.ArgumentException e) { System.Console.Error.WriteLine(e.Message); System.Environment.Exit(2); }
         Host.Loop(System.Console.In);
     }
 }

@@ -93,6 +93,7 @@ namespace UnityEngine
             PlayerPrefs.DeleteAll();
             Application.platform = RuntimePlatform.WindowsEditor;
             Application.openedUrls.Clear();
+            GUIUtility.systemCopyBuffer = "";
             Input.Reset();
             Android.Permission.granted.Clear();
             SceneManagement.SceneManager.SetActiveScene(0, "");
