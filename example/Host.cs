@@ -126,10 +126,17 @@ public static class Host
         return g;
     }
 
-    /// <summary>A new object carrying a new T.</summary>
-    public static T Add<T>(string name, Transform parent = null, bool ui = false) where T : Component
+    /// <summary>A new object carrying a new T; init (if given) sets its fields before its Awake, as a
+    /// loaded scene's would be.</summary>
+    public static T Add<T>(string name, Transform parent = null, bool ui = false, Action<T> init = null) where T : Component
     {
-        return Make(name, parent, ui).AddComponent<T>();
+        var g = Make(name, parent, ui);
+        if (init == null) return g.AddComponent<T>();
+        g.SetActive(false);
+        var c = g.AddComponent<T>();
+        init(c);
+        g.SetActive(true);
+        return c;
     }
 
     sealed class Tee : TextWriter
