@@ -19,6 +19,8 @@ public class EngineTests
     {
         var t = new IntervalTime(1f);
         var start = new IntervalTime(0.2f, 1f);
+        start.ForceNextTime();
+        Assert.False(start.IsNextTime);            // strictly after: not at time zero itself
         Engine.Run(0.5f);
         Assert.False(t.IsNextTime);
         Assert.True(start.IsNextTime);
