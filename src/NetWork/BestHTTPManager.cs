@@ -363,8 +363,8 @@ namespace NetWork
 
 
                 task.OnResult?.Invoke(response);
-                // Code 0 yields false, the same value that transport failures return.
-                return response.code != 0;
+                // A handled reply, success included, ends the cycle; only transport failures retry.
+                return true;
             }
             else
             {

@@ -89,8 +89,20 @@ namespace BestHTTP
             return msg;
         }
 
+        static int inFlight;
+
+        /// <summary>While a request is in flight each frame takes a little real time, so the reply
+        /// comes within a few frames however fast the host runs them.</summary>
+        static void Pace()
+        {
+            if (Volatile.Read(ref inFlight) > 0) Thread.Sleep(2);
+            else Engine.RemoveUpdater(Pace);
+        }
+
         public HTTPRequest Send()
         {
+            Interlocked.Increment(ref inFlight);
+            Engine.AddUpdater(Pace);
             State = HTTPRequestStates.Queued;
             var msg = Build();
             State = HTTPRequestStates.Processing;
@@ -116,6 +128,7 @@ namespace BestHTTP
                 catch (OperationCanceledException e) { state = HTTPRequestStates.TimedOut; error = e; }
                 catch (Exception e) { state = HTTPRequestStates.Error; error = e; }
             }
+            Interlocked.Decrement(ref inFlight);
             Engine.Post(() =>
             {
                 State = state;

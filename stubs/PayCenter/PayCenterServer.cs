@@ -31,6 +31,8 @@ namespace PayCenter
 
         public readonly string AppKey, AppSecret, AuthKey, EncryptKey;
         public string BaseUrl { get; private set; }
+        /// <summary>The order number or id of the latest launch.</summary>
+        public string LastOrder { get; private set; }
 
         readonly HttpListener listener = new HttpListener();
         readonly object gate = new object();
@@ -166,7 +168,7 @@ namespace PayCenter
             if (!r.SignOk) return new { code = 1099, error = "signature error", time = Now };
             if (r.Api.StartsWith("charge/create/"))
             {
-                string order = $"{Get(r.Params, "name")}_{++orderCount}";
+                string order = LastOrder = $"{Get(r.Params, "name")}_{++orderCount}";
                 orders[order] = false;
                 bool risk = riskEnd > Now;
                 return new
@@ -195,7 +197,7 @@ namespace PayCenter
             if (!r.SignOk) return new { status = 0, error = new { error_code = 1099, error_msg = "sign error" } };
             if (r.Api == "pay/paypal" || r.Api == "pay/credit_card")
             {
-                string order = "PC" + (++orderCount).ToString("D6");
+                string order = LastOrder = "PC" + (++orderCount).ToString("D6");
                 orders[order] = false;
                 string step = nextStep ?? "webview";
                 nextStep = null;

@@ -1,0 +1,45 @@
+// Starts the pay center stand-in (stubs/PayCenter) and builds the payment layer's scene objects:
+// FunctionDefine (payCenterUrl pointing at the stand-in on 127.0.0.1, its keys the stand-in's),
+// BestHTTPManager, and WaittingUI with its CellTemp/Content/Text children.
+// Use after Engine.Reset (Host.Start does it): `var server = PayCenterHost.Build(isPayCenter);`
+// Start runs on the next frame. Test-only calls on the returned server: MarkPaid(order),
+// SetNextStep("complete"|"browser"|"wait_form"), OpenRiskWindow(seconds), Fail(api, code, times),
+// Requests(api), LastOrder. Input commands: `paid [ORDER]`, `step STEP`, `risk SECONDS`.
+using System;
+using NetWork;
+using PayCenter;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class PayCenterHost
+{
+    public const string AppKey = "demo-app-key", AppSecret = "demo-app-secret", AuthKey = "demo-auth-key", EncryptKey = "demo-message-key";
+    public static PayCenterServer Server;
+
+    public static PayCenterServer Build(bool isPayCenter = true, bool encrypt = false)
+    {
+        Server?.Dispose();
+        Server = new PayCenterServer(AppKey, AppSecret, AuthKey, EncryptKey);
+
+        var define = Host.Add<FunctionDefine>("FunctionDefine");
+        define.payCenterUrl = Server.BaseUrl;
+        define.payCenterAppKey = AppKey;
+        define.payCenterAppSecret = AppSecret;
+        define.authKey = AuthKey;
+        define.messageEncryptKey = EncryptKey;
+        define.isOpenMessageEncrypt = encrypt;
+        define.isPayCenter = isPayCenter;
+        define.serverEmail = "support@mail.example";
+        Host.Add<BestHTTPManager>("BestHTTPManager");
+
+        var wait = Host.Make("WaittingUI", null, true);
+        var cell = Host.Make("CellTemp", wait.transform);
+        Host.Add<Text>("Text", Host.Make("Content", cell.transform).transform);
+        wait.AddComponent<WaittingUI>();
+
+        Host.Commands["paid"] = a => { Server.MarkPaid(a.Length > 0 ? a[0] : Server.LastOrder); Console.WriteLine("paid " + (a.Length > 0 ? a[0] : Server.LastOrder)); };
+        Host.Commands["step"] = a => Server.SetNextStep(a[0]);
+        Host.Commands["risk"] = a => Server.OpenRiskWindow(int.Parse(a[0]));
+        return Server;
+    }
+}
