@@ -122,7 +122,7 @@ public class PayCenterCall
         {
             get
             {
-                return JsonHelper.ToJson(this);
+                return JsonHelper.ToJson(new { event_name, event_id, event_cost, event_cost_type, event_type });
             }
         }
     }

@@ -363,7 +363,7 @@ namespace NetWork
 
 
                 task.OnResult?.Invoke(response);
-                // A handled reply, success included, ends the cycle; only transport failures retry.
+                // A handled reply, success included, ends the cycle; only the failures above retry.
                 return true;
             }
             else
