@@ -40,7 +40,7 @@ public class NoticeInputField
     public bool CheckCardNumber(bool showNotice)
     {
         var number = ToCardNumber;
-        return Check(Regex.IsMatch(Value, @"^[[0-9] -]+$") && number.Length >= 13 && number.Length <= 19 && CreditCard.IsLuhnValid(number), showNotice);
+        return Check(Regex.IsMatch(Value, @"^[0-9 -]+$") && number.Length >= 13 && number.Length <= 19 && CreditCard.IsLuhnValid(number), showNotice);
     }
 
     // 有效期: MM/YY 或 MM/YYYY (最长7位), 月份 01~12
