@@ -337,7 +337,7 @@ public class UniWebViewCanvas : InstanceMonoBase<UniWebViewCanvas>
         // The BS path ignores pay_status, and the PayCenter path ignores end_url and url_params.
         if (!FunctionDefine.Instance.isPayCenter)
         {
-            ConfirmCommit_BS(order_no, end_url, url_params);
+            ConfirmCommit_BS(uniWebViewParams.order_id, end_url, url_params);
         }
         else
         {
