@@ -8,10 +8,10 @@ public class NoticeInputField
 {
     public RectTransform rectTransform;
     public Transform transform;
-    public InputField inputField;
     public NoticePanel noticePanel;
-    public NIFType type;
-    public string title;
+    InputField inputField;
+    NIFType type;
+    string title;
 
     // 输入时清除提示
     public bool InputClearNotice = true;
@@ -91,8 +91,8 @@ public class NoticeInputField
 // 输入框下方的提示
 public class NoticePanel
 {
-    public GameObject gameObject;
-    public Text text;
+    GameObject gameObject;
+    Text text;
 
     public NoticePanel(Transform t)
     {
