@@ -73,4 +73,10 @@ public class CryptoTests
         Assert.Equal("xx..", CreditCard.Encrypt("A"));
         Assert.NotEqual(CreditCard.Encrypt("4111111111111111"), CreditCard.Encrypt("4111111111111112"));
     }
+
+    [Fact]
+    public void HashIsUpperHexSha1()
+    {
+        Assert.Equal("A9993E364706816ABA3E25717850C26C9CD0D89D", NetWork.HttpRequest.Hash("abc"));
+    }
 }
