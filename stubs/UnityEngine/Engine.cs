@@ -14,7 +14,7 @@ namespace UnityEngine
     {
         internal static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        static readonly List<(float at, Action act, object owner)> delays = new List<(float, Action, object)>();
+        static readonly List<(float at, Action act)> delays = new List<(float, Action)>();
         static readonly List<(Object obj, float at)> destroys = new List<(Object, float)>();
         static readonly List<Action> updaters = new List<Action>();
         internal static readonly List<TweenRun> tweens = new List<TweenRun>();
@@ -27,6 +27,7 @@ namespace UnityEngine
         /// <summary>One frame: clock, Start, Update, coroutines, delayed calls, tweens, updaters, Destroys.</summary>
         public static void Frame(float dt = 1 / 60f)
         {
+            ApplyDestroys();   // those asked for between frames go before this frame starts anything
             time += dt;
             deltaTime = dt;
             frameCount++;
@@ -53,6 +54,11 @@ namespace UnityEngine
             }
             foreach (var t in tweens.ToList()) if (t.Tick()) tweens.Remove(t);
             foreach (var u in updaters.ToList()) Guard(u);
+            ApplyDestroys();
+        }
+
+        static void ApplyDestroys()
+        {
             foreach (var d in destroys.Where(d => time + Eps >= d.at).ToList())
             {
                 destroys.Remove(d);
@@ -87,6 +93,7 @@ namespace UnityEngine
             PlayerPrefs.DeleteAll();
             Application.platform = RuntimePlatform.WindowsEditor;
             Application.openedUrls.Clear();
+            GUIUtility.systemCopyBuffer = "";
             Input.Reset();
             Android.Permission.granted.Clear();
             SceneManagement.SceneManager.SetActiveScene(0, "");
@@ -104,8 +111,7 @@ namespace UnityEngine
         /// <summary>Runs the action on the frame loop at the next frame (any thread).</summary>
         public static void Post(Action a) { posted.Enqueue(a); }
 
-        internal static void Delay(float t, Action a, object owner) { delays.Add((time + t, a, owner)); }
-        internal static void CancelDelays(object owner) { delays.RemoveAll(d => d.owner == owner); }
+        internal static void Delay(float t, Action a) { delays.Add((time + t, a)); }
 
         static void Guard(Action a)
         {
