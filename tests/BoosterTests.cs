@@ -123,6 +123,8 @@ public class BoosterTests
     }
 
     // Off the board nothing is under the pointer; the null grid (0, 4) has no tile to clear.
+    // A failed drop still restarts processing and Booster lowers gameInterceptorCount only while it is
+    // above zero, so it must end at 0 (not -1 when the processing phase counts on it too).
     [Theory]
     [InlineData(9f, 9f)]
     [InlineData(4f, 0f)]
