@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// The level's orders in classic mode. A cleared tile reports its key (a colour name for match
@@ -11,11 +10,6 @@ public class LoadModeGame : MonoBehaviour, IObjectiveChecker
 {
     public List<P_Goal_Object> listGoal = new List<P_Goal_Object>();
 
-    /// <summary>
-    /// Remaining count of each order, in listGoal's order.
-    /// </summary>
-    public Text[] textGoal;
-
     public void CheckHaveOrder(string key, Tile tile)
     {
         for (int i = 0; i < listGoal.Count; i++)
@@ -25,10 +19,6 @@ public class LoadModeGame : MonoBehaviour, IObjectiveChecker
             {
                 goal.value_Goal_Object--;
                 listGoal[i] = goal;
-                if (textGoal != null && i < textGoal.Length)
-                {
-                    textGoal[i].text = goal.value_Goal_Object.ToString();
-                }
                 return;
             }
         }

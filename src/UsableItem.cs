@@ -64,10 +64,7 @@ public class UsableItem : MonoBehaviour
     /// </summary>
     public void UpdateDisplay()
     {
-        if (itemSprite != null)
-        {
-            itemSprite.color = counter > 0 ? Color.white : new Color(1f, 1f, 1f, 0.5f);
-        }
+        itemSprite.color = counter > 0 ? Color.white : new Color(1f, 1f, 1f, 0.5f);
     }
 
     private void OnMouseDown()
