@@ -489,8 +489,8 @@ public class MapController : MonoBehaviour, IGameInputProcessor
     /// </summary>
     private IEnumerator ProcessingPhase()
     {
+        // isProcessing holds input back; gameInterceptorCount stays the callers' (Booster lowers it after starting this).
         isProcessing = true;
-        GamePlayController.gamePlayController.gameInterceptorCount++;
         do
         {
             processAgain = false;
@@ -509,7 +509,6 @@ public class MapController : MonoBehaviour, IGameInputProcessor
         }
         while (processAgain);
         isProcessing = false;
-        GamePlayController.gamePlayController.gameInterceptorCount--;
         GamePlayController.gamePlayController.dropFlag = true;
     }
 
