@@ -84,6 +84,7 @@ public static class GameplayScene
         tile.enhanceRender.enabled = false;
         spawner.tilePrefab = tile;
         spawner.defaultMaterial = new Material { name = "default" };
+        spawner.waterMelon_O_tile = new System.Collections.Generic.List<Tile>();
         spawner.matchObjectSprite = Sprites("", Colors);
         spawner.bombBreakerSprite = Sprites("bomb_breaker_", Colors);
         spawner.rowBreakerSprite = Sprites("row_breaker_", Colors);

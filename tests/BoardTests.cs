@@ -89,6 +89,8 @@ public class BoardTests
         Assert.Equal(map.GetGrid(4, 6), inlet.portalMatched.grid);
         Assert.Equal(Portal.PortalType.OUTLET, inlet.portalMatched.portalType);
         Assert.Equal(GridData.GridStaticType.SPAWNER_GRID, map.GetGrid(7, 2).gridData.gridStaticType);
+        Assert.Equal(GridData.GridDynamicType.HONEY_GRID, map.GetGrid(1, 1).gridData.gridDynamicType);
+        Assert.Equal(GridData.GridDynamicType.ICE_GRID, map.GetGrid(1, 5).gridData.gridDynamicType);
         Assert.All(map.gridList.Where(g => g.gridData.gridType == GridData.GridType.NORMAL), g => Assert.NotNull(g.GetTile()));
         Assert.Equal("sugar_2", Sprite(map, 5, 3));
         Assert.Equal("muffin_2", Sprite(map, 2, 3));
@@ -103,7 +105,11 @@ public class BoardTests
         var music = MusicController.music.audioSource;
         Assert.True(music.isPlaying);
         Assert.StartsWith("gameplay_", music.clip.name);
-        Assert.Equal(new[] { "red", "muffin" }, GamePlayController.gamePlayController.effectControll.loadModeGame.listGoal.Select(LoadModeGame.GetOrderKey));
+        var orders = GamePlayController.gamePlayController.effectControll.loadModeGame;
+        Assert.Equal(new[] { "red", "muffin", "honey" }, orders.listGoal.Select(LoadModeGame.GetOrderKey));
+        map.ExecuteTile(At(map, 1, 1), map.GetGrid(1, 1), false, false);   // clearing the tile on honey collects it
+        Assert.Equal(0, orders.listGoal[2].value_Goal_Object);
+        Assert.Equal(GridData.GridDynamicType.NONE, map.GetGrid(1, 1).gridData.gridDynamicType);
 
         Host.Start(new[] { "--scene", "gameplay", "boss_1" });
         Assert.Equal(GameManager.GameMode.BOSS_BATTLE, GameManager.gameMode);
@@ -212,6 +218,33 @@ public class BoardTests
         Engine.Run(3f);
         Assert.Same(colorSugar, At(map, 1, 3));
         Assert.Equal("sugar_1", Sprite(map, 1, 1));
+    }
+
+    [Fact]
+    public void G4_ColourSugarAtZeroStartsTheMagicBombOnceAndWatermelonsShareTheirLayers()
+    {
+        var map = Start(new[] { "ggpbo", "bpgro", "grbog", "gboyb" },
+            Obj(1, 1, "sugar", "", 5, "color") + "," + Obj(1, 3, "sugar", "", 5, "color") + "," + Obj(1, 2, "bomb_breaker", "red"));
+        Tile left = At(map, 1, 1), right = At(map, 1, 3);
+        left.tileData.data = 1;
+        right.tileData.data = 1;
+        map.ExecuteTile(At(map, 1, 2), map.GetGrid(1, 2), false, false);
+        Assert.True(map.tileSpawner.isProcessMagicBoom && map.tileSpawner.magicxmagic);
+        Assert.True(left.isOnClearingProcess && right.isOnClearingProcess);
+        Assert.All(map.gridList, g => Assert.True(g.GetTile().isOnClearingProcess));   // the magic bomb took the board
+
+        map = Start(new[] { "ggpbo", "bpgyo", "grbog", "pboyo" }, string.Join(",", Obj(0, 1, "sugar", "", 3, "watermelon_O"),
+            Obj(0, 2, "sugar", "", 3, "watermelon_I"), Obj(1, 1, "sugar", "", 3, "watermelon_I"), Obj(1, 2, "sugar", "", 3, "watermelon_I")));
+        var origin = At(map, 0, 1);
+        Assert.Equal(3, origin.watermelon_I.Count);
+        map.ExecuteTile(At(map, 1, 2), map.GetGrid(1, 2), false, false);   // an inside piece passes the hit to its origin
+        Assert.Equal(2, origin.tileData.data);
+        Assert.Equal("watermelon_2", origin.mainRender.sprite.name);
+        map.ExecuteTile(origin, map.GetGrid(0, 1), false, false);
+        Assert.All(origin.watermelon_I.Append(origin), t => Assert.Equal(1, t.tileData.data));
+        Assert.False(origin.isOnClearingProcess);
+        map.ExecuteTile(At(map, 1, 1), map.GetGrid(1, 1), false, false);
+        Assert.All(origin.watermelon_I.Append(origin), t => Assert.True(t.isOnClearingProcess));
     }
 
     [Fact]
