@@ -74,11 +74,10 @@ public class Tile : MonoBehaviour
         isColored = type == TileData.TileType.match_object || type == TileData.TileType.row_breaker || type == TileData.TileType.column_breaker
             || type == TileData.TileType.bomb_breaker || type == TileData.TileType.x_breaker;
         isHit = isColored;
-        // Collectables fall and swap like gems; sugar, ice, bees, fountains, muffins and cups stay put.
-        isDroppable = isColored || isSpecialActivable || type == TileData.TileType.cow || type == TileData.TileType.coconut_1
-            || type == TileData.TileType.coconut_2 || type == TileData.TileType.yogurt;
-        isSwappable = isDroppable && data.tileModifierType != TileData.TileModifierType.ice_cage;
-        isDroppable = isSwappable;
+        // Collectables fall and swap like gems; sugar, ice, bees, fountains, muffins, cups and caged tiles stay put.
+        isDroppable = (isColored || isSpecialActivable || type == TileData.TileType.cow || type == TileData.TileType.coconut_1
+            || type == TileData.TileType.coconut_2 || type == TileData.TileType.yogurt) && data.tileModifierType != TileData.TileModifierType.ice_cage;
+        isSwappable = isDroppable;
     }
 
     public void SetMainRender(Sprite sprite)

@@ -287,7 +287,6 @@ public class BoardTests
     public void G8_EffectsGoBackToTheirPoolsAndTheBonusStarLands()
     {
         var map = Start(Board4, seed: 2);          // the refill leaves a move: no bottle
-
         var pools = PoolingManager.poolingManager;
         Host.Execute("press 2 0");
         Host.Execute("move 2 1");
