@@ -88,7 +88,9 @@ public class MenuTests
         Child(MenuScene.Panels, "Shop").SetActive(false);          // hidden while the item popup is open
         Engine.Frame();
 
-        Host.Execute("click Canvas/Bg2/Close");
+        Assert.True(Child(bg2, "Close").GetComponent<Button>().Click());
+        Engine.Run(0.1f);
+        Assert.True(bg2.gameObject.activeSelf && bg2.transform.position.y > 0f);   // still sliding
         Engine.Run(0.3f);
         Assert.False(bg2.gameObject.activeSelf);                     // HideBg2 through oncomplete
         Assert.Equal(11f, bg2.transform.position.y, 3);
