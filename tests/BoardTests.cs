@@ -399,6 +399,20 @@ public class BoardTests
         Assert.Null(below.GetTile());
         Assert.Equal(0f, spawner.ShrinkTiles(Grid.Direction.BOTTOM, true));
         Assert.True(below.GetTile().isMoving);
+        Engine.Run(0.5f);
+
+        // With the inlet's column empty as well, the spawner of column 0 fills the outlet through the portal.
+        var chain = new[] { outlet, map.GetGrid(4, 0), map.GetGrid(5, 0), map.GetGrid(6, 0), map.GetGrid(7, 0) };
+        foreach (var g in chain.Where(g => g.GetTile() != null))
+        {
+            g.GetTile().gameObject.SetActive(false);
+            g.SetTile(null, false);
+        }
+        float spawn = spawner.SpawnTiles(Grid.Direction.BOTTOM);
+        Assert.Equal(0.6f, spawn, 3);                               // 0.5 to the inlet and 0.1 from the outlet
+        Assert.All(chain, g => Assert.NotNull(g.GetTile()));
+        Engine.Run(spawn + 0.1f);
+        Assert.All(chain, g => Assert.Equal(g.transform.position, g.GetTile().transform.position));
     }
 
     [Fact]
