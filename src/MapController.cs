@@ -378,6 +378,7 @@ public class MapController : MonoBehaviour, IGameInputProcessor
             tile.tileData.data--;
             if (tile.tileData.data > 0)
             {
+                // Each layer shows its effect and counts as one order of the obstacle.
                 GamePlayController.gamePlayController.effectControll.CreateEffectTileType(tile);
                 tile.UpdateTileDisplay();
             }
