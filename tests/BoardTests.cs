@@ -19,8 +19,9 @@ public class BoardTests
     }
 
     // Rows top first, a letter per grid: b g o p r y a gem of that colour, X no grid, . any colour.
-    // The top row holds the spawners. extra: more P_Object entries (they win over the letters).
-    static MapController Start(string[] rows, string extra = "", string more = "", string mode = "order_fulfillment", int seed = 1)
+    // The top row holds the spawners. extra: more P_Object entries (they win over the letters); more:
+    // more level fields.
+    static MapController Start(string[] rows, string extra = "", string more = "", int seed = 1)
     {
         int h = rows.Length, w = rows[0].Length;
         var cells = rows.Select((r, i) => new string(r.Select(c => c == 'X' ? 'X' : i == 0 ? 'S' : '.').ToArray()));
@@ -32,7 +33,7 @@ public class BoardTests
                 if (color != null) objects.Add(Obj(h - 1 - i, c, "match_object", color));
             }
         if (extra != "") objects.Add(extra);
-        string json = "{\"width\":" + w + ",\"height\":" + h + ",\"mode\":\"" + mode + "\",\"colors\":[\"blue\",\"green\",\"orange\",\"purple\",\"red\",\"yellow\"],"
+        string json = "{\"width\":" + w + ",\"height\":" + h + ",\"mode\":\"order_fulfillment\",\"colors\":[\"blue\",\"green\",\"orange\",\"purple\",\"red\",\"yellow\"],"
             + "\"cells\":[" + string.Join(",", cells.Select(s => "\"" + s + "\"")) + "],\"objects\":[" + string.Join(",", objects) + "]" + more + "}";
         string dir = Path.Combine(AppContext.BaseDirectory, "Resources", "Levels");
         Directory.CreateDirectory(dir);
