@@ -97,26 +97,22 @@ public class Grid : MonoBehaviour
 
     public float MoveTileToCenter(float time, Tile.MoveFinishType finishType)
     {
-        Tile movingTile = tile;
+        Tile movingTile = StartMove();
         if (movingTile == null)
         {
             return 0f;
         }
-        movingTile.isMoving = true;
-        LeanTween.cancel(movingTile.gameObject);
         LeanTween.moveLocal(movingTile.gameObject, Vector3.zero, time).setOnComplete(() => FinishMove(movingTile, finishType));
         return GetFinishTime(finishType);
     }
 
     public float MoveTileThroughPortal(Vector3 portalInPosition, Vector3 portalOutPosition, float timeToInPortal, float timeToMoveCenterGrid, Tile.MoveFinishType finishType, bool _isSpawnFromSpawner = false)
     {
-        Tile movingTile = tile;
+        Tile movingTile = StartMove();
         if (movingTile == null)
         {
             return 0f;
         }
-        movingTile.isMoving = true;
-        LeanTween.cancel(movingTile.gameObject);
         // Down into the inlet, then out above the outlet and on to this grid.
         LeanTween.moveLocal(movingTile.gameObject, portalInPosition, timeToInPortal).setOnComplete(() =>
         {
@@ -128,19 +124,28 @@ public class Grid : MonoBehaviour
 
     public float MoveTileFromSpawner(Vector3 spawnerPosition, float delay, float timeToCenter, Tile.MoveFinishType finishType, bool _isSpawnFromSpawner = false)
     {
-        Tile movingTile = tile;
+        Tile movingTile = StartMove();
         if (movingTile == null)
         {
             return 0f;
         }
-        movingTile.isMoving = true;
-        LeanTween.cancel(movingTile.gameObject);
         movingTile.transform.localPosition = spawnerPosition;
         LeanTween.delayedCall(delay, () =>
         {
             LeanTween.moveLocal(movingTile.gameObject, Vector3.zero, timeToCenter).setOnComplete(() => FinishMove(movingTile, finishType));
         });
         return GetFinishTime(finishType);
+    }
+
+    // The tile, if any, is marked moving and its running tweens stop.
+    private Tile StartMove()
+    {
+        if (tile != null)
+        {
+            tile.isMoving = true;
+            LeanTween.cancel(tile.gameObject);
+        }
+        return tile;
     }
 
     private static void FinishMove(Tile movingTile, Tile.MoveFinishType finishType)

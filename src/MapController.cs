@@ -56,6 +56,14 @@ public class MapController : MonoBehaviour, IGameInputProcessor
 
     private bool processAgain;
 
+    // The level file's letters of the dynamic cells.
+    private static readonly Dictionary<char, GridData.GridDynamicType> DYNAMIC_CELLS = new Dictionary<char, GridData.GridDynamicType>
+    {
+        { 'H', GridData.GridDynamicType.HONEY_GRID },
+        { 'I', GridData.GridDynamicType.ICE_GRID },
+        { 'C', GridData.GridDynamicType.CRACKER_GRID }
+    };
+
     #region Level
 
     public void LoadMap(string levelName)
@@ -107,23 +115,18 @@ public class MapController : MonoBehaviour, IGameInputProcessor
                 grid.mapController = this;
                 grid.gridPosition = new GridPosition { Row = row, Column = column };
                 grid.gridData = new GridData();
-                switch (levelData.cells[Contance.height - 1 - row][column])
+                char cell = levelData.cells[Contance.height - 1 - row][column];
+                if (cell == 'X')
                 {
-                case 'X':
                     grid.gridData.gridType = GridData.GridType.NULL_GRID;
-                    break;
-                case 'S':
+                }
+                else if (cell == 'S')
+                {
                     grid.gridData.gridStaticType = GridData.GridStaticType.SPAWNER_GRID;
-                    break;
-                case 'H':
-                    grid.gridData.gridDynamicType = GridData.GridDynamicType.HONEY_GRID;
-                    break;
-                case 'I':
-                    grid.gridData.gridDynamicType = GridData.GridDynamicType.ICE_GRID;
-                    break;
-                case 'C':
-                    grid.gridData.gridDynamicType = GridData.GridDynamicType.CRACKER_GRID;
-                    break;
+                }
+                else
+                {
+                    DYNAMIC_CELLS.TryGetValue(cell, out grid.gridData.gridDynamicType);
                 }
                 gridList.Add(grid);
             }
@@ -401,7 +404,6 @@ public class MapController : MonoBehaviour, IGameInputProcessor
     /// </summary>
     private void ActivateSpecial(Tile tile, Grid grid, TileData.TileColor color)
     {
-        EffectController effect = GamePlayController.gamePlayController.effectControll;
         switch (tile.tileData.tileType)
         {
         case TileData.TileType.bomb_breaker:
@@ -415,16 +417,12 @@ public class MapController : MonoBehaviour, IGameInputProcessor
             break;
         case TileData.TileType.x_breaker:
         case TileData.TileType.row_breaker:
-        {
-            int cells = Mathf.Max(ClearLine(grid, Grid.Direction.LEFT), ClearLine(grid, Grid.Direction.RIGHT)) + 1;
-            effect.CreateEffectRowBreaker(grid, cells, 1, true);
-            effect.CreateEffectRowBreaker(grid, cells, 1, false);
+            ClearRow(grid);
             if (tile.tileData.tileType == TileData.TileType.x_breaker)
             {
                 ColumnBreaker.Activate(grid);
             }
             break;
-        }
         case TileData.TileType.rainbow:
         case TileData.TileType.magnet:
             foreach (Grid colorGrid in gridList)
@@ -441,14 +439,28 @@ public class MapController : MonoBehaviour, IGameInputProcessor
             ClearLine(grid, Grid.Direction.TOP_RIGHT);
             ClearLine(grid, Grid.Direction.BOTTOM_LEFT);
             ClearLine(grid, Grid.Direction.BOTTOM_RIGHT);
-            effect.CreateXRainBow(grid, 0.4f);
+            GamePlayController.gamePlayController.effectControll.CreateXRainBow(grid, 0.4f);
             break;
         }
     }
 
     /// <summary>
-    /// Executes every tile from grid outwards in one direction; colour sugar takes the colour of
-    /// the tile on grid. Returns the number of grids walked.
+    /// Clears the row on both sides of grid, with a beam each way as long as the longer side plus
+    /// the grid's own cell; grid keeps its tile.
+    /// </summary>
+    public void ClearRow(Grid grid)
+    {
+        EffectController effect = GamePlayController.gamePlayController.effectControll;
+        int cells = Mathf.Max(ClearLine(grid, Grid.Direction.LEFT), ClearLine(grid, Grid.Direction.RIGHT)) + 1;
+        effect.CreateEffectRowBreaker(grid, cells, 1, true);
+        effect.CreateEffectRowBreaker(grid, cells, 1, false);
+        SoundController.sound.ExplodeThunder(0.3f);
+    }
+
+    /// <summary>
+    /// Executes every tile from grid outwards in one direction, over null grids to the board's
+    /// edge; colour sugar counts the blast in the colour of the tile on grid. Returns the number
+    /// of grids walked.
     /// </summary>
     private int ClearLine(Grid grid, Grid.Direction direction)
     {

@@ -73,13 +73,12 @@ namespace NetWorkPayC
     [Serializable]
     public class LaunchCreditCardResponse : PayCenterResponse
     {
+        /// <summary>
+        /// The PayPal launch data and the scripts of the card form's pages.
+        /// </summary>
         [Serializable]
-        public class Data
+        public class Data : LaunchPaypalResponse.Data
         {
-            public string order_no;
-            public string step;
-            public string url;
-            public Monitor monitor;
             /// <summary>
             /// sub_string of a page address => Base64 script to run on it.
             /// </summary>
