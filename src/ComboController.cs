@@ -10,7 +10,7 @@ public class ComboController
     /// <summary>
     /// Time the breaker effects take before the booster's sprite returns.
     /// </summary>
-    private static float comboTime = 0.6f;
+    private const float COMBO_TIME = 0.6f;
 
     /// <summary>
     /// False, and nothing happens, when the grid holds no tile that can be cleared now.
@@ -48,7 +48,7 @@ public class ComboController
         }
         GamePlayController.gamePlayController.mapController.ExecuteTile(tile, grid, false, false);
 
-        delayTimeToReturn = comboTime;
+        delayTimeToReturn = COMBO_TIME;
         return true;
     }
 }

@@ -10,7 +10,6 @@ public class NoticeInputField
     public Transform transform;
     public NoticePanel noticePanel;
     InputField inputField;
-    NIFType type;
     string title;
 
     // 输入时清除提示
@@ -21,7 +20,6 @@ public class NoticeInputField
         transform = t;
         rectTransform = t as RectTransform;
         title = _title;
-        type = _type;
         inputField = t.GetComponentInChildren<InputField>();
         t.Find("Title").GetComponent<Text>().text = title;
         noticePanel = new NoticePanel(t.Find("Notice"));
