@@ -36,15 +36,15 @@ public class ComboController
         // The breakers read the colour of the grid's tile, so it is cleared last.
         switch (type)
         {
-            case Booster.BoosterType.BREAKER:
-                BombBreaker.Activate(grid);
-                break;
-            case Booster.BoosterType.COLUMN_BREAKER:
-                ColumnBreaker.Activate(grid);
-                break;
-            case Booster.BoosterType.ROW_BREAKER:
-                GamePlayController.gamePlayController.mapController.ClearRow(grid);
-                break;
+        case Booster.BoosterType.BREAKER:
+            BombBreaker.Activate(grid);
+            break;
+        case Booster.BoosterType.COLUMN_BREAKER:
+            ColumnBreaker.Activate(grid);
+            break;
+        case Booster.BoosterType.ROW_BREAKER:
+            GamePlayController.gamePlayController.mapController.ClearRow(grid);
+            break;
         }
         GamePlayController.gamePlayController.mapController.ExecuteTile(tile, grid, false, false);
 

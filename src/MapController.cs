@@ -4,8 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// A level file in Resources/Levels. cells lists the rows top row first: '.' a grid, 'S' a
-/// spawner, 'X' no grid, 'H' honey, 'I' ice, 'C' cracker. A grid with no object gets a gem of any
-/// colour.
+/// spawner, 'X' no grid, 'H' honey, 'I' ice, 'C' cracker. objects and portals count rows from the
+/// bottom. A grid with no object gets a gem of any colour.
 /// </summary>
 public class LevelData
 {

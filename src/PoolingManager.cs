@@ -118,6 +118,9 @@ public class PoolingManager : MonoBehaviour
         tile.isOnClearingProcess = false;
         tile.isMoving = false;
         tile.isMatch = false;
+        // A tile cleared during its transform spin comes back upright and free to match.
+        tile.isTransforming = false;
+        tile.transform.localEulerAngles = Vector3.zero;
         tile.transform.localScale = Vector3.one;
         return tile;
     }

@@ -6,59 +6,59 @@ using UnityEngine;
 /// </summary>
 public class SoundController : MonoBehaviour
 {
-	public static SoundController sound;
-	public AudioSource audioSource;
-	public AudioClip matchSwap;
-	public AudioClip explodeThunder;
-	public AudioClip explodeBoom;
-	public AudioClip click;
-	public AudioClip blended;
-	public AudioClip star;
-	public AudioClip rocket;
+    public static SoundController sound;
+    public AudioSource audioSource;
+    public AudioClip matchSwap;
+    public AudioClip explodeThunder;
+    public AudioClip explodeBoom;
+    public AudioClip click;
+    public AudioClip blended;
+    public AudioClip star;
+    public AudioClip rocket;
 
-	void Awake()
-	{
-		sound = this;
-	}
+    private void Awake()
+    {
+        sound = this;
+    }
 
-	public void MatchSwap(float delay)
-	{
-		StartCoroutine(PlayLate(matchSwap, delay));
-	}
+    public void MatchSwap(float delay)
+    {
+        StartCoroutine(PlayLate(matchSwap, delay));
+    }
 
-	public void ExplodeThunder(float delay)
-	{
-		StartCoroutine(PlayLate(explodeThunder, delay));
-	}
+    public void ExplodeThunder(float delay)
+    {
+        StartCoroutine(PlayLate(explodeThunder, delay));
+    }
 
-	public void ExplodeBoom(float delay)
-	{
-		StartCoroutine(PlayLate(explodeBoom, delay));
-	}
+    public void ExplodeBoom(float delay)
+    {
+        StartCoroutine(PlayLate(explodeBoom, delay));
+    }
 
-	public void Click()
-	{
-		audioSource.PlayOneShot(click);
-	}
+    public void Click()
+    {
+        audioSource.PlayOneShot(click);
+    }
 
-	public void BlendedSound()
-	{
-		audioSource.PlayOneShot(blended);
-	}
+    public void BlendedSound()
+    {
+        audioSource.PlayOneShot(blended);
+    }
 
-	public void StarSoundPlay()
-	{
-		audioSource.PlayOneShot(star);
-	}
+    public void StarSoundPlay()
+    {
+        audioSource.PlayOneShot(star);
+    }
 
-	public void rocket_Sound()
-	{
-		audioSource.PlayOneShot(rocket);
-	}
+    public void rocket_Sound()
+    {
+        audioSource.PlayOneShot(rocket);
+    }
 
-	IEnumerator PlayLate(AudioClip clip, float delay)
-	{
-		yield return new WaitForSeconds(delay);
-		audioSource.PlayOneShot(clip);
-	}
+    private IEnumerator PlayLate(AudioClip clip, float delay)
+    {
+        yield return new WaitForSeconds(delay);
+        audioSource.PlayOneShot(clip);
+    }
 }

@@ -32,8 +32,11 @@ public class UsableItem : MonoBehaviour
     public float filler;
 
     protected bool isSelected;
+
     protected Vector3 lastPosition;
+
     protected Grid selectedGrid;
+
     protected RaycastHit2D hit;
 
     public virtual bool IsUsable()
