@@ -498,7 +498,8 @@ public class MapController : MonoBehaviour, IGameInputProcessor
     }
 
     /// <summary>
-    /// Clears every hit, drops and refills, and again until no hit is left.
+    /// Lets the clearing tiles go, drops and refills, clears every hit, and again until the filled
+    /// board has no hit. A booster or a swapped special may have cleared tiles already.
     /// </summary>
     private IEnumerator ProcessingPhase()
     {
@@ -510,13 +511,13 @@ public class MapController : MonoBehaviour, IGameInputProcessor
             List<Grid> hitGrids;
             do
             {
+                yield return WaitForBoard();
+                yield return FillBoard();
                 hitGrids = GetHitGrids();
                 foreach (Grid grid in hitGrids)
                 {
                     ExecuteTile(grid.GetTile(), grid, true, false);
                 }
-                yield return WaitForBoard();
-                yield return FillBoard();
             }
             while (hitGrids.Count > 0);
         }
