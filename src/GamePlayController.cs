@@ -69,7 +69,7 @@ public class GamePlayController : MonoBehaviour, IGameInputControl
         {
             dropFlag = false;
             CheckObjectives();
-            bool hasMove = mapController.mapConditionChecker.CheckAvailableMove() || mapController.mapConditionCheckerMatch2x2.CheckAvailableMove();
+            bool hasMove = CheckAvailableMove();
             mapController.HideHelp();
             if (!hasMove && !isWin)
             {
@@ -80,11 +80,14 @@ public class GamePlayController : MonoBehaviour, IGameInputControl
         helpDelay -= Time.deltaTime;
         if (helpDelay <= 0f && mapController.helpGrid1 == null && !isWin)
         {
-            if (!mapController.mapConditionChecker.CheckAvailableMove())
-            {
-                mapController.mapConditionCheckerMatch2x2.CheckAvailableMove();
-            }
+            CheckAvailableMove();
         }
+    }
+
+    // The first checker that finds a move marks it (SetHelpGrid).
+    private bool CheckAvailableMove()
+    {
+        return mapController.mapConditionChecker.CheckAvailableMove() || mapController.mapConditionCheckerMatch2x2.CheckAvailableMove();
     }
 
     /// <summary>
