@@ -23,13 +23,9 @@ public static class GameplayScene
 
         var sound = Host.Add<SoundController>("SoundController");
         sound.audioSource = sound.gameObject.AddComponent<AudioSource>();
-        sound.matchSwap = AudioClip.Create("matchSwap");
-        sound.explodeThunder = AudioClip.Create("explodeThunder");
-        sound.explodeBoom = AudioClip.Create("explodeBoom");
-        sound.click = AudioClip.Create("click");
-        sound.blended = AudioClip.Create("blended");
-        sound.star = AudioClip.Create("star");
-        sound.rocket = AudioClip.Create("rocket");
+        // Each clip is named after its field.
+        foreach (var field in typeof(SoundController).GetFields().Where(f => f.FieldType == typeof(AudioClip)))
+            field.SetValue(sound, AudioClip.Create(field.Name));
 
         var music = Host.Add<MusicController>("MusicController");
         music.audioSource = music.gameObject.AddComponent<AudioSource>();
