@@ -1,12 +1,4 @@
+// The common type of the match checkers (line of three, 2x2); nothing calls through it.
 public interface IMapConditionChecker
 {
-    bool CheckAvailableMove();
-
-    bool CheckHitInGrid(Grid grid);
-
-    bool CheckSwappable(Grid grid1, Grid grid2);
-
-    bool CheckSwapExecutable(Grid grid1, Grid grid2);
-
-    bool CheckMatchSwap(Tile testTile, Grid targetGrid, Grid.Direction comeDir);
 }
