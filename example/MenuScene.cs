@@ -25,7 +25,7 @@ public static class MenuScene
         int index = 1;
         for (int i = 0; i + 1 < args.Length; i++)
             if (args[i] == "--build-index") index = int.Parse(args[++i]);
-        SceneManager.SetActiveScene(index, "Menu");
+        SceneManager.SetActiveScene(index);
 
         var sound = Host.Add<SoundController>("Sound");
         sound.audioSource = sound.gameObject.AddComponent<AudioSource>();
@@ -37,7 +37,7 @@ public static class MenuScene
         // Clip 0 is home and map music, 1 and 2 gameplay, the last boss music.
         var music = Host.Make("Music").AddComponent<AudioSource>().gameObject.AddComponent<MusicController>();
         music.audioSource = music.GetComponent<AudioSource>();
-        music.musicClips = new[] { "home", "play1", "play2", "boss" }.Select(n => AudioClip.Create(n, 60f)).ToArray();
+        music.musicClips = new[] { "home", "play1", "play2", "boss" }.Select(n => AudioClip.Create(n)).ToArray();
         music.bg_Volume = new[] { 0.5f, 0.6f, 0.6f, 0.8f };
         music.Win = AudioClip.Create("win"); music.Win_Volume = 0.9f;
         music.Lose = AudioClip.Create("lose"); music.Lose_Volume = 0.7f;

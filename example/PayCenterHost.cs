@@ -4,8 +4,8 @@
 // Use after Engine.Reset (Host.Start does it): `var server = PayCenterHost.Build(isPayCenter);`
 // Start runs on the next frame. Test-only calls on the returned server: MarkPaid(order),
 // SetNextStep("complete"|"browser"|"wait_form"), OpenRiskWindow(seconds), Fail(api, code, times),
-// Requests(api), LastOrder. Input commands: `paid [ORDER]`, `step STEP`, `risk SECONDS`.
-using System;
+// Requests(api), LastOrder. Input commands: `step STEP` (the next launch's step), `risk SECONDS`
+// (charge/create refused for that long). No command marks an order paid: every order stays unpaid.
 using NetWork;
 using PayCenter;
 using UnityEngine;
@@ -37,7 +37,6 @@ public static class PayCenterHost
         Host.Add<Text>("Text", Host.Make("Content", cell.transform).transform);
         wait.AddComponent<WaittingUI>();
 
-        Host.Commands["paid"] = a => { Server.MarkPaid(a.Length > 0 ? a[0] : Server.LastOrder); Console.WriteLine("paid " + (a.Length > 0 ? a[0] : Server.LastOrder)); };
         Host.Commands["step"] = a => Server.SetNextStep(a[0]);
         Host.Commands["risk"] = a => Server.OpenRiskWindow(int.Parse(a[0]));
         return Server;

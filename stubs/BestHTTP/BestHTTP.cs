@@ -12,10 +12,10 @@ using UnityEngine;
 
 namespace BestHTTP
 {
-    public enum HTTPMethods { Get, Head, Post, Put, Delete, Patch }
+    public enum HTTPMethods { Get, Post }
 
     /// <summary>Stock ordinals: -(int)State is used as an error code.</summary>
-    public enum HTTPRequestStates { Initial, Queued, Processing, Finished, Error, Aborted, ConnectionTimedOut, TimedOut }
+    public enum HTTPRequestStates { Initial, Queued, Processing, Finished, Error, TimedOut = 7 }
 
     public delegate void OnRequestFinishedDelegate(HTTPRequest originalRequest, HTTPResponse response);
 
@@ -36,7 +36,6 @@ namespace BestHTTP
         public HTTPMethods MethodType { get; private set; }
         public OnRequestFinishedDelegate Callback;
         public HTTPRequestStates State { get; private set; }
-        public HTTPResponse Response { get; private set; }
         public Exception Exception { get; private set; }
         public byte[] RawData;
         public TimeSpan Timeout = TimeSpan.FromSeconds(60);
@@ -132,7 +131,6 @@ namespace BestHTTP
             Engine.Post(() =>
             {
                 State = state;
-                Response = resp;
                 Exception = error;
                 Callback?.Invoke(this, resp);
             });

@@ -29,7 +29,7 @@ namespace PayCenter
     {
         public const string DoneSubString = "/done/";
 
-        public readonly string AppKey, AppSecret, AuthKey, EncryptKey;
+        readonly string AppKey, AppSecret, AuthKey, EncryptKey;
         public string BaseUrl { get; private set; }
         /// <summary>The order number or id of the latest launch.</summary>
         public string LastOrder { get; private set; }

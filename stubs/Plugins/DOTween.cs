@@ -8,12 +8,10 @@ namespace DG.Tweening
     public enum Ease { InSine, OutSine }
     public delegate void TweenCallback();
 
-    public class Tween
+    public class Tweener
     {
         internal TweenRun run;
     }
-
-    public class Tweener : Tween { }
 
     public static class ShortcutExtensions
     {
@@ -42,13 +40,13 @@ namespace DG.Tweening
 
     public static class TweenSettingsExtensions
     {
-        public static T SetEase<T>(this T t, Ease ease) where T : Tween
+        public static T SetEase<T>(this T t, Ease ease) where T : Tweener
         {
             string n = ease == Ease.InSine ? "easeInSine" : "easeOutSine";
             t.run.ease = f => TweenRun.Ease(n, f);
             return t;
         }
-        public static T SetDelay<T>(this T t, float delay) where T : Tween { t.run.delay = delay; return t; }
-        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.run.complete = () => action(); return t; }
+        public static T SetDelay<T>(this T t, float delay) where T : Tweener { t.run.delay = delay; return t; }
+        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tweener { t.run.complete = () => action(); return t; }
     }
 }

@@ -29,7 +29,7 @@ namespace Spine
 
 public class OneSignal : MonoBehaviour
 {
-    public enum LOG_LEVEL { NONE, FATAL, ERROR, WARN, INFO, DEBUG, VERBOSE }
+    public enum LOG_LEVEL { }
 }
 
 namespace OneSignalPush.MiniJSON
@@ -42,7 +42,7 @@ namespace GoogleMobileAds.Api
 {
     public class AdRequest { }
     public class AdSize { }
-    public enum AdPosition { Top, Bottom, TopLeft, TopRight, BottomLeft, BottomRight, Center }
+    public enum AdPosition { }
     public class AdFailedToLoadEventArgs : EventArgs { }
     public class CustomNativeEventArgs : EventArgs { }
 }

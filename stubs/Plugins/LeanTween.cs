@@ -4,7 +4,7 @@ using System;
 using System.Linq;
 using UnityEngine;
 
-public enum LeanTweenType { linear, easeOutSine }
+public enum LeanTweenType { easeOutSine }
 
 public class LTDescr
 {

@@ -1,4 +1,4 @@
-// The one tween runner behind the LeanTween, iTween and DOTween stand-ins: a value moved from 0 to 1
+// Stands in for the tween engines of LeanTween, iTween and DOTween: one runner moves a value from 0 to 1
 // over its time on the engine clock, after its delay, with loops, ping-pong and a completion.
 using System;
 

@@ -35,10 +35,10 @@ public class UniWebView : MonoBehaviour
 
     readonly List<string> history = new List<string>();
     Action loading;
-    bool spinner;
     int callId;
 
-    public void SetShowSpinnerWhileLoading(bool flag) { spinner = flag; }
+    /// <summary>No page is drawn, so there is no spinner to show.</summary>
+    public void SetShowSpinnerWhileLoading(bool flag) { }
 
     public void Load(string url, bool skipEncoding = false, string readAccessURL = null)
     {
@@ -108,7 +108,6 @@ public class UniWebView : MonoBehaviour
 
 public struct UniWebViewMessage
 {
-    public string RawMessage;
 }
 
 public class UniWebViewNativeResultPayload

@@ -1,5 +1,5 @@
 // Stands in for Unity's player loop: one clock, the frame loop (Awake/OnEnable/Start/Update/OnDisable/
-// OnDestroy, coroutines, delayed calls, tweens, end-of-frame Destroy), Time, coroutines and
+// OnDestroy, coroutines, tweens, end-of-frame Destroy), Time, coroutines and
 // Object.Instantiate's deep copy. `Engine` itself is the host's hook (stand-in only).
 using System;
 using System.Collections;
@@ -14,7 +14,6 @@ namespace UnityEngine
     {
         internal static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        static readonly List<(float at, Action act)> delays = new List<(float, Action)>();
         static readonly List<(Object obj, float at)> destroys = new List<(Object, float)>();
         static readonly List<Action> updaters = new List<Action>();
         internal static readonly List<TweenRun> tweens = new List<TweenRun>();
@@ -24,7 +23,7 @@ namespace UnityEngine
         internal static int frameCount;
         const float Eps = 1e-4f;
 
-        /// <summary>One frame: clock, Start, Update, coroutines, delayed calls, tweens, updaters, Destroys.</summary>
+        /// <summary>One frame: clock, Start, Update, coroutines, tweens, updaters, Destroys.</summary>
         public static void Frame(float dt = 1 / 60f)
         {
             ApplyDestroys();   // those asked for between frames go before this frame starts anything
@@ -42,15 +41,10 @@ namespace UnityEngine
             foreach (var b in list) if (b.started && b.isActiveAndEnabled) Send(b, "Update", null);
             foreach (var c in coroutines.ToList())
             {
-                if (c.stopped || c.done || !c.owner || !c.owner.gameObject.activeInHierarchy) { coroutines.Remove(c); continue; }
+                if (c.done || !c.owner || !c.owner.gameObject.activeInHierarchy) { coroutines.Remove(c); continue; }
                 if (c.frame == frameCount || time + Eps < c.waitUntil || (c.waitFor != null && !c.waitFor.done)) continue;
                 c.waitFor = null;
                 Step(c);
-            }
-            foreach (var d in delays.Where(d => time + Eps >= d.at).ToList())
-            {
-                delays.Remove(d);
-                Guard(d.act);
             }
             foreach (var t in tweens.ToList()) if (t.Tick()) tweens.Remove(t);
             foreach (var u in updaters.ToList()) Guard(u);
@@ -87,7 +81,7 @@ namespace UnityEngine
                 g.destroyed = true;
                 foreach (var c in g.comps) c.destroyed = true;
             }
-            objects.Clear(); coroutines.Clear(); delays.Clear(); destroys.Clear(); updaters.Clear(); tweens.Clear();
+            objects.Clear(); coroutines.Clear(); destroys.Clear(); updaters.Clear(); tweens.Clear();
             while (posted.TryDequeue(out _)) { }
             time = deltaTime = 0; frameCount = 0;
             PlayerPrefs.DeleteAll();
@@ -96,7 +90,7 @@ namespace UnityEngine
             GUIUtility.systemCopyBuffer = "";
             Input.Reset();
             Android.Permission.granted.Clear();
-            SceneManagement.SceneManager.SetActiveScene(0, "");
+            SceneManagement.SceneManager.SetActiveScene(0);
             UnityEngine.Random.InitState(Environment.TickCount);
         }
 
@@ -106,12 +100,10 @@ namespace UnityEngine
                 if (b.isActiveAndEnabled) Send(b, "OnApplicationPause", paused);
         }
 
-        public static void AddUpdater(Action a) { if (!updaters.Contains(a)) updaters.Add(a); }
-        public static void RemoveUpdater(Action a) { updaters.Remove(a); }
+        internal static void AddUpdater(Action a) { if (!updaters.Contains(a)) updaters.Add(a); }
+        internal static void RemoveUpdater(Action a) { updaters.Remove(a); }
         /// <summary>Runs the action on the frame loop at the next frame (any thread).</summary>
-        public static void Post(Action a) { posted.Enqueue(a); }
-
-        internal static void Delay(float t, Action a) { delays.Add((time + t, a)); }
+        internal static void Post(Action a) { posted.Enqueue(a); }
 
         static void Guard(Action a)
         {
@@ -206,16 +198,11 @@ namespace UnityEngine
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) return null;
-            var c = new Coroutine { owner = owner, root = routine };
+            var c = new Coroutine { owner = owner };
             c.stack.Push(routine);
             coroutines.Add(c);
             Step(c);
             return c;
-        }
-
-        internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (var c in coroutines) if (c.owner == owner && (routine == null || c.root == routine)) c.stopped = true;
         }
 
         // Runs the coroutine to its next yield; a yielded IEnumerator runs nested at once.
@@ -243,28 +230,23 @@ namespace UnityEngine
     {
         public static float time { get { return Engine.time; } }
         public static float deltaTime { get { return Engine.deltaTime; } }
-        public static float unscaledDeltaTime { get { return Engine.deltaTime; } }
         public static float realtimeSinceStartup { get { return Engine.time; } }
-        public static int frameCount { get { return Engine.frameCount; } }
     }
 
-    public class YieldInstruction { }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour owner;
-        internal IEnumerator root;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal float waitUntil;
         internal Coroutine waitFor;
         internal int frame;
-        internal bool stopped, done;
+        internal bool done;
     }
 
     /// <summary>Instantiate: copies the object tree; serialized fields that point inside it point at the copy.</summary>

@@ -1,5 +1,5 @@
 // Stands in for the rest of UnityEngine the game touches: Application, SystemInfo, Debug, PlayerPrefs,
-// attributes, WWWForm, Input, Camera, Physics2D and 2D colliders, renderers, sprites, audio, Animator,
+// attributes, WWWForm, Input, Camera, Physics2D and the box collider, renderers, sprites, audio,
 // Resources, plus UnityEngine.Android, UnityEngine.SceneManagement and an empty UnityEngine.Networking.
 using System;
 using System.Collections.Generic;
@@ -8,8 +8,8 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
-    public enum SystemLanguage { Chinese = 6, English = 10, French = 14, German = 15, Japanese = 22, Portuguese = 28, Spanish = 34, Unknown = 42 }
+    public enum RuntimePlatform { OSXEditor = 0, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxEditor = 16 }
+    public enum SystemLanguage { English = 10 }
 
     public static class Application
     {
@@ -17,7 +17,6 @@ namespace UnityEngine
         public static SystemLanguage systemLanguage = SystemLanguage.English;
         public static string version { get { return "1.0"; } }
         public static string unityVersion { get { return "2019.4.0f1"; } }
-        public static bool isEditor { get { return platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor || platform == RuntimePlatform.LinuxEditor; } }
         /// <summary>Every URL opened since the last Engine.Reset (stand-in only).</summary>
         public static readonly List<string> openedUrls = new List<string>();
         public static void OpenURL(string url)
@@ -36,7 +35,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void LogFormat(string format, params object[] args) { Console.WriteLine(format, args); }
         public static void LogWarning(object message) { Console.WriteLine("[Warning] " + message); }
         public static void LogError(object message) { Console.Error.WriteLine("[Error] " + message); }
     }
@@ -52,11 +50,8 @@ namespace UnityEngine
         static readonly Dictionary<string, object> prefs = new Dictionary<string, object>();
         public static int GetInt(string key, int defaultValue = 0) { return prefs.TryGetValue(key, out var v) && v is int i ? i : defaultValue; }
         public static void SetInt(string key, int value) { prefs[key] = value; }
-        public static float GetFloat(string key, float defaultValue = 0f) { return prefs.TryGetValue(key, out var v) && v is float f ? f : defaultValue; }
-        public static void SetFloat(string key, float value) { prefs[key] = value; }
         public static string GetString(string key, string defaultValue = "") { return prefs.TryGetValue(key, out var v) && v is string s ? s : defaultValue; }
         public static void SetString(string key, string value) { prefs[key] = value; }
-        public static bool HasKey(string key) { return prefs.ContainsKey(key); }
         public static void DeleteKey(string key) { prefs.Remove(key); }
         public static void DeleteAll() { prefs.Clear(); }
         public static void Save() { }
@@ -64,13 +59,12 @@ namespace UnityEngine
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-    public abstract class PropertyAttribute : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class HeaderAttribute : PropertyAttribute { public HeaderAttribute(string header) { } }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : PropertyAttribute { public RangeAttribute(float min, float max) { } }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
 
     public class WWWForm
     {
-        public readonly Dictionary<string, object> fields = new Dictionary<string, object>();
+        readonly Dictionary<string, object> fields = new Dictionary<string, object>();
         public void AddField(string fieldName, string value) { fields[fieldName] = value; }
         public void AddField(string fieldName, int i) { fields[fieldName] = i.ToString(); }
         public void AddBinaryData(string fieldName, byte[] contents) { fields[fieldName] = contents; }
@@ -81,16 +75,11 @@ namespace UnityEngine
     {
         public static Vector3 mousePosition;
         static bool held;
-        static int downFrame = -1, upFrame = -1;
         static GameObject pressed;
-
-        public static bool GetMouseButton(int button) { return button == 0 && held; }
-        public static bool GetMouseButtonDown(int button) { return button == 0 && downFrame == Time.frameCount; }
-        public static bool GetMouseButtonUp(int button) { return button == 0 && upFrame == Time.frameCount; }
 
         public static void PointerDown(Vector3 p)
         {
-            mousePosition = p; held = true; downFrame = Time.frameCount + 1;
+            mousePosition = p; held = true;
             var hit = Physics2D.OverlapPoint(p);
             pressed = hit ? hit.gameObject : null;
             if (pressed) pressed.SendMessage("OnMouseDown");
@@ -102,22 +91,21 @@ namespace UnityEngine
         }
         public static void PointerUp(Vector3 p)
         {
-            mousePosition = p; held = false; upFrame = Time.frameCount + 1;
+            mousePosition = p; held = false;
             if (pressed) pressed.SendMessage("OnMouseUp");
             pressed = null;
         }
-        internal static void Reset() { mousePosition = Vector3.zero; held = false; downFrame = upFrame = -1; pressed = null; }
+        internal static void Reset() { mousePosition = Vector3.zero; held = false; pressed = null; }
     }
 
-    /// <summary>Screen units are world units: the screen/world conversions keep the point.</summary>
+    /// <summary>Screen units are world units: the conversion keeps the point.</summary>
     public class Camera : Behaviour
     {
         public static Camera main
         {
-            get { return Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera")); }
+            get { return Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.gameObject.tag == "MainCamera"); }
         }
         public Vector3 ScreenToWorldPoint(Vector3 position) { return position; }
-        public Vector3 WorldToScreenPoint(Vector3 position) { return position; }
     }
 
     public struct LayerMask
@@ -127,34 +115,21 @@ namespace UnityEngine
         public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
         static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
         public static int NameToLayer(string name) { return Array.IndexOf(names, name); }
-        public static int GetMask(params string[] layerNames) { return layerNames.Select(NameToLayer).Where(i => i >= 0).Sum(i => 1 << i); }
     }
 
     public abstract class Collider2D : Behaviour
     {
-        public Vector2 offset;
         internal abstract bool Contains(Vector2 p);
     }
 
     public class BoxCollider2D : Collider2D
     {
-        public Vector2 size = Vector2.one;
+        public Vector2 size = new Vector2(1, 1);
         internal override bool Contains(Vector2 p)
         {
             var s = transform.lossyScale;
-            var c = transform.position + Vector3.Scale(s, offset);
+            var c = transform.position;
             return Math.Abs(p.x - c.x) <= Math.Abs(size.x * s.x) / 2 && Math.Abs(p.y - c.y) <= Math.Abs(size.y * s.y) / 2;
-        }
-    }
-
-    public class CircleCollider2D : Collider2D
-    {
-        public float radius = 0.5f;
-        internal override bool Contains(Vector2 p)
-        {
-            var s = transform.lossyScale;
-            var c = transform.position + Vector3.Scale(s, offset);
-            return Vector2.Distance(p, c) <= radius * Math.Max(Math.Abs(s.x), Math.Abs(s.y));
         }
     }
 
@@ -162,7 +137,6 @@ namespace UnityEngine
     {
         public Collider2D collider;
         public Transform transform { get { return collider ? collider.transform : null; } }
-        public static implicit operator bool(RaycastHit2D hit) { return hit.collider; }
     }
 
     /// <summary>Point queries: the active collider containing the point, topmost (smallest z) first.</summary>
@@ -199,7 +173,6 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX;
     }
 
     /// <summary>Blank placeholder art: a sprite is its name.</summary>
@@ -210,8 +183,7 @@ namespace UnityEngine
 
     public class AudioClip : Object
     {
-        public float length;
-        public static AudioClip Create(string name, float length = 1f) { return new AudioClip { name = name, length = length }; }
+        public static AudioClip Create(string name) { return new AudioClip { name = name }; }
     }
 
     /// <summary>Plays nothing; keeps what is playing so hosts and tests can see it.</summary>
@@ -224,16 +196,6 @@ namespace UnityEngine
         public void Play() { isPlaying = clip != null; }
         public void Stop() { isPlaying = false; }
         public void PlayOneShot(AudioClip c) { }
-    }
-
-    /// <summary>Keeps the last state asked for.</summary>
-    public class Animator : Behaviour
-    {
-        public string state;
-        public readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
-        public void Play(string stateName) { state = stateName; }
-        public void SetTrigger(string name) { state = name; }
-        public void SetBool(string name, bool value) { bools[name] = value; }
     }
 
     public class TextAsset : Object
@@ -271,7 +233,6 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public int buildIndex;
-        public string name;
     }
 
     public static class SceneManager
@@ -279,10 +240,9 @@ namespace UnityEngine.SceneManagement
         static Scene active;
         public static Scene GetActiveScene() { return active; }
         /// <summary>Stand-in helper: the host says which scene is loaded.</summary>
-        public static void SetActiveScene(int buildIndex, string name) { active = new Scene { buildIndex = buildIndex, name = name }; }
+        public static void SetActiveScene(int buildIndex) { active = new Scene { buildIndex = buildIndex }; }
         /// <summary>Unloads the scene's objects (DontDestroyOnLoad ones stay) and records the request.</summary>
-        public static void LoadScene(string sceneName) { Engine.UnloadScene(); active = new Scene { buildIndex = -1, name = sceneName }; }
-        public static void LoadScene(int sceneBuildIndex) { Engine.UnloadScene(); active = new Scene { buildIndex = sceneBuildIndex, name = "" }; }
+        public static void LoadScene(int sceneBuildIndex) { Engine.UnloadScene(); active = new Scene { buildIndex = sceneBuildIndex }; }
     }
 }
 

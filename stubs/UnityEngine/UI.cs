@@ -1,5 +1,5 @@
-// Stands in for UnityEngine.Events (UnityAction, UnityEvent) and UnityEngine.UI (Graphic, Image, Text,
-// Selectable, Button, InputField, Toggle, ScrollRect, Canvas, CanvasGroup).
+// Stands in for UnityEngine.Events (UnityAction, UnityEvent) and UnityEngine.UI (Image, Text,
+// Selectable, Button, InputField, ScrollRect, Canvas).
 using System;
 using System.Collections.Generic;
 
@@ -29,18 +29,9 @@ namespace UnityEngine.UI
 {
     using UnityEngine.Events;
 
-    public class Graphic : MonoBehaviour
-    {
-        public Color color = Color.white;
-        public RectTransform rectTransform { get { return transform as RectTransform; } }
-    }
+    public class Image : MonoBehaviour { }
 
-    public class Image : Graphic
-    {
-        public Sprite sprite;
-    }
-
-    public class Text : Graphic
+    public class Text : MonoBehaviour
     {
         [SerializeField] string m_Text = "";
         public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
@@ -67,15 +58,12 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
+        public enum ContentType { Standard, Password }
         public class OnChangeEvent : UnityEvent<string> { }
-        public class SubmitEvent : UnityEvent<string> { }
 
         [SerializeField] string m_Text = "";
         public ContentType contentType;
-        public Text textComponent;
         public OnChangeEvent onValueChanged = new OnChangeEvent();
-        public SubmitEvent onEndEdit = new SubmitEvent();
 
         public string text
         {
@@ -85,29 +73,13 @@ namespace UnityEngine.UI
                 value = value ?? "";
                 if (value == m_Text) return;
                 m_Text = value;
-                ForceLabelUpdate();
                 onValueChanged.Invoke(m_Text);
             }
         }
-        public void SetTextWithoutNotify(string value) { m_Text = value ?? ""; ForceLabelUpdate(); }
+        public void SetTextWithoutNotify(string value) { m_Text = value ?? ""; }
 
-        /// <summary>Shows the text in its label, as dots for a password.</summary>
-        public void ForceLabelUpdate()
-        {
-            if (textComponent) textComponent.text = contentType == ContentType.Password ? new string('*', m_Text.Length) : m_Text;
-        }
-    }
-
-    public class Toggle : Selectable
-    {
-        public class ToggleEvent : UnityEvent<bool> { }
-        [SerializeField] bool m_IsOn;
-        public ToggleEvent onValueChanged = new ToggleEvent();
-        public bool isOn
-        {
-            get { return m_IsOn; }
-            set { if (value == m_IsOn) return; m_IsOn = value; onValueChanged.Invoke(value); }
-        }
+        /// <summary>No label is drawn: the text and contentType are all there is to show.</summary>
+        public void ForceLabelUpdate() { }
     }
 
     public class ScrollRect : MonoBehaviour
@@ -116,10 +88,4 @@ namespace UnityEngine.UI
     }
 
     public class Canvas : Behaviour { }
-
-    public class CanvasGroup : Behaviour
-    {
-        public float alpha = 1f;
-        public bool interactable = true, blocksRaycasts = true;
-    }
 }
