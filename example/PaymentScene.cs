@@ -50,10 +50,7 @@ public static class PaymentScene
     {
         var root = Host.Make("DepositInfoUI", null, true).transform;
         Add<Text>(root, "No_Main/Info/Amount/Value");
-        Add<Button>(root, "No_Main/Info/Channels/OnPaypal");
-        Add<Button>(root, "No_Main/Info/Channels/OnCredit");
-        Add<Button>(root, "No_Main/OnClose");
-        Add<Button>(root, "No_Main/Contact/Button");
+        Buttons(root, "No_Main/Info/Channels/OnPaypal", "No_Main/Info/Channels/OnCredit", "No_Main/OnClose", "No_Main/Contact/Button");
         root.gameObject.AddComponent<DepositInfoUI>();
     }
 
@@ -71,9 +68,7 @@ public static class PaymentScene
         }
         Add<Button>(content, "InputField_CVC/Title/HelpBtn");
         Add<Text>(content, "InputField_CVC/FloatCVC").text = "CVC: the last 3 or 4 digits on the back of the card";
-        Add<Button>(root, "No_Main/OnConfirm");
-        Add<Button>(root, "No_Main/_OnClose_");
-        Add<Button>(root, "ClickCVC");
+        Buttons(root, "No_Main/OnConfirm", "No_Main/_OnClose_", "ClickCVC");
         root.gameObject.AddComponent<CreditCardUI>();
     }
 
@@ -85,14 +80,15 @@ public static class PaymentScene
         Add<UniWebView>(root, "MobilePlatform/UniWebView").gameObject.SetActive(false);
         Add<InputField>(root, "MobilePlatform/Toolbar/InputField");
         Add<Text>(root, "MobilePlatform/Toolbar/DescScrollView/Viewport/Content");
-        Add<Button>(root, "MobilePlatform/Toolbar/Go");
-        Add<Button>(root, "MobilePlatform/Toolbar/Back");
-        Add<Button>(root, "MobilePlatform/Toolbar/Close");
+        Buttons(root, "MobilePlatform/Toolbar/Go", "MobilePlatform/Toolbar/Back", "MobilePlatform/Toolbar/Close");
         foreach (var field in new[] { "order_id", "end_url", "url_params", "js" }) Add<InputField>(root, "Editor/" + field);
-        Add<Button>(root, "Editor/js/Copy");
-        Add<Button>(root, "Editor/Commit");
-        Add<Button>(root, "Editor/Close");
+        Buttons(root, "Editor/js/Copy", "Editor/Commit", "Editor/Close");
         root.gameObject.AddComponent<UniWebViewCanvas>();
+    }
+
+    static void Buttons(Transform root, params string[] paths)
+    {
+        foreach (var path in paths) Add<Button>(root, path);
     }
 
     /// <summary>The object at path under root, making the missing ones.</summary>

@@ -2,21 +2,14 @@
 // jobs rest on (checkers, index lists, drops, spawns, reshuffles, borders).
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Fresh;
 
 public class BoardTests
 {
-    public BoardTests()
-    {
-        Engine.Reset();
-        GamePlayController.gamePlayController = null;
-        PoolingManager.poolingManager = null;
-        SoundController.sound = null;
-        MusicController.music = null;
-    }
+    public BoardTests() { Fresh.Game(); }
 
     // Rows top first, a letter per grid: b g o p r y a gem of that colour, X no grid, . any colour.
     // The top row holds the spawners. extra: more P_Object entries (they win over the letters); more:
@@ -35,10 +28,7 @@ public class BoardTests
         if (extra != "") objects.Add(extra);
         string json = "{\"width\":" + w + ",\"height\":" + h + ",\"mode\":\"order_fulfillment\",\"colors\":[\"blue\",\"green\",\"orange\",\"purple\",\"red\",\"yellow\"],"
             + "\"cells\":[" + string.Join(",", cells.Select(s => "\"" + s + "\"")) + "],\"objects\":[" + string.Join(",", objects) + "]" + more + "}";
-        string dir = Path.Combine(AppContext.BaseDirectory, "Resources", "Levels");
-        Directory.CreateDirectory(dir);
-        File.WriteAllText(Path.Combine(dir, "test_level.json"), json);
-        Host.Start(new[] { "--scene", "gameplay", "test_level", seed.ToString() });
+        Fresh.Level("test_level", json, seed);
         var map = GamePlayController.gamePlayController.mapController;
         for (int i = 0; i < h; i++)
             for (int c = 0; c < w; c++)
@@ -50,12 +40,6 @@ public class BoardTests
     static string Name(char c)
     {
         return Enum.GetNames(typeof(TileData.TileColor)).FirstOrDefault(n => n[0] == c);
-    }
-
-    static string Obj(int row, int col, string type, string color = "", int data = 0, string modifier = "")
-    {
-        return "{\"row_Object\":" + row + ",\"col_Object\":" + col + ",\"type_Object\":\"" + type + "\",\"color_Object\":\"" + color
-            + "\",\"data_Object\":" + data + ",\"modifierType_Object\":\"" + modifier + "\"}";
     }
 
     // Recolours the loaded gems (rows top first), for boards the load would have reshuffled.
@@ -320,7 +304,7 @@ public class BoardTests
     [InlineData(new[] { "bgyp", "rpbg", "rbgy", "rbrp" }, 0, 0, 3)]   // a column
     [InlineData(new[] { "byyp", "ggbp", "ggry", "ybrp" }, 1, 0, 4)]   // 2x2 from its bottom left
     [InlineData(new[] { "bgyp", "yrbg", "rpgy", "gbrp" }, 0, 2, 0)]   // a diagonal is nothing
-    public void Rules_CheckersFindLinesAndBlocks(string[] rows, int row, int col, int hits)
+    public void G3_CheckersFindLinesAndBlocks(string[] rows, int row, int col, int hits)
     {
         var map = Start(Board4);
         Paint(map, rows);
@@ -330,7 +314,7 @@ public class BoardTests
     }
 
     [Fact]
-    public void Rules_SwapsTheCheckersAllow()
+    public void G2_SwapsTheCheckersAllow()
     {
         var map = Start(new[] { "ygpby", "bpgoy", "oboyg", "gobyb" }, Obj(2, 4, "rainbow") + "," + Obj(3, 3, "row_breaker", "red") + "," + Obj(3, 4, "magnet"));
         var m3 = map.mapConditionChecker;
@@ -360,7 +344,7 @@ public class BoardTests
     }
 
     [Fact]
-    public void Rules_IndexListsFollowNullGridsAndPortals()
+    public void G3_IndexListsFollowNullGridsAndPortals()
     {
         Host.Start(new[] { "--scene", "gameplay", "level_1", "3" });
         var map = GamePlayController.gamePlayController.mapController;
@@ -375,7 +359,7 @@ public class BoardTests
     }
 
     [Fact]
-    public void Rules_TilesDropThroughPortalsAndDiagonally()
+    public void G3_TilesDropThroughPortalsAndDiagonally()
     {
         Host.Start(new[] { "--scene", "gameplay", "level_1", "3" });
         var map = GamePlayController.gamePlayController.mapController;
@@ -417,7 +401,7 @@ public class BoardTests
     }
 
     [Fact]
-    public void Rules_SpawnTimingDelaysEachLaterTileOneStep()
+    public void G3_SpawnTimingDelaysEachLaterTileOneStep()
     {
         var map = Start(Board4);
         for (int r = 0; r < 4; r++)
@@ -437,7 +421,7 @@ public class BoardTests
     }
 
     [Fact]
-    public void Rules_BordersFollowHolesAndEdges()
+    public void G1_BordersFollowHolesAndEdges()
     {
         var map = Start(new[] { "...", ".X.", "..." });
         List<BorderData.BorderType> Borders(int r, int c) => map.GetGrid(r, c).GetComponentsInChildren<Border>().Select(b => b.borderType).ToList();

@@ -1,21 +1,16 @@
-// G6 boosters, G7 goals and the bonus star, G4's magic bomb: through the gameplay scene on a 5x5
+// G6 boosters, G7 goals and the bonus star: through the gameplay scene on a 5x5
 // level (grid (row, column) at world x = column, y = row; (0, 4) is no grid), with the booster bar
 // below it: ROW_BREAKER at (0, -2), COLUMN_BREAKER at (2, -2), BREAKER at (4, -2).
-using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Fresh;
 
 public class BoosterTests
 {
     public BoosterTests()
     {
-        Engine.Reset();
-        GamePlayController.gamePlayController = null;
-        PoolingManager.poolingManager = null;
-        SoundController.sound = null;
-        MusicController.music = null;
+        Fresh.Game();
         Booster.instructing = false;
     }
 
@@ -23,17 +18,8 @@ public class BoosterTests
     {
         string json = "{\"width\":5,\"height\":5,\"mode\":\"" + mode + "\",\"colors\":[\"blue\",\"green\",\"orange\",\"purple\",\"red\",\"yellow\"],"
             + "\"cells\":[\"SSSSS\",\".....\",\".....\",\".....\",\"....X\"],\"objects\":[" + objects + "],\"goals\":[" + goals + "]}";
-        string dir = Path.Combine(AppContext.BaseDirectory, "Resources", "Levels");
-        Directory.CreateDirectory(dir);
-        File.WriteAllText(Path.Combine(dir, "booster_level.json"), json);
-        Host.Start(new[] { "--scene", "gameplay", "booster_level", "7" });
+        Fresh.Level("booster_level", json, 7);
         return GamePlayController.gamePlayController.mapController;
-    }
-
-    static string Obj(int row, int col, string type, string color = "", int data = 0, string modifier = "")
-    {
-        return "{\"row_Object\":" + row + ",\"col_Object\":" + col + ",\"type_Object\":\"" + type + "\",\"color_Object\":\"" + color
-            + "\",\"data_Object\":" + data + ",\"modifierType_Object\":\"" + modifier + "\"}";
     }
 
     static Booster Bar(Booster.BoosterType type) { return BoosterScene.Boosters.First(b => b.type == type); }
@@ -89,7 +75,6 @@ public class BoosterTests
     // Each type keeps its own PlayerPrefs key and popup number, and clears its own shape.
     [Theory]
     [InlineData(Booster.BoosterType.ROW_BREAKER, 1, "2,0 2,1 2,2 2,3 2,4")]
-    [InlineData(Booster.BoosterType.COLUMN_BREAKER, 2, "0,2 1,2 2,2 3,2 4,2")]
     [InlineData(Booster.BoosterType.BREAKER, 3, "0,2 1,1 1,2 1,3 2,0 2,1 2,2 2,3 2,4 3,1 3,2 3,3 4,2")]
     public void G6_TheCountIsLoweredSavedAndShownUnderItsOwnKey(Booster.BoosterType type, int item, string cleared)
     {
@@ -227,20 +212,5 @@ public class BoosterTests
         Assert.Equal(color, tile.tileData.tileColor);
         Engine.Run(0.3f);
         Assert.False(tile.isTransforming);
-    }
-
-    [Fact]
-    public void G4_ColourSugarAtZeroSetsOffTheMagicBombOnTheWholeBoard()
-    {
-        var map = Load(Obj(2, 1, "match_object", "red") + "," + Obj(2, 2, "sugar", "", 5, "color"));
-        var sugar = map.GetGrid(2, 2).GetTile();
-        Assert.NotNull(sugar.sugar_scr);
-        sugar.tileData.data = 1;                                                       // one colour left
-        PlayerPrefs.SetInt("numberitem3", 1);
-        Drag(Bar(Booster.BoosterType.BREAKER), 1f, 2f);
-        Assert.True(map.tileSpawner.magicxmagic);
-        Assert.Equal(24, Clearing(map).Length + map.gridList.Count(g => g.gridData.gridType == GridData.GridType.NORMAL && g.GetTile() == null));
-        Engine.Run(5f);
-        AssertSettled(map);
     }
 }

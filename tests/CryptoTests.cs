@@ -9,7 +9,7 @@ public class CryptoTests
     const string Key16 = "0123456789abcdef";
 
     [Fact]
-    public void AesToolMatchesPlainAesAndRoundTrips()
+    public void P8_AesToolMatchesPlainAesAndRoundTrips()
     {
         var tool = new AESTool(Key16, "fedcba9876543210");
         string cipher = tool.Encrypt("amount=10&user=42");
@@ -26,7 +26,7 @@ public class CryptoTests
     [Theory]
     [InlineData("{\"api\":\"charge\"}")]
     [InlineData("0123456789abcdef")]   // a whole block: PKCS7 adds a full block of padding
-    public void BothAesUtilsSchemesShareTheIvPrefixedFormat(string text)
+    public void P8_BothAesUtilsSchemesShareTheIvPrefixedFormat(string text)
     {
         string first = AESUtils.AESEncrypt(Key16, text);
         Assert.Equal(text, AESUtils.AESDecrypt(Key16, Encoding.UTF8.GetBytes(first)));
@@ -40,7 +40,7 @@ public class CryptoTests
     }
 
     [Fact]
-    public void AesUtilsGivesNullForABadKey()
+    public void P8_AesUtilsGivesNullForABadKey()
     {
         Assert.Null(AESUtils.AESEncrypt("short", "text"));
         Assert.Null(AESUtils.AESDecrypt("short", Encoding.UTF8.GetBytes(AESUtils.AESEncrypt(Key16, "text"))));
@@ -57,7 +57,7 @@ public class CryptoTests
     [InlineData("6011111111111117", true, "Discover", -1)]
     [InlineData("7000000000000007", false, "Gasoline", -1)]
     [InlineData("30569309025904", true, "", -1)]
-    public void CardNumberChecks(string number, bool luhn, string bin, int binIdx)
+    public void P8_CardNumberChecks(string number, bool luhn, string bin, int binIdx)
     {
         Assert.Equal(luhn, CreditCard.IsLuhnValid(number));
         Assert.Equal(bin, CreditCard.GetBINName(number));
@@ -65,7 +65,7 @@ public class CryptoTests
     }
 
     [Fact]
-    public void CardScrambleMapsEachBase64Letter()
+    public void P8_CardScrambleMapsEachBase64Letter()
     {
         Assert.Equal(-1, CreditCard.GetBINNameIdx("4"));
         Assert.Null(CreditCard.Encrypt(null));
@@ -75,7 +75,7 @@ public class CryptoTests
     }
 
     [Fact]
-    public void HashIsUpperHexSha1()
+    public void P8_HashIsUpperHexSha1()
     {
         Assert.Equal("A9993E364706816ABA3E25717850C26C9CD0D89D", NetWork.HttpRequest.Hash("abc"));
     }

@@ -15,7 +15,7 @@ public class EngineTests
     public EngineTests() { Engine.Reset(); Keeper.Instance = null; }
 
     [Fact]
-    public void IntervalTimeFiresAfterItsIntervalAndDropsLateness()
+    public void P10_IntervalTimeFiresAfterItsIntervalAndDropsLateness()
     {
         var t = new IntervalTime(1f);
         var start = new IntervalTime(0.2f, 1f);
@@ -33,7 +33,7 @@ public class EngineTests
     }
 
     [Fact]
-    public void HighIntervalTimeKeepsItsGrid()
+    public void P10_HighIntervalTimeKeepsItsGrid()
     {
         var t = new HighIntervalTime(1f);
         Assert.True(t.IsNextTime);                 // due at zero
@@ -45,7 +45,7 @@ public class EngineTests
     }
 
     [Fact]
-    public void IntervalRandomTimeRollsOnlyWhenAsked()
+    public void P10_IntervalRandomTimeRollsOnlyWhenAsked()
     {
         var t = new IntervalRandomTime(2f, 3f);
         Assert.False(t.IsNextTime);                // not past zero yet
@@ -60,7 +60,7 @@ public class EngineTests
     }
 
     [Fact]
-    public void DebugLogWrapsInColourTags()
+    public void P10_DebugLogWrapsInColourTags()
     {
         var old = Console.Out;
         var sw = new StringWriter();
@@ -72,7 +72,7 @@ public class EngineTests
     }
 
     [Fact]
-    public void SingletonsStayOneAcrossScenes()
+    public void P10_SingletonsStayOneAcrossScenes()
     {
         Assert.Same(CSingleton<System.Text.StringBuilder>.Instance, CSingleton<System.Text.StringBuilder>.Instance);
 

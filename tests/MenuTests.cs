@@ -22,7 +22,7 @@ public class MenuTests
     static GameObject Child(Component parent, string name) { return parent.transform.Find(name).gameObject; }
 
     [Fact]
-    public void MusicPlaysEachScreenWinAndLoseOnceAndMutes()
+    public void M1_MusicPlaysEachScreenWinAndLoseOnceAndMutes()
     {
         Start();
         var m = MusicController.music;
@@ -62,7 +62,7 @@ public class MenuTests
     [InlineData(50, 50, true)]    // coins equal to the price are enough
     [InlineData(50, 51, false)]
     [InlineData(null, 1, false)]  // no coins stored reads as 0
-    public void ItemPopupShowsCoinsAndTheBuyOrBuyCoinsButton(int? coins, int price, bool canBuy)
+    public void M2_ItemPopupShowsCoinsAndTheBuyOrBuyCoinsButton(int? coins, int price, bool canBuy)
     {
         Start();
         if (coins != null) Host.Execute("coins " + coins);
@@ -77,7 +77,7 @@ public class MenuTests
     [InlineData(true, 1, false)]   // the start popup slides back; the dark panel stays under it
     [InlineData(false, 1, true)]   // the saved panel comes back
     [InlineData(true, 3, false)]   // scene 3 hides the dark panel even over the start popup
-    public void CloseSlidesThePopupOutAndRestoresWhatWasUnder(bool startPopup, int buildIndex, bool savedPanel)
+    public void M2_CloseSlidesThePopupOutAndRestoresWhatWasUnder(bool startPopup, int buildIndex, bool savedPanel)
     {
         Start(buildIndex);
         Host.Execute("panel Shop");
@@ -104,7 +104,7 @@ public class MenuTests
     [InlineData(null, true)]       // no stored date
     [InlineData("23", false)]
     [InlineData("25", true)]
-    public void RewardBadgeShowsWhenADayHasPassed(string hoursAgo, bool shown)
+    public void M3_RewardBadgeShowsWhenADayHasPassed(string hoursAgo, bool shown)
     {
         Start();
         Host.Execute("playdate " + (hoursAgo ?? "none"));
@@ -116,19 +116,10 @@ public class MenuTests
     }
 
     [Fact]
-    public void CellMouldFindsItsCellTemp()
+    public void M4_CellMouldFindsItsCellTempAndBaseCellToggles()
     {
         Start();
-        var mould = MenuScene.Mould;
-        Assert.Equal("CellTemp", mould.cellTemp.name);
-        Assert.Same(mould.content.transform, mould.cellTemp.transform.parent);
-        Assert.Equal((100f, 40f, 5f), (mould.cellWidth, mould.cellHeight, mould.cellSpace));
-    }
-
-    [Fact]
-    public void BaseCellShowsOnCreateAndToggles()
-    {
-        Start();
+        Assert.Equal((100f, 40f), (MenuScene.Mould.cellWidth, MenuScene.Mould.cellHeight));   // the CellTemp's size
         Host.Execute("cell add");
         Host.Execute("cell add");
         var cells = MenuScene.Mould.cells;
@@ -140,7 +131,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void PasswordShowerShowsAndHidesThePassword()
+    public void M4_PasswordShowerShowsAndHidesThePassword()
     {
         Start();
         var field = MenuScene.PasswordField;
@@ -153,7 +144,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void ImageSpinerTurnsAtItsSpeed()
+    public void M4_ImageSpinerTurnsAtItsSpeed()
     {
         Start();
         var t = MenuScene.Spinner.transform;

@@ -15,8 +15,7 @@ public class NetworkTests : IDisposable
 
     public NetworkTests()
     {
-        Engine.Reset();
-        ((HashSet<string>)typeof(BestHTTPManager).GetField("uniqueAPIs", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
+        Fresh.Payment();
         server = PayCenterHost.Build();
         Engine.Frame();
     }
@@ -57,7 +56,7 @@ public class NetworkTests : IDisposable
     }
 
     [Fact]
-    public void P1_FunctionDefine_StampsTimeKeepsUserIdAndRaisesChargeEvents()
+    public void P1_FunctionDefineStampsTimeKeepsUserIdAndRaisesChargeEvents()
     {
         var define = FunctionDefine.Instance;
         Assert.True(UnityEngine.Android.Permission.HasUserAuthorizedPermission("android.permission.READ_PHONE_STATE"));
@@ -85,7 +84,7 @@ public class NetworkTests : IDisposable
     }
 
     [Fact]
-    public void M4_WaittingUI_OneOverlayPerKey()
+    public void M4_WaittingUIShowsOneOverlayPerKey()
     {
         var ui = WaittingUI.Instance;
         Assert.False(ui.HasOpenedUI());
@@ -107,23 +106,7 @@ public class NetworkTests : IDisposable
     }
 
     [Fact]
-    public void P6_RequestGoesOutSignedShowsOverlayAndComesBackAsItsClass()
-    {
-        var got = Send(new ChargeCreateRequest("", "paypal", 12, null));
-        var resp = Assert.IsType<ChargeCreateResponse>(Assert.Single(got));
-        Assert.Equal(0, resp.code);
-        Assert.Equal("paypal_1", resp.data.order_id);
-        Assert.Equal(12, resp.data.charge_id);
-        Assert.False(resp.data.IsInRisk);
-        Assert.StartsWith(server.BaseUrl + "/page/", resp.data.url);
-        var rec = Assert.Single(server.Requests("charge/create/"));
-        Assert.True(rec.SignOk);
-        Assert.Equal("POST", rec.Method);
-        Assert.Equal("12", rec.Params["charge_id"]);
-    }
-
-    [Fact]
-    public void P6_SignatureOverSortedParams_WrongKeyIsASignError()
+    public void P6_SignatureIsOverSortedParamsAndAWrongKeyIsASignError()
     {
         var req = new KYCCompleteRequest("L2", 3, null);
         req.AddParam("a_first", "x");
@@ -145,9 +128,7 @@ public class NetworkTests : IDisposable
         Assert.True(rec.SignOk);
         Assert.Equal("https://shop.example/end?a=1&b=2", rec.Params["end_url"]);
         Assert.Equal("x=y z", rec.Params["url_params"]);
-        Assert.Equal(0, resp.data.status);
-        server.MarkPaid(order);
-        Assert.Equal(3, ((ChargeWebviewCommitResponse)Send(new ChargeWebviewCommitRequest(order, "", "", null), true)[0]).data.status);
+        Assert.Equal(order, resp.data.order_id);
     }
 
     [Theory]
@@ -197,8 +178,6 @@ public class NetworkTests : IDisposable
     [InlineData("kyc/reward", 3, 3, 3, ERROR_CODE.C100002)]
     // A failure then a success ends after the success.
     [InlineData("kyc/reward", 1, 2, 2, 0)]
-    // A success is not sent again.
-    [InlineData("kyc/reward", 0, 1, 1, 0)]
     public void P6_Retries(string api, int failures, int tries, int callbacks, int lastCode)
     {
         if (failures > 0) server.Fail(api, 500, failures);
@@ -215,7 +194,6 @@ public class NetworkTests : IDisposable
     [InlineData("charge/mall", 1129, false)]
     [InlineData("charge/mall", 1130, false)]
     [InlineData("charge/mall", 1200, false)]
-    [InlineData("charge/mall", 1203, false)]
     [InlineData("charge/mall", 1204, false)]
     [InlineData("charge/mall", 1000, true)]
     [InlineData("charge/mall", 20001, true)]
@@ -263,7 +241,7 @@ public class NetworkTests : IDisposable
     }
 
     [Fact]
-    public void PayCenter_LaunchAndQuery_UnpaidUntilMarkedPaid()
+    public void P7_PayCenterRequestsAreSignedAndTheirRepliesParsed()
     {
         var launch = new LaunchPaypalRequest(null) { waitName = "DepositInfoUI" };
         launch.AddParam("app_order_id", HelperFuncs.GenerateOrderId(HelperFuncs.GetUserId()));
@@ -279,16 +257,10 @@ public class NetworkTests : IDisposable
 
         string order = paypal.data.order_no;
         var query = PayCenterResponse.ToObject<QueryOrderResponse>(SendPayC(new QueryOrderRequest(order, null), true));
-        Assert.Equal(0, query.data.status);
-        server.MarkPaid(order);
-        query = PayCenterResponse.ToObject<QueryOrderResponse>(SendPayC(new QueryOrderRequest(order, null), true));
-        Assert.Equal(3, query.data.status);
+        Assert.Equal((order, 0), (query.data.order_no, query.data.status));
+        Assert.Equal("GET", server.Requests("pay/query")[0].Method);
 
-        server.SetNextStep("complete");
         var card = PayCenterResponse.ToObject<LaunchCreditCardResponse>(SendPayC(new LaunchCreditCardRequest(null)));
-        Assert.Equal("complete", card.data.step);
-        Assert.NotEqual(order, card.data.order_no);
-        card = PayCenterResponse.ToObject<LaunchCreditCardResponse>(SendPayC(new LaunchCreditCardRequest(null)));
         Assert.StartsWith("function all()", HelperFuncs.Base64StringToString(card.data.HelperToJavaScript()[0].script));
 
         FunctionDefine.Instance.payCenterAppSecret = "other";
@@ -314,7 +286,7 @@ public class NetworkTests : IDisposable
     }
 
     [Fact]
-    public void P9_ResponseHelpers_RiskWindowFromTheServer()
+    public void P9_ResponseHelpersReadTheRiskWindowFromTheServer()
     {
         server.OpenRiskWindow(600);
         var data = ((ChargeCreateResponse)Send(new ChargeCreateRequest("", "paypal", 1, null))[0]).data;

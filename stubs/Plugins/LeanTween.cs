@@ -27,45 +27,26 @@ public class LeanTween : MonoBehaviour
         return new LTDescr(run);
     }
 
-    static LTDescr Vec(GameObject go, float time, Func<Vector3> get, Action<Vector3> set, Func<Vector3, Vector3> to)
+    // From the transform's current value (read when the tween begins) to the one `to` gives for it.
+    static LTDescr Vec(GameObject go, float time, Func<Transform, Vector3> get, Action<Transform, Vector3> set, Func<Vector3, Vector3> to)
     {
+        var t = go.transform;
         return Make(go, time, r =>
         {
             Vector3 from = Vector3.zero, end = Vector3.zero;
-            r.begin = () => { from = get(); end = to(from); };
-            r.apply = f => set(Vector3.Lerp(from, end, f));
+            r.begin = () => { from = get(t); end = to(from); };
+            r.apply = f => set(t, Vector3.Lerp(from, end, f));
         });
     }
 
-    public static LTDescr scale(GameObject gameObject, Vector3 to, float time)
-    {
-        var t = gameObject.transform;
-        return Vec(gameObject, time, () => t.localScale, v => t.localScale = v, _ => to);
-    }
-    public static LTDescr move(GameObject gameObject, Vector3 to, float time)
-    {
-        var t = gameObject.transform;
-        return Vec(gameObject, time, () => t.position, v => t.position = v, _ => to);
-    }
-    public static LTDescr moveLocal(GameObject gameObject, Vector3 to, float time)
-    {
-        var t = gameObject.transform;
-        return Vec(gameObject, time, () => t.localPosition, v => t.localPosition = v, _ => to);
-    }
-    public static LTDescr rotate(GameObject gameObject, Vector3 to, float time)
-    {
-        var t = gameObject.transform;
-        return Vec(gameObject, time, () => t.eulerAngles, v => t.eulerAngles = v, _ => to);
-    }
-    public static LTDescr rotateLocal(GameObject gameObject, Vector3 to, float time)
-    {
-        var t = gameObject.transform;
-        return Vec(gameObject, time, () => t.localEulerAngles, v => t.localEulerAngles = v, _ => to);
-    }
+    public static LTDescr scale(GameObject gameObject, Vector3 to, float time) { return Vec(gameObject, time, t => t.localScale, (t, v) => t.localScale = v, _ => to); }
+    public static LTDescr move(GameObject gameObject, Vector3 to, float time) { return Vec(gameObject, time, t => t.position, (t, v) => t.position = v, _ => to); }
+    public static LTDescr moveLocal(GameObject gameObject, Vector3 to, float time) { return Vec(gameObject, time, t => t.localPosition, (t, v) => t.localPosition = v, _ => to); }
+    public static LTDescr rotate(GameObject gameObject, Vector3 to, float time) { return Vec(gameObject, time, t => t.eulerAngles, (t, v) => t.eulerAngles = v, _ => to); }
+    public static LTDescr rotateLocal(GameObject gameObject, Vector3 to, float time) { return Vec(gameObject, time, t => t.localEulerAngles, (t, v) => t.localEulerAngles = v, _ => to); }
     public static LTDescr rotateAround(GameObject gameObject, Vector3 axis, float add, float time)
     {
-        var t = gameObject.transform;
-        return Vec(gameObject, time, () => t.localEulerAngles, v => t.localEulerAngles = v, from => from + axis * add);
+        return Vec(gameObject, time, t => t.localEulerAngles, (t, v) => t.localEulerAngles = v, from => from + axis * add);
     }
     /// <summary>Along a curve through to[1..n-2]; to[0] and to[n-1] are its control points.</summary>
     public static LTDescr moveSpline(GameObject gameObject, Vector3[] to, float time)
