@@ -10,7 +10,7 @@ using UnityEngine.UI;
 
 public static class Host
 {
-    /// <summary>Extra commands a scene adds (name -> handler of the words after it).</summary>
+    /// <summary>Extra commands a scene adds ("name ARGS" usage -> handler of the words after the name).</summary>
     public static readonly Dictionary<string, Action<string[]>> Commands = new Dictionary<string, Action<string[]>>();
     /// <summary>Extra lines for `look` (e.g. the board).</summary>
     public static readonly List<Func<string>> Looks = new List<Func<string>>();
@@ -31,7 +31,8 @@ public static class Host
         for (int i = 0; i < args.Length; i++)
         {
             if (args[i] == "--scene" && i + 1 < args.Length) scene = args[++i];
-            else if (args[i] == "--platform" && i + 1 < args.Length) platform = Enum.Parse<RuntimePlatform>(args[++i], true);
+            else if (args[i] == "--platform" && i + 1 < args.Length && !Enum.TryParse(args[++i], true, out platform))
+                throw new ArgumentException("unknown platform " + args[i] + " (" + string.Join(", ", Enum.GetNames<RuntimePlatform>()) + ")");
             else rest.Add(args[i]);
         }
         if (!scenes.ContainsKey(scene)) throw new ArgumentException("unknown scene " + scene + " (gameplay, payment, menu)");
@@ -57,7 +58,9 @@ public static class Host
         var old = Console.Out;
         var sw = new StringWriter();
         Console.SetOut(new Tee(old, sw));
-        try { Run(line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries)); }
+        var words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+        try { Run(words); }
+        catch (IndexOutOfRangeException) { Console.WriteLine("error: " + words[0] + " needs more words; " + HelpLine()); }
         catch (Exception e) { Console.WriteLine("error: " + e.Message); }
         finally { Console.SetOut(old); }
         return sw.ToString();
@@ -67,7 +70,8 @@ public static class Host
     {
         if (w.Length == 0) return;
         string[] a = w.Skip(1).ToArray();
-        if (Commands.TryGetValue(w[0], out var custom)) custom(a);
+        var custom = Commands.FirstOrDefault(c => c.Key.Split(' ')[0] == w[0]).Value;
+        if (custom != null) custom(a);
         else switch (w[0])
         {
             case "press": Pointer(GameEnum.InputState.BEGIN, a); break;
@@ -88,10 +92,12 @@ public static class Host
             case "scene": Start(new[] { "--scene", a[0] }.Concat(a.Skip(1)).ToArray()); return;
             case "look": Console.Write(Look()); return;
             case "quit": return;
-            default: Console.WriteLine(Help); return;
+            default: Console.WriteLine(HelpLine()); return;
         }
         Engine.Run(FrameSeconds);
     }
+
+    static string HelpLine() { return Help + (Commands.Count == 0 ? "" : "; this scene: " + string.Join(" | ", Commands.Keys)); }
 
     /// <summary>Pointer at a world position: the engine's mouse messages, then the game's input controls.</summary>
     static void Pointer(GameEnum.InputState state, string[] a)
@@ -112,7 +118,7 @@ public static class Host
         var sb = new StringBuilder();
         foreach (var t in UnityEngine.Object.FindObjectsOfType<Text>()) sb.AppendLine(PathOf(t.transform) + ": " + t.text);
         foreach (var f in UnityEngine.Object.FindObjectsOfType<InputField>()) sb.AppendLine(PathOf(f.transform) + " [input]: " + f.text);
-        foreach (var l in Looks) sb.AppendLine(l());
+        foreach (var l in Looks.Select(f => f()).Where(l => l != "")) sb.AppendLine(l);
         return sb.ToString();
     }
 

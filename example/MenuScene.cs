@@ -2,7 +2,7 @@
 // (AllPanel), the daily reward badge (NotifyRwd), music and sounds, and the UI helpers of CellMould.cs
 // and ImageSpiner. Option: --build-index N (the scene's build index, which Bg2Controller reads; 1 if
 // not given). Commands: coins N | item PRICE | startpopup on|off | panel NAME | playdate HOURS|none |
-// music home|map|game|win|lose|on|off | cell add | cell I on|off; buttons: click Canvas/Bg2/Close,
+// music home|map|game|win|lose|on|off | cell add|I on|off; buttons: click Canvas/Bg2/Close,
 // click Canvas/Password/OnShowPSW (or OnHidePSW).
 using System;
 using System.Globalization;
@@ -68,9 +68,11 @@ public static class MenuScene
         t.position = new Vector3(0f, 11f, 0f);
         Bg2.gameObject.SetActive(false);
 
-        Reward = Host.Make("Reward", canvas).AddComponent<NotifyRwd>();
-        Reward.notifyObj = Host.Make("Badge", Reward.transform);
-        Reward.circle = Host.Make("Circle", Reward.transform);
+        Reward = Host.Add<NotifyRwd>("Reward", canvas, init: r =>
+        {
+            r.notifyObj = Host.Make("Badge", r.transform);
+            r.circle = Host.Make("Circle", r.transform);
+        });
 
         var list = Host.Make("List", canvas).GetComponent<RectTransform>();
         Host.Make("CellTemp", list).GetComponent<RectTransform>().sizeDelta = new Vector2(100f, 40f);
@@ -86,8 +88,8 @@ public static class MenuScene
 
         Spinner = Host.Make("Spinner", canvas).AddComponent<Image>().gameObject.AddComponent<ImageSpiner>();
 
-        Host.Commands["coins"] = a => PlayerPrefs.SetInt("coins", int.Parse(a[0]));
-        Host.Commands["item"] = a =>
+        Host.Commands["coins N"] = a => PlayerPrefs.SetInt("coins", int.Parse(a[0]));
+        Host.Commands["item PRICE"] = a =>
         {
             // The popup opens over a dark panel, in place, with the price of the item chosen.
             panel.SetActive(true);
@@ -95,19 +97,19 @@ public static class MenuScene
             t.position = Vector3.zero;
             Bg2.SetPriceItem(int.Parse(a[0]));
         };
-        Host.Commands["startpopup"] = a =>
+        Host.Commands["startpopup on|off"] = a =>
         {
             // The start popup waits aside while the item popup is open.
             start.SetActive(a[0] == "on");
             start.transform.position = new Vector3(-11f, 0f, 0f);
         };
-        Host.Commands["panel"] = a => Panels.OnClickButton(a[0]);
-        Host.Commands["playdate"] = a =>
+        Host.Commands["panel NAME"] = a => Panels.OnClickButton(a[0]);
+        Host.Commands["playdate HOURS|none"] = a =>
         {
             if (a[0] == "none") PlayerPrefs.DeleteKey("PlayDate");
             else PlayerPrefs.SetString("PlayDate", Convert.ToString(DateTime.Now.AddHours(-double.Parse(a[0], CultureInfo.InvariantCulture))));
         };
-        Host.Commands["music"] = a =>
+        Host.Commands["music home|map|game|win|lose|on|off"] = a =>
         {
             var m = MusicController.music;
             switch (a[0])
@@ -119,9 +121,10 @@ public static class MenuScene
                 case "lose": m.PlayLose(); break;
                 case "on": m.MusicOn(); break;
                 case "off": m.MusicOff(); break;
+                default: throw new ArgumentException("music home|map|game|win|lose|on|off");
             }
         };
-        Host.Commands["cell"] = a =>
+        Host.Commands["cell add|I on|off"] = a =>
         {
             if (a[0] == "add") Mould.cells.Add(new BaseCell(UnityEngine.Object.Instantiate(Mould.cellTemp, Mould.content).transform));
             else Mould.cells[int.Parse(a[0])].activeSelf = a[1] == "on";
@@ -141,6 +144,6 @@ public static class MenuScene
             + ", saved panel " + Panels.savedName + "\nreward badge " + On(Reward.notifyObj)
             + "\nmusic " + (src.clip ? src.clip.name : "-") + (src.isPlaying ? " playing" : " stopped") + (src.mute ? " muted" : "")
             + "\ncells " + string.Join(" ", Mould.cells.Select(c => c.activeSelf ? "on" : "off"))
-            + "\npassword " + PasswordField.contentType + ", spinner z=" + Spinner.transform.eulerAngles.z.ToString("0", CultureInfo.InvariantCulture);
+            + "\npassword " + PasswordField.contentType + ", spinner z=" + ((Spinner.transform.eulerAngles.z % 360f + 360f) % 360f).ToString("0", CultureInfo.InvariantCulture);
     }
 }

@@ -37,8 +37,8 @@ public static class PayCenterHost
         Host.Add<Text>("Text", Host.Make("Content", cell.transform).transform);
         wait.AddComponent<WaittingUI>();
 
-        Host.Commands["step"] = a => Server.SetNextStep(a[0]);
-        Host.Commands["risk"] = a => Server.OpenRiskWindow(int.Parse(a[0]));
+        Host.Commands["step webview|complete|browser|wait_form"] = a => Server.SetNextStep(a[0]);
+        Host.Commands["risk SECONDS"] = a => Server.OpenRiskWindow(int.Parse(a[0]));
         return Server;
     }
 }

@@ -24,8 +24,8 @@ public static class PaymentScene
         BuildCard();
         BuildWebView();
 
-        Host.Commands["deposit"] = a => DepositInfoUI.Instance.Show(new ChargeMallResponse.Commodity { id = int.Parse(a[0]), amount = double.Parse(a[1], CultureInfo.InvariantCulture) });
-        Host.Commands["go"] = a => Go(a[0]);
+        Host.Commands["deposit ID AMOUNT"] = a => DepositInfoUI.Instance.Show(new ChargeMallResponse.Commodity { id = int.Parse(a[0]), amount = double.Parse(a[1], CultureInfo.InvariantCulture) });
+        Host.Commands["go URL"] = a => Go(a[0]);
         Host.Looks.Add(() =>
         {
             var view = UnityEngine.Object.FindObjectOfType<UniWebView>();

@@ -283,10 +283,7 @@ public class PaymentTests : IDisposable
     public void P5_PaidOrderRaisesSuccessAndClosesItsScreen(string channel, string button)
     {
         Start();
-        if (channel == "paypal")
-        {
-            Paypal();
-        }
+        if (channel == "paypal") Paypal();
         else
         {
             OpenCard();
