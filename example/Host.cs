@@ -14,7 +14,7 @@ public static class Host
     public static readonly Dictionary<string, Action<string[]>> Commands = new Dictionary<string, Action<string[]>>();
     /// <summary>Extra lines for `look` (e.g. the board).</summary>
     public static readonly List<Func<string>> Looks = new List<Func<string>>();
-    public static float FrameSeconds = 0.3f;
+    const float FrameSeconds = 0.3f;
 
     static readonly Dictionary<string, Action<string[]>> scenes = new Dictionary<string, Action<string[]>>
     {
@@ -122,7 +122,7 @@ public static class Host
         return sb.ToString();
     }
 
-    public static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
+    static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
 
     /// <summary>A new object under parent (a RectTransform one under a RectTransform, or if ui).</summary>
     public static GameObject Make(string name, Transform parent = null, bool ui = false)

@@ -8,7 +8,6 @@
 // (charge/create refused for that long). No command marks an order paid: every order stays unpaid.
 using NetWork;
 using PayCenter;
-using UnityEngine;
 using UnityEngine.UI;
 
 public static class PayCenterHost

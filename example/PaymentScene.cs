@@ -15,7 +15,7 @@ public static class PaymentScene
 {
     public const string Toolbar = "UniWebViewCanvas/MobilePlatform/Toolbar";
     public const string CardFields = "CreditCardUI/No_Main/ScrollView/Viewport/Content";
-    public static readonly string[] CardInputs = { "InputField_Number", "InputField_Date", "InputField_CVC", "InputField_First", "InputField_Last", "InputField_Email" };
+    static readonly string[] CardInputs = { "InputField_Number", "InputField_Date", "InputField_CVC", "InputField_First", "InputField_Last", "InputField_Email" };
 
     public static void Build(string[] args)
     {

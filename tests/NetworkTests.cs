@@ -20,9 +20,9 @@ public class NetworkTests : IDisposable
         Engine.Frame();
     }
 
-    public void Dispose() => server.Dispose();
+    public void Dispose() { server.Dispose(); }
 
-    static bool Until(Func<bool> done) => Engine.RunUntil(done, 60);
+    static bool Until(Func<bool> done) { return Engine.RunUntil(done, 60); }
 
     /// <summary>Sends with the overlay key "net" and runs frames until its reply is handled.</summary>
     static List<Response> Send(HttpRequest req, bool get = false)

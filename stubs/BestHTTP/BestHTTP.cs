@@ -24,8 +24,8 @@ namespace BestHTTP
         public int StatusCode { get; internal set; }
         public string Message { get; internal set; }
         public byte[] Data { get; internal set; }
-        public bool IsSuccess => StatusCode >= 200 && StatusCode < 300;
-        public string DataAsText => Data == null ? "" : Encoding.UTF8.GetString(Data);
+        public bool IsSuccess { get { return StatusCode >= 200 && StatusCode < 300; } }
+        public string DataAsText { get { return Data == null ? "" : Encoding.UTF8.GetString(Data); } }
     }
 
     public class HTTPRequest
@@ -57,9 +57,9 @@ namespace BestHTTP
             headers.Add(new KeyValuePair<string, string>(name, value));
         }
 
-        public void AddField(string fieldName, string value) => fields.Add(new KeyValuePair<string, string>(fieldName, value));
+        public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value)); }
 
-        public void AddBinaryData(string fieldName, byte[] content) => binaries.Add(new KeyValuePair<string, byte[]>(fieldName, content));
+        public void AddBinaryData(string fieldName, byte[] content) { binaries.Add(new KeyValuePair<string, byte[]>(fieldName, content)); }
 
         /// <summary>Body: RawData if set, else multipart when binary data was added, else a url-encoded form.</summary>
         HttpRequestMessage Build()

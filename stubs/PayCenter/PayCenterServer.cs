@@ -88,7 +88,7 @@ namespace PayCenter
 
         public void Dispose() { try { listener.Close(); } catch (Exception) { } }
 
-        static long Now => DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+        static long Now { get { return DateTimeOffset.UtcNow.ToUnixTimeSeconds(); } }
 
         async Task Loop()
         {
@@ -221,7 +221,7 @@ namespace PayCenter
             return new { status = 0, error = new { error_code = 404, error_msg = "no such api" } };
         }
 
-        static string Get(Dictionary<string, string> d, string key) => d.TryGetValue(key, out var v) ? v : null;
+        static string Get(Dictionary<string, string> d, string key) { return d.TryGetValue(key, out var v) ? v : null; }
 
         /// <summary>Form bodies decode '+' as space; the game's GET query only escapes '&amp;' (as %26).</summary>
         static List<KeyValuePair<string, string>> ParsePairs(string s, bool form)
@@ -258,7 +258,7 @@ namespace PayCenter
             return Sha1(string.Join("&", sorted.Select(p => p.Key + "=" + p.Value)) + AppSecret);
         }
 
-        static string Sha1(string s) => Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes(s))).ToLowerInvariant();
+        static string Sha1(string s) { return Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes(s))).ToLowerInvariant(); }
 
         static byte[] Gzip(byte[] data, CompressionMode mode)
         {

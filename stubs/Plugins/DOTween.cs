@@ -1,6 +1,5 @@
 // Stands in for DOTween (DG.Tweening): DOScaleY, SetEase, SetDelay, OnComplete and DOKill, on the
 // engine clock through TweenRun.
-using System;
 using UnityEngine;
 
 namespace DG.Tweening

@@ -1,6 +1,5 @@
 // Stands in for UnityEngine.Events (UnityAction, UnityEvent) and UnityEngine.UI (Image, Text,
 // Selectable, Button, InputField, ScrollRect, Canvas).
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.Events
