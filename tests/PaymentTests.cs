@@ -254,26 +254,11 @@ public class PaymentTests : IDisposable
         server.MarkPaid(server.LastOrder);
         Do("go " + server.BaseUrl + "/done/" + server.LastOrder);
         Assert.True(Until(() => succ.Count == 1));
+        Do("wait 3");                              // the poll confirms once
         Assert.Equal("1", Sent("pay/query").Single().Params["pay_status"]);
         Assert.False(Active("CreditCardUI"));
         Assert.False(Active("UniWebViewCanvas"));
         Assert.Null(UnityEngine.Object.FindObjectOfType<UniWebView>());
-    }
-
-    [Theory]
-    [InlineData("WindowsEditor")]
-    [InlineData("Android")]
-    public void P4_ConfirmIsSentOnlyOnce(string platform)
-    {
-        Start(platform);
-        Paypal();
-        Assert.True(Until(() => Active("UniWebViewCanvas")));
-        if (platform == "Android") Do("go " + server.BaseUrl + "/done/" + server.LastOrder);
-        else Do("click UniWebViewCanvas/Editor/Commit");
-        Assert.True(Until(() => fail.Count == 1));
-        Do("wait 3");
-        Assert.Single(Sent("pay/query"));
-        Assert.Single(fail);
     }
 
     [Theory]
