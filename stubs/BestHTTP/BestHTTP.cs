@@ -12,10 +12,10 @@ using UnityEngine;
 
 namespace BestHTTP
 {
-    public enum HTTPMethods { Get, Head, Post, Put, Delete, Patch }
+    public enum HTTPMethods { Get, Post }
 
     /// <summary>Stock ordinals: -(int)State is used as an error code.</summary>
-    public enum HTTPRequestStates { Initial, Queued, Processing, Finished, Error, Aborted, ConnectionTimedOut, TimedOut }
+    public enum HTTPRequestStates { Initial, Queued, Processing, Finished, Error, TimedOut = 7 }
 
     public delegate void OnRequestFinishedDelegate(HTTPRequest originalRequest, HTTPResponse response);
 
@@ -24,8 +24,8 @@ namespace BestHTTP
         public int StatusCode { get; internal set; }
         public string Message { get; internal set; }
         public byte[] Data { get; internal set; }
-        public bool IsSuccess => StatusCode >= 200 && StatusCode < 300;
-        public string DataAsText => Data == null ? "" : Encoding.UTF8.GetString(Data);
+        public bool IsSuccess { get { return StatusCode >= 200 && StatusCode < 300; } }
+        public string DataAsText { get { return Data == null ? "" : Encoding.UTF8.GetString(Data); } }
     }
 
     public class HTTPRequest
@@ -36,7 +36,6 @@ namespace BestHTTP
         public HTTPMethods MethodType { get; private set; }
         public OnRequestFinishedDelegate Callback;
         public HTTPRequestStates State { get; private set; }
-        public HTTPResponse Response { get; private set; }
         public Exception Exception { get; private set; }
         public byte[] RawData;
         public TimeSpan Timeout = TimeSpan.FromSeconds(60);
@@ -58,9 +57,9 @@ namespace BestHTTP
             headers.Add(new KeyValuePair<string, string>(name, value));
         }
 
-        public void AddField(string fieldName, string value) => fields.Add(new KeyValuePair<string, string>(fieldName, value));
+        public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value)); }
 
-        public void AddBinaryData(string fieldName, byte[] content) => binaries.Add(new KeyValuePair<string, byte[]>(fieldName, content));
+        public void AddBinaryData(string fieldName, byte[] content) { binaries.Add(new KeyValuePair<string, byte[]>(fieldName, content)); }
 
         /// <summary>Body: RawData if set, else multipart when binary data was added, else a url-encoded form.</summary>
         HttpRequestMessage Build()
@@ -132,7 +131,6 @@ namespace BestHTTP
             Engine.Post(() =>
             {
                 State = state;
-                Response = resp;
                 Exception = error;
                 Callback?.Invoke(this, resp);
             });
