@@ -46,7 +46,7 @@ public static class BoosterScene
         }
 
         // Sets the counts kept in PlayerPrefs and shows them in the popup.
-        Host.Commands["boosters"] = a =>
+        Host.Commands["boosters N1 N2 N3"] = a =>
         {
             for (int i = 0; i < 3; i++)
             {
