@@ -269,10 +269,8 @@ public class MapController : MonoBehaviour, IGameInputProcessor
     {
         Tile tile1 = grid1.GetTile();
         Tile tile2 = grid2.GetTile();
-        grid1.SetTile(tile2, animate: false);
-        grid2.SetTile(tile1, animate: false);
-        grid1.MoveTileToCenter(0.2f, Tile.MoveFinishType.NO_ACTION);
-        grid2.MoveTileToCenter(0.2f, Tile.MoveFinishType.NO_ACTION);
+        grid1.SetTile(tile2);
+        grid2.SetTile(tile1);
         while (tile1.isMoving || tile2.isMoving)
         {
             yield return null;
