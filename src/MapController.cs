@@ -229,9 +229,10 @@ public class MapController : MonoBehaviour, IGameInputProcessor
 
     #region Swap
 
+    // Its caller, GamePlayController.UpdateInput, holds input back while processing or intercepted.
     public bool ProcessInput(List<Grid> grids, GameEnum.ProcessType processType = GameEnum.ProcessType.NONE)
     {
-        if (processType != GameEnum.ProcessType.SWAP || grids == null || grids.Count < 2 || isProcessing || GamePlayController.gamePlayController.gameInterceptorCount > 0)
+        if (processType != GameEnum.ProcessType.SWAP || grids == null || grids.Count < 2)
         {
             return false;
         }
