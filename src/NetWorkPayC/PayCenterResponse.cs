@@ -11,12 +11,6 @@ namespace NetWorkPayC
         public string error_msg;
     }
 
-    [Serializable]
-    public class Monitor
-    {
-        public string[] sub_string;
-    }
-
     /// <summary>
     /// Pay center reply: status 1 is success, anything else failed with error telling why.
     /// </summary>
@@ -64,7 +58,7 @@ namespace NetWorkPayC
             public string order_no;
             public string step;
             public string url;
-            public Monitor monitor;
+            public ChargeCreateResponse.Monitor monitor;
         }
 
         public LaunchPaypalResponse.Data data;
