@@ -40,7 +40,7 @@ public class UniWebView : MonoBehaviour
     /// <summary>No page is drawn, so there is no spinner to show.</summary>
     public void SetShowSpinnerWhileLoading(bool flag) { }
 
-    public void Load(string url, bool skipEncoding = false, string readAccessURL = null)
+    public void Load(string url)
     {
         history.Add(url);
         Open(url);
@@ -64,11 +64,9 @@ public class UniWebView : MonoBehaviour
     /// <summary>The stand-in caches nothing.</summary>
     public void CleanCache() { }
 
-    public bool Hide(bool fade = false, int edge = 0, float duration = 0.4f, Action completionHandler = null)
+    public void Hide()
     {
         Visible = false;
-        completionHandler?.Invoke();
-        return true;
     }
 
     public void AddJavaScript(string jsString, Action<UniWebViewNativeResultPayload> completionHandler = null)
