@@ -80,10 +80,10 @@ namespace PayCenter
             }
         }
 
-        /// <summary>The requests received so far for api (all if null).</summary>
-        public Received[] Requests(string api = null)
+        /// <summary>The requests received so far for api.</summary>
+        public Received[] Requests(string api)
         {
-            lock (gate) return received.Where(r => api == null || r.Api == api).ToArray();
+            lock (gate) return received.Where(r => r.Api == api).ToArray();
         }
 
         public void Dispose() { try { listener.Close(); } catch (Exception) { } }
