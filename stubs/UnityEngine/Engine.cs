@@ -31,7 +31,7 @@ namespace UnityEngine
             deltaTime = dt;
             frameCount++;
             while (posted.TryDequeue(out var a)) Guard(a);
-            var list = objects.ToList().SelectMany(g => g.comps.OfType<MonoBehaviour>()).ToList();
+            var list = Behaviours();
             foreach (var b in list)
             {
                 if (b.started || !b.isActiveAndEnabled) continue;
@@ -96,8 +96,15 @@ namespace UnityEngine
 
         public static void ApplicationPause(bool paused)
         {
-            foreach (var b in objects.ToList().SelectMany(g => g.comps.OfType<MonoBehaviour>()).ToList())
-                if (b.isActiveAndEnabled) Send(b, "OnApplicationPause", paused);
+            foreach (var b in Behaviours()) if (b.isActiveAndEnabled) Send(b, "OnApplicationPause", paused);
+        }
+
+        // Every object's behaviours, gathered in one pass before any is called (a call may add or destroy objects).
+        static List<MonoBehaviour> Behaviours()
+        {
+            var list = new List<MonoBehaviour>();
+            foreach (var g in objects) foreach (var c in g.comps) if (c is MonoBehaviour b) list.Add(b);
+            return list;
         }
 
         internal static void AddUpdater(Action a) { if (!updaters.Contains(a)) updaters.Add(a); }
