@@ -8,11 +8,7 @@ using static Fresh;
 
 public class BoosterTests
 {
-    public BoosterTests()
-    {
-        Fresh.Game();
-        Booster.instructing = false;
-    }
+    public BoosterTests() { Fresh.Game(); }
 
     static MapController Load(string objects = "", string goals = "", string mode = "order_fulfillment")
     {
@@ -25,16 +21,6 @@ public class BoosterTests
     static Booster Bar(Booster.BoosterType type) { return BoosterScene.Boosters.First(b => b.type == type); }
 
     static bool Enabled(Booster b) { return b.GetComponentInParent<UnityEngine.UI.Button>().enabled; }
-
-    // Press on the booster, drag to (x, y), let a frame run, release: the engine's pointer as in Unity.
-    static void Drag(Booster booster, float x, float y)
-    {
-        Input.PointerDown(booster.transform.position);
-        Engine.Frame();
-        Input.PointerMove(new Vector3(x, y, 0f));
-        Engine.Frame();
-        Input.PointerUp(new Vector3(x, y, 0f));
-    }
 
     static string[] Clearing(MapController map)
     {

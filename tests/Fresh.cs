@@ -1,5 +1,5 @@
-// Shared test setup: a fresh engine with the static singletons a scene sets cleared, and a level
-// file for the gameplay scene.
+// Shared test setup: a fresh engine with the static singletons a scene sets cleared, a level
+// file for the gameplay scene and the booster drag.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -16,6 +16,7 @@ static class Fresh
         PoolingManager.poolingManager = null;
         SoundController.sound = null;
         MusicController.music = null;
+        Booster.instructing = false;
     }
 
     /// <summary>Also forgets the apis BestHTTPManager holds as in flight.</summary>
@@ -38,6 +39,16 @@ static class Fresh
         Directory.CreateDirectory(dir);
         File.WriteAllText(Path.Combine(dir, name + ".json"), json);
         Host.Start(new[] { "--scene", "gameplay", name, seed.ToString() });
+    }
+
+    /// <summary>Presses on the booster, drags to (x, y) with a frame between, releases: the engine's pointer as in Unity.</summary>
+    public static void Drag(Booster booster, float x, float y)
+    {
+        Input.PointerDown(booster.transform.position);
+        Engine.Frame();
+        Input.PointerMove(new Vector3(x, y, 0f));
+        Engine.Frame();
+        Input.PointerUp(new Vector3(x, y, 0f));
     }
 
     /// <summary>One P_Object entry of a level file.</summary>

@@ -9,8 +9,7 @@ public class MenuTests
 {
     public MenuTests()
     {
-        MusicController.music = null;
-        SoundController.sound = null;
+        Fresh.Game();
         Contance.MODE = null;
     }
 
