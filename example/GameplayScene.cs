@@ -21,20 +21,7 @@ public static class GameplayScene
         var prefabs = Host.Make("Prefabs");
         prefabs.SetActive(false);
 
-        var sound = Host.Add<SoundController>("SoundController");
-        sound.audioSource = sound.gameObject.AddComponent<AudioSource>();
-        // Each clip is named after its field.
-        foreach (var field in typeof(SoundController).GetFields().Where(f => f.FieldType == typeof(AudioClip)))
-            field.SetValue(sound, AudioClip.Create(field.Name));
-
-        var music = Host.Add<MusicController>("MusicController");
-        music.audioSource = music.gameObject.AddComponent<AudioSource>();
-        music.musicClips = new[] { "home", "gameplay_1", "gameplay_2", "boss" }.Select(n => AudioClip.Create(n)).ToArray();
-        music.bg_Volume = new[] { 1f, 0.8f, 0.8f, 1f };
-        music.Win = AudioClip.Create("win");
-        music.Win_Volume = 1f;
-        music.Lose = AudioClip.Create("lose");
-        music.Lose_Volume = 1f;
+        Host.Audio(new[] { "home", "gameplay_1", "gameplay_2", "boss" }, new[] { 1f, 0.8f, 0.8f, 1f }, 1f, 1f);
 
         Host.Add<PoolingManager>("PoolingManager");
 

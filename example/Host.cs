@@ -145,6 +145,25 @@ public static class Host
         return c;
     }
 
+    /// <summary>The SoundController and the MusicController, each with its AudioSource. Sound clips are
+    /// named after their fields; the music plays the named clips at their volumes, win and lose at theirs.</summary>
+    public static void Audio(string[] music, float[] volumes, float winVolume, float loseVolume)
+    {
+        var sound = Add<SoundController>("SoundController");
+        sound.audioSource = sound.gameObject.AddComponent<AudioSource>();
+        foreach (var field in typeof(SoundController).GetFields().Where(f => f.FieldType == typeof(AudioClip)))
+            field.SetValue(sound, AudioClip.Create(field.Name));
+
+        var m = Add<MusicController>("MusicController");
+        m.audioSource = m.gameObject.AddComponent<AudioSource>();
+        m.musicClips = music.Select(n => AudioClip.Create(n)).ToArray();
+        m.bg_Volume = volumes;
+        m.Win = AudioClip.Create("win");
+        m.Win_Volume = winVolume;
+        m.Lose = AudioClip.Create("lose");
+        m.Lose_Volume = loseVolume;
+    }
+
     sealed class Tee : TextWriter
     {
         readonly TextWriter a, b;

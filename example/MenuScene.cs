@@ -27,20 +27,8 @@ public static class MenuScene
             if (args[i] == "--build-index") index = int.Parse(args[++i]);
         SceneManager.SetActiveScene(index);
 
-        var sound = Host.Add<SoundController>("Sound");
-        sound.audioSource = sound.gameObject.AddComponent<AudioSource>();
-        sound.matchSwap = AudioClip.Create("match"); sound.explodeThunder = AudioClip.Create("thunder");
-        sound.explodeBoom = AudioClip.Create("boom"); sound.click = AudioClip.Create("click");
-        sound.blended = AudioClip.Create("blended"); sound.star = AudioClip.Create("star");
-        sound.rocket = AudioClip.Create("rocket");
-
         // Clip 0 is home and map music, 1 and 2 gameplay, the last boss music.
-        var music = Host.Make("Music").AddComponent<AudioSource>().gameObject.AddComponent<MusicController>();
-        music.audioSource = music.GetComponent<AudioSource>();
-        music.musicClips = new[] { "home", "play1", "play2", "boss" }.Select(n => AudioClip.Create(n)).ToArray();
-        music.bg_Volume = new[] { 0.5f, 0.6f, 0.6f, 0.8f };
-        music.Win = AudioClip.Create("win"); music.Win_Volume = 0.9f;
-        music.Lose = AudioClip.Create("lose"); music.Lose_Volume = 0.7f;
+        Host.Audio(new[] { "home", "play1", "play2", "boss" }, new[] { 0.5f, 0.6f, 0.6f, 0.8f }, 0.9f, 0.7f);
         MusicController.music.PlayOnHome();
 
         var canvas = Host.Add<Canvas>("Canvas", null, true).transform;
