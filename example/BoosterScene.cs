@@ -14,13 +14,12 @@ public static class BoosterScene
     /// and adds the command `boosters N1 N2 N3`.</summary>
     public static void Build(MapController map)
     {
-        var popup = Host.Make("PopupStart", null, true);
-        popup.SetActive(false);
-        Popup = popup.AddComponent<PopupStartController>();
-        Popup.numberItem1 = Host.Add<Text>("numberItem1", popup.transform);
-        Popup.numberItem2 = Host.Add<Text>("numberItem2", popup.transform);
-        Popup.numberItem3 = Host.Add<Text>("numberItem3", popup.transform);
-        popup.SetActive(true);
+        Popup = Host.Add<PopupStartController>("PopupStart", null, true, p =>
+        {
+            p.numberItem1 = Host.Add<Text>("numberItem1", p.transform);
+            p.numberItem2 = Host.Add<Text>("numberItem2", p.transform);
+            p.numberItem3 = Host.Add<Text>("numberItem3", p.transform);
+        });
 
         Booster.BoosterType[] types = { Booster.BoosterType.ROW_BREAKER, Booster.BoosterType.COLUMN_BREAKER, Booster.BoosterType.BREAKER };
         Boosters = new Booster[types.Length];
@@ -52,8 +51,8 @@ public static class BoosterScene
             {
                 PlayerPrefs.SetInt("numberitem" + (i + 1), int.Parse(a[i]));
             }
-            popup.SetActive(false);
-            popup.SetActive(true);
+            Popup.gameObject.SetActive(false);
+            Popup.gameObject.SetActive(true);
             System.Console.WriteLine("boosters: " + Popup.numberItem1.text + " " + Popup.numberItem2.text + " " + Popup.numberItem3.text);
         };
     }
