@@ -35,7 +35,7 @@ public static class Host
                 throw new ArgumentException("unknown platform " + args[i] + " (" + string.Join(", ", Enum.GetNames<RuntimePlatform>()) + ")");
             else rest.Add(args[i]);
         }
-        if (!scenes.ContainsKey(scene)) throw new ArgumentException("unknown scene " + scene + " (gameplay, payment, menu)");
+        if (!scenes.ContainsKey(scene)) throw new ArgumentException("unknown scene " + scene + " (" + string.Join(", ", scenes.Keys) + ")");
         Engine.Reset();
         Application.platform = platform;
         Commands.Clear();
