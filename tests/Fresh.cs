@@ -17,6 +17,7 @@ static class Fresh
         SoundController.sound = null;
         MusicController.music = null;
         Booster.instructing = false;
+        Contance.MODE = null;
     }
 
     /// <summary>Also forgets the apis BestHTTPManager holds as in flight.</summary>

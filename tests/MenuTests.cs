@@ -7,11 +7,7 @@ using Xunit;
 
 public class MenuTests
 {
-    public MenuTests()
-    {
-        Fresh.Game();
-        Contance.MODE = null;
-    }
+    public MenuTests() { Fresh.Game(); }
 
     static void Start(int buildIndex = 1)
     {
