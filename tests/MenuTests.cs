@@ -7,12 +7,7 @@ using Xunit;
 
 public class MenuTests
 {
-    public MenuTests()
-    {
-        MusicController.music = null;
-        SoundController.sound = null;
-        Contance.MODE = null;
-    }
+    public MenuTests() { Fresh.Game(); }
 
     static void Start(int buildIndex = 1)
     {
