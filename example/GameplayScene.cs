@@ -143,27 +143,43 @@ public static class GameplayScene
 
     static string[] Numbers(int count) { return Enumerable.Range(1, count).Select(i => i.ToString()).ToArray(); }
 
-    /// <summary>The board, top row first: the sprite at each grid (X no grid, - empty, * the hint),
-    /// then the orders left.</summary>
+    // A colour sugar has no sprite of its own: its object's name and the colours it shows so far.
+    static string Sugar(sugarColor sugar)
+    {
+        var shown = Enumerable.Range(0, sugar.transform.childCount).Select(sugar.transform.GetChild).Where(p => p.gameObject.activeSelf);
+        return sugar.name.Replace("(Clone)", "") + "[" + string.Join(",", shown.Select(p => p.name)) + "]";
+    }
+
+    /// <summary>The board, top row first: the sprite at each grid (X no grid, - empty, * the hint,
+    /// a colour sugar as its object's name with the colours it shows, :H honey, :I ice, :C cracker
+    /// under the tile), then the orders left.</summary>
     public static string Board()
     {
         var map = Controller.mapController;
-        var sb = new StringBuilder();
-        for (int row = Contance.height - 1; row >= 0; row--)
+        var cells = new string[Contance.height, Contance.width];
+        int width = 3;
+        for (int row = 0; row < Contance.height; row++)
         {
-            sb.Append(row.ToString().PadLeft(2)).Append(' ');
             for (int column = 0; column < Contance.width; column++)
             {
                 var g = map.GetGrid(row, column);
                 var t = g.GetTile();
-                string cell = g.gridData.gridType == GridData.GridType.NULL_GRID ? "X" : t == null ? "-" : t.mainRender.sprite ? t.mainRender.sprite.name : "?";
+                string cell = g.gridData.gridType == GridData.GridType.NULL_GRID ? "X" : t == null ? "-" : t.mainRender.sprite ? t.mainRender.sprite.name : t.sugar_scr ? Sugar(t.sugar_scr) : "?";
+                if (g.gridData.gridDynamicType != GridData.GridDynamicType.NONE) cell += ":" + g.gridData.gridDynamicType.ToString()[0];
                 if (g == map.helpGrid1 || g == map.helpGrid2) cell += "*";
-                sb.Append(cell.PadRight(18));
+                cells[row, column] = cell;
+                width = Math.Max(width, cell.Length + 2);
             }
+        }
+        var sb = new StringBuilder();
+        for (int row = Contance.height - 1; row >= 0; row--)
+        {
+            sb.Append(row.ToString().PadLeft(2)).Append(' ');
+            for (int column = 0; column < Contance.width; column++) sb.Append(cells[row, column].PadRight(width));
             sb.AppendLine();
         }
         sb.Append("   ");
-        for (int column = 0; column < Contance.width; column++) sb.Append(column.ToString().PadRight(18));
+        for (int column = 0; column < Contance.width; column++) sb.Append(column.ToString().PadRight(width));
         var orders = GameManager.gameMode == GameManager.GameMode.BOSS_BATTLE ? Controller.effectControll.bossScript : Controller.effectControll.loadModeGame;
         sb.AppendLine().Append("orders:");
         foreach (var goal in orders.listGoal) sb.Append(' ').Append(LoadModeGame.GetOrderKey(goal)).Append(' ').Append(goal.value_Goal_Object);

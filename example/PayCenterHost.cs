@@ -15,7 +15,7 @@ public static class PayCenterHost
     public const string AppKey = "demo-app-key", AppSecret = "demo-app-secret", AuthKey = "demo-auth-key", EncryptKey = "demo-message-key";
     public static PayCenterServer Server;
 
-    public static PayCenterServer Build(bool isPayCenter = true, bool encrypt = false)
+    public static PayCenterServer Build(bool isPayCenter = true)
     {
         Server?.Dispose();
         Server = new PayCenterServer(AppKey, AppSecret, AuthKey, EncryptKey);
@@ -26,7 +26,6 @@ public static class PayCenterHost
         define.payCenterAppSecret = AppSecret;
         define.authKey = AuthKey;
         define.messageEncryptKey = EncryptKey;
-        define.isOpenMessageEncrypt = encrypt;
         define.isPayCenter = isPayCenter;
         define.serverEmail = "support@mail.example";
         Host.Add<BestHTTPManager>("BestHTTPManager");

@@ -100,11 +100,6 @@ public class GamePlayController : MonoBehaviour, IGameInputControl
             return;
         }
         Grid grid = (obj != null) ? obj.GetComponent<Grid>() : null;
-        if (grid == null)
-        {
-            Collider2D hit = Physics2D.OverlapPoint(pos);
-            grid = (hit != null) ? hit.GetComponent<Grid>() : null;
-        }
         switch (inState)
         {
         case GameEnum.InputState.BEGIN:

@@ -87,7 +87,6 @@ namespace UnityEngine
             PlayerPrefs.DeleteAll();
             Application.platform = RuntimePlatform.WindowsEditor;
             Application.openedUrls.Clear();
-            GUIUtility.systemCopyBuffer = "";
             Input.Reset();
             Android.Permission.granted.Clear();
             SceneManagement.SceneManager.SetActiveScene(0);

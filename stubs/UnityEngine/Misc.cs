@@ -64,10 +64,9 @@ namespace UnityEngine
 
     public class WWWForm
     {
-        readonly Dictionary<string, object> fields = new Dictionary<string, object>();
-        public void AddField(string fieldName, string value) { fields[fieldName] = value; }
-        public void AddField(string fieldName, int i) { fields[fieldName] = i.ToString(); }
-        public void AddBinaryData(string fieldName, byte[] contents) { fields[fieldName] = contents; }
+        public void AddField(string fieldName, string value) { }
+        public void AddField(string fieldName, int i) { }
+        public void AddBinaryData(string fieldName, byte[] contents) { }
     }
 
     /// <summary>The pointer: the host presses, moves and releases it (stand-in helpers).</summary>
