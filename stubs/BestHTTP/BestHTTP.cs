@@ -102,10 +102,7 @@ namespace BestHTTP
         {
             Interlocked.Increment(ref inFlight);
             Engine.AddUpdater(Pace);
-            State = HTTPRequestStates.Queued;
-            var msg = Build();
-            State = HTTPRequestStates.Processing;
-            _ = Run(msg);
+            _ = Run(Build());
             return this;
         }
 

@@ -23,26 +23,15 @@ namespace DG.Tweening
             return new Tweener { run = run };
         }
 
-        /// <summary>Stops the object's tweens (completing them first if asked); returns how many.</summary>
-        public static int DOKill(this Component target, bool complete = false)
-        {
-            int n = 0;
-            foreach (var r in Engine.tweens.ToArray())
-            {
-                if (r.killed || !r.hasTarget || r.target != target.gameObject) continue;
-                if (complete) r.Finish(); else r.killed = true;
-                n++;
-            }
-            return n;
-        }
+        /// <summary>Stops the object's tweens without their completions.</summary>
+        public static void DOKill(this Component target) { LeanTween.cancel(target.gameObject); }
     }
 
     public static class TweenSettingsExtensions
     {
         public static T SetEase<T>(this T t, Ease ease) where T : Tweener
         {
-            string n = ease == Ease.InSine ? "easeInSine" : "easeOutSine";
-            t.run.ease = f => TweenRun.Ease(n, f);
+            t.run.ease = TweenRun.Ease(ease == Ease.InSine ? "easeInSine" : "easeOutSine");
             return t;
         }
         public static T SetDelay<T>(this T t, float delay) where T : Tweener { t.run.delay = delay; return t; }

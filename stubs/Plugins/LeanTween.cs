@@ -15,7 +15,7 @@ public class LTDescr
     public LTDescr setLoopPingPong() { run.pingPong = true; run.loops = -1; return this; }
     public LTDescr setRepeat(int repeat) { run.loops = repeat; return this; }
     public LTDescr setOnComplete(Action onComplete) { run.complete = onComplete; return this; }
-    public LTDescr setEase(LeanTweenType easeType) { var n = easeType.ToString(); run.ease = t => TweenRun.Ease(n, t); return this; }
+    public LTDescr setEase(LeanTweenType easeType) { run.ease = TweenRun.Ease(easeType.ToString()); return this; }
 }
 
 public class LeanTween : MonoBehaviour
@@ -27,16 +27,9 @@ public class LeanTween : MonoBehaviour
         return new LTDescr(run);
     }
 
-    // From the transform's current value (read when the tween begins) to the one `to` gives for it.
     static LTDescr Vec(GameObject go, float time, Func<Transform, Vector3> get, Action<Transform, Vector3> set, Func<Vector3, Vector3> to)
     {
-        var t = go.transform;
-        return Make(go, time, r =>
-        {
-            Vector3 from = Vector3.zero, end = Vector3.zero;
-            r.begin = () => { from = get(t); end = to(from); };
-            r.apply = f => set(t, Vector3.Lerp(from, end, f));
-        });
+        return Make(go, time, r => r.Lerp(go.transform, get, set, to));
     }
 
     public static LTDescr scale(GameObject gameObject, Vector3 to, float time) { return Vec(gameObject, time, t => t.localScale, (t, v) => t.localScale = v, _ => to); }

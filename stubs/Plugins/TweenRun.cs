@@ -31,32 +31,36 @@ namespace UnityEngine
             if (!begun) { begun = true; begin?.Invoke(); }
             float t = elapsed - delay;
             int leg = duration <= 0 ? int.MaxValue : (int)(t / duration);
-            if (loops >= 0 && leg >= loops) { Finish(); return true; }
+            if (loops >= 0 && leg >= loops)
+            {
+                apply?.Invoke(pingPong && loops % 2 == 0 ? 0 : 1);
+                complete?.Invoke();
+                return true;
+            }
             if (duration <= 0) return false;
             float f = t / duration - leg;
             apply?.Invoke(ease(pingPong && leg % 2 == 1 ? 1 - f : f));
             return false;
         }
 
-        /// <summary>Jumps to the end and calls the completion.</summary>
-        public void Finish()
+        /// <summary>From the transform's value when the tween begins to the one `to` gives for it.</summary>
+        public void Lerp(Transform t, Func<Transform, Vector3> get, Action<Transform, Vector3> set, Func<Vector3, Vector3> to)
         {
-            if (killed) return;
-            killed = true;
-            if (!begun) { begun = true; begin?.Invoke(); }
-            apply?.Invoke(pingPong && loops % 2 == 0 ? 0 : 1);
-            complete?.Invoke();
+            Vector3 from = Vector3.zero, end = Vector3.zero;
+            begin = () => { from = get(t); end = to(from); };
+            apply = f => set(t, Vector3.Lerp(from, end, f));
         }
 
-        public static float Ease(string name, float t)
+        /// <summary>The easing curve of that name (linear for any other).</summary>
+        public static Func<float, float> Ease(string name)
         {
             switch (name)
             {
-                case "easeOutSine": return (float)Math.Sin(t * Math.PI / 2);
-                case "easeInSine": return 1 - (float)Math.Cos(t * Math.PI / 2);
-                case "easeOutExpo": return t >= 1 ? 1 : 1 - (float)Math.Pow(2, -10 * t);
-                case "easeOutBack": { const float c = 1.70158f; float u = t - 1; return 1 + (c + 1) * u * u * u + c * u * u; }
-                default: return t;
+                case "easeOutSine": return t => (float)Math.Sin(t * Math.PI / 2);
+                case "easeInSine": return t => 1 - (float)Math.Cos(t * Math.PI / 2);
+                case "easeOutExpo": return t => t >= 1 ? 1 : 1 - (float)Math.Pow(2, -10 * t);
+                case "easeOutBack": return t => { const float c = 1.70158f; float u = t - 1; return 1 + (c + 1) * u * u * u + c * u * u; };
+                default: return t => t;
             }
         }
 

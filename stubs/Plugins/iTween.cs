@@ -20,7 +20,6 @@ public class iTween : MonoBehaviour
     public static void MoveTo(GameObject target, Hashtable args)
     {
         var t = target.transform;
-        Vector3 from = Vector3.zero;
         var run = Run(target, args);
         if (args["path"] is Vector3[] path)
         {
@@ -34,19 +33,14 @@ public class iTween : MonoBehaviour
         else
         {
             var to = (Vector3)args["position"];
-            run.begin = () => from = t.position;
-            run.apply = f => t.position = Vector3.Lerp(from, to, f);
+            run.Lerp(t, x => x.position, (x, v) => x.position = v, _ => to);
         }
     }
 
     public static void ScaleTo(GameObject target, Hashtable args)
     {
-        var t = target.transform;
         var to = (Vector3)args["scale"];
-        Vector3 from = Vector3.zero;
-        var run = Run(target, args);
-        run.begin = () => from = t.localScale;
-        run.apply = f => t.localScale = Vector3.Lerp(from, to, f);
+        Run(target, args).Lerp(target.transform, x => x.localScale, (x, v) => x.localScale = v, _ => to);
     }
 
     static TweenRun Run(GameObject target, Hashtable args)
@@ -56,7 +50,7 @@ public class iTween : MonoBehaviour
         var run = new TweenRun(target)
         {
             duration = args["time"] != null ? Convert.ToSingle(args["time"]) : 1f,
-            ease = f => TweenRun.Ease(ease.ToString(), f),
+            ease = TweenRun.Ease(ease.ToString()),
             loops = loop == LoopType.none ? 1 : -1,
         };
         if (args["oncomplete"] is string method)

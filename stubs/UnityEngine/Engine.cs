@@ -18,17 +18,17 @@ namespace UnityEngine
         static readonly List<Action> updaters = new List<Action>();
         internal static readonly List<TweenRun> tweens = new List<TweenRun>();
         static readonly ConcurrentQueue<Action> posted = new ConcurrentQueue<Action>();
-        static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
+        static readonly Dictionary<(Type, string), (MethodInfo m, bool takesArg)> methods = new Dictionary<(Type, string), (MethodInfo, bool)>();
         internal static float time, deltaTime;
         internal static int frameCount;
-        const float Eps = 1e-4f;
+        const float Eps = 1e-4f, Dt = 1 / 60f;
 
         /// <summary>One frame: clock, Start, Update, coroutines, tweens, updaters, Destroys.</summary>
-        public static void Frame(float dt = 1 / 60f)
+        public static void Frame()
         {
             ApplyDestroys();   // those asked for between frames go before this frame starts anything
-            time += dt;
-            deltaTime = dt;
+            time += Dt;
+            deltaTime = Dt;
             frameCount++;
             while (posted.TryDequeue(out var a)) Guard(a);
             var list = Behaviours();
@@ -56,20 +56,20 @@ namespace UnityEngine
             foreach (var d in destroys.Where(d => time + Eps >= d.at).ToList())
             {
                 destroys.Remove(d);
-                DestroyNow(d.obj, true);
+                DestroyNow(d.obj);
             }
         }
 
-        public static void Run(float seconds, float dt = 1 / 60f)
+        public static void Run(float seconds)
         {
             float end = time + seconds;
-            while (time + Eps < end) Frame(dt);
+            while (time + Eps < end) Frame();
         }
 
-        public static bool RunUntil(Func<bool> done, float maxSeconds, float dt = 1 / 60f)
+        public static bool RunUntil(Func<bool> done, float maxSeconds)
         {
             float end = time + maxSeconds;
-            while (!done() && time + Eps < end) Frame(dt);
+            while (!done() && time + Eps < end) Frame();
             return done();
         }
 
@@ -126,15 +126,16 @@ namespace UnityEngine
         internal static object Send(Component c, string name, object arg)
         {
             var key = (c.GetType(), name);
-            if (!methods.TryGetValue(key, out var m))
+            if (!methods.TryGetValue(key, out var found))
             {
+                MethodInfo m = null;
                 for (var t = c.GetType(); t != null && m == null; t = t.BaseType)
                     m = t.GetMethods(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
                         .FirstOrDefault(x => x.Name == name && x.GetParameters().Length <= 1);
-                methods[key] = m;
+                methods[key] = found = (m, m != null && m.GetParameters().Length == 1);
             }
-            if (m == null) return null;
-            try { return m.Invoke(c, m.GetParameters().Length == 1 ? new[] { arg } : null); }
+            if (found.m == null) return null;
+            try { return found.m.Invoke(c, found.takesArg ? new[] { arg } : null); }
             catch (Exception e) { LogException(e); return null; }
         }
 
@@ -163,17 +164,17 @@ namespace UnityEngine
             if (obj) destroys.Add((obj, time + t));
         }
 
-        internal static void DestroyNow(Object obj, bool messages)
+        internal static void DestroyNow(Object obj)
         {
             if (!obj) return;
             if (obj is GameObject g)
             {
-                if (messages && g.activeInHierarchy) ActiveChanged(g.transform, false);
-                foreach (var t in g.transform.SelfAndDescendants().Reverse().ToList())
+                if (g.activeInHierarchy) ActiveChanged(g.transform, false);
+                foreach (var t in g.transform.SelfAndDescendants().Reverse())
                 {
                     foreach (var c in t.gameObject.comps)
                     {
-                        if (messages && c is Behaviour b && b.awoken) Send(b, "OnDestroy", null);
+                        if (c is Behaviour b && b.awoken) Send(b, "OnDestroy", null);
                         c.destroyed = true;
                     }
                     t.gameObject.destroyed = true;
@@ -191,14 +192,14 @@ namespace UnityEngine
                 c.gameObject.comps.Remove(c);
                 c.destroyed = true;
             }
-            else if (obj is Component tc) DestroyNow(tc.gameObject, messages);
+            else if (obj is Component tc) DestroyNow(tc.gameObject);
             else obj.destroyed = true;
         }
 
         /// <summary>Scene change: every object not kept by DontDestroyOnLoad goes.</summary>
         internal static void UnloadScene()
         {
-            foreach (var g in objects.Where(g => g.transform.parent == null && !g.keepOnLoad).ToList()) DestroyNow(g, true);
+            foreach (var g in objects.Where(g => g.transform.parent == null && !g.keepOnLoad).ToList()) DestroyNow(g);
         }
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
@@ -266,7 +267,7 @@ namespace UnityEngine
             if (srcGo == null) throw new ArgumentException("Instantiate: not a GameObject or Component");
             var map = new Dictionary<Object, Object>();
             var root = Make(srcGo.transform, null, map);
-            foreach (var kv in map.ToList())
+            foreach (var kv in map)
                 if (kv.Key is Component sc) CopyFields(sc, (Component)kv.Value, map);
             root.name = srcGo.name + "(Clone)";
             var rt = root.transform;

@@ -73,12 +73,11 @@ namespace UnityEngine
     public static class Input
     {
         public static Vector3 mousePosition;
-        static bool held;
         static GameObject pressed;
 
         public static void PointerDown(Vector3 p)
         {
-            mousePosition = p; held = true;
+            mousePosition = p;
             var hit = Physics2D.OverlapPoint(p);
             pressed = hit ? hit.gameObject : null;
             if (pressed) pressed.SendMessage("OnMouseDown");
@@ -86,15 +85,15 @@ namespace UnityEngine
         public static void PointerMove(Vector3 p)
         {
             mousePosition = p;
-            if (held && pressed) pressed.SendMessage("OnMouseDrag");
+            if (pressed) pressed.SendMessage("OnMouseDrag");
         }
         public static void PointerUp(Vector3 p)
         {
-            mousePosition = p; held = false;
+            mousePosition = p;
             if (pressed) pressed.SendMessage("OnMouseUp");
             pressed = null;
         }
-        internal static void Reset() { mousePosition = Vector3.zero; held = false; pressed = null; }
+        internal static void Reset() { mousePosition = Vector3.zero; pressed = null; }
     }
 
     /// <summary>Screen units are world units: the conversion keeps the point.</summary>

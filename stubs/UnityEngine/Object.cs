@@ -24,7 +24,7 @@ namespace UnityEngine
 
         /// <summary>Destroys at the end of the frame in which t seconds have passed.</summary>
         public static void Destroy(Object obj, float t = 0f) { Engine.DestroyLater(obj, t); }
-        public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj, true); }
+        public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
 
         public static void DontDestroyOnLoad(Object target)
         {
@@ -61,11 +61,10 @@ namespace UnityEngine
         {
             this.name = name;
             Engine.objects.Add(this);
-            var tt = components.FirstOrDefault(c => typeof(Transform).IsAssignableFrom(c)) ?? typeof(Transform);
-            var t = (Transform)Activator.CreateInstance(tt);
+            // The one type given is the Transform's kind (RectTransform for UI).
+            var t = (Transform)Activator.CreateInstance(components.Length > 0 ? components[0] : typeof(Transform));
             t.go = this;
             comps.Add(t);
-            foreach (var c in components) if (c != tt) AddComponent(c);
         }
 
         public Transform transform { get { return (Transform)comps[0]; } }
@@ -78,16 +77,6 @@ namespace UnityEngine
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         public Component AddComponent(Type type)
         {
-            if (typeof(Transform).IsAssignableFrom(type))
-            {
-                // Turning a Transform into a RectTransform keeps its place in the tree.
-                var old = transform;
-                var nt = (Transform)Activator.CreateInstance(type);
-                nt.go = this;
-                nt.CopyFrom(old);
-                comps[0] = nt;
-                return nt;
-            }
             var c = (Component)Activator.CreateInstance(type);
             c.go = this;
             comps.Add(c);
@@ -182,15 +171,6 @@ namespace UnityEngine
         public Vector3 localScale = Vector3.one;
         public Vector3 localEulerAngles;
 
-        internal void CopyFrom(Transform o)
-        {
-            parentT = o.parentT;
-            if (parentT != null) parentT.children[parentT.children.IndexOf(o)] = this;
-            children.AddRange(o.children);
-            foreach (var c in children) c.parentT = this;
-            localPosition = o.localPosition; localScale = o.localScale; localEulerAngles = o.localEulerAngles;
-        }
-
         public Transform parent { get { return parentT; } set { SetParent(value); } }
         public Transform root { get { return parentT == null ? this : parentT.root; } }
         public int childCount { get { return children.Count; } }
@@ -231,7 +211,7 @@ namespace UnityEngine
         internal IEnumerable<Transform> SelfAndDescendants()
         {
             yield return this;
-            foreach (var c in children.ToList()) foreach (var d in c.SelfAndDescendants()) yield return d;
+            foreach (var c in children) foreach (var d in c.SelfAndDescendants()) yield return d;
         }
 
         // 2D world maths: parents scale, turn about z, then move their children.
