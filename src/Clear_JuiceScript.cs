@@ -1,16 +1,9 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 public class Clear_JuiceScript : MonoBehaviour
 {
-    // Cracker grids whose crack the juice has cleared.
-    public List<Grid> clearedGrids = new List<Grid>();
-
+    // The juice has reached a cracker grid; the grid already holds its cleared state.
     public void MoveCrackFinish(Grid grid)
     {
-        if (!clearedGrids.Contains(grid))
-        {
-            clearedGrids.Add(grid);
-        }
     }
 }

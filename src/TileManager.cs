@@ -8,7 +8,7 @@ public class TileManager : MonoBehaviour
     /// </summary>
     public TileData GetTileData(Grid spawnerGrid)
     {
-        string color = Contance.LIST_COLOR[UnityEngine.Random.Range(0, Contance.LIST_COLOR.Count)].color;
+        string color = GamePlayController.gamePlayController.mapController.tileSpawner.GetRandomTileColor();
         return new TileData(TileData.TileType.match_object, (TileData.TileColor)Enum.Parse(typeof(TileData.TileColor), color));
     }
 }

@@ -14,7 +14,7 @@ public enum FillerType
 /// the subclass moves itemSprite after the pointer and keeps selectedGrid up to date. Releasing it
 /// over a grid runs Activate, any other release calls OnFailedToUse.
 /// </summary>
-public class UsableItem : MonoBehaviour
+public abstract class UsableItem : MonoBehaviour
 {
     public int counter;
 
@@ -39,28 +39,15 @@ public class UsableItem : MonoBehaviour
 
     protected RaycastHit2D hit;
 
-    public virtual bool IsUsable()
-    {
-        return counter > 0;
-    }
+    public abstract bool IsUsable();
 
-    public virtual void OnFailedToUse()
-    {
-    }
+    public abstract void OnFailedToUse();
 
-    public virtual bool Activate(Grid grid = null)
-    {
-        return false;
-    }
+    public abstract bool Activate(Grid grid = null);
 
-    public virtual void MoveSpriteBackToRoot()
-    {
-        itemSprite.transform.localPosition = Vector3.zero;
-    }
+    public abstract void MoveSpriteBackToRoot();
 
-    public virtual void ShowTutorialCombo(Grid grid)
-    {
-    }
+    public abstract void ShowTutorialCombo(Grid grid);
 
     /// <summary>
     /// A spent item is drawn half transparent.
