@@ -31,8 +31,11 @@ public static class Host
         for (int i = 0; i < args.Length; i++)
         {
             if (args[i] == "--scene" && i + 1 < args.Length) scene = args[++i];
-            else if (args[i] == "--platform" && i + 1 < args.Length && !Enum.TryParse(args[++i], true, out platform))
-                throw new ArgumentException("unknown platform " + args[i] + " (" + string.Join(", ", Enum.GetNames<RuntimePlatform>()) + ")");
+            else if (args[i] == "--platform" && i + 1 < args.Length)
+            {
+                if (!Enum.TryParse(args[++i], true, out platform))
+                    throw new ArgumentException("unknown platform " + args[i] + " (" + string.Join(", ", Enum.GetNames<RuntimePlatform>()) + ")");
+            }
             else rest.Add(args[i]);
         }
         if (!scenes.ContainsKey(scene)) throw new ArgumentException("unknown scene " + scene + " (" + string.Join(", ", scenes.Keys) + ")");

@@ -64,7 +64,7 @@ public class BoardTests
     [Fact]
     public void G1_LoadsTheShippedLevelWithItsGridsTilesBordersAndMusic()
     {
-        Host.Start(new[] { "--scene", "gameplay", "level_1", "3" });
+        Host.Start(new[] { "--scene", "gameplay", "--platform", "Android", "level_1", "3" });
         var map = GamePlayController.gamePlayController.mapController;
         Assert.Equal(56, map.gridList.Count);
         foreach (var (r, c) in new[] { (0, 0), (3, 0), (5, 6), (6, 6), (7, 6) })
