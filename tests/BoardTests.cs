@@ -11,37 +11,6 @@ public class BoardTests
 {
     public BoardTests() { Fresh.Game(); }
 
-    // Rows top first, a letter per grid: b g o p r y a gem of that colour, X no grid, . any colour.
-    // The top row holds the spawners. extra: more P_Object entries (they win over the letters); more:
-    // more level fields.
-    static MapController Start(string[] rows, string extra = "", string more = "", int seed = 1)
-    {
-        int h = rows.Length, w = rows[0].Length;
-        var cells = rows.Select((r, i) => new string(r.Select(c => c == 'X' ? 'X' : i == 0 ? 'S' : '.').ToArray()));
-        var objects = new List<string>();
-        for (int i = 0; i < h; i++)
-            for (int c = 0; c < w; c++)
-            {
-                string color = Name(rows[i][c]);
-                if (color != null) objects.Add(Obj(h - 1 - i, c, "match_object", color));
-            }
-        if (extra != "") objects.Add(extra);
-        string json = "{\"width\":" + w + ",\"height\":" + h + ",\"mode\":\"order_fulfillment\",\"colors\":[\"blue\",\"green\",\"orange\",\"purple\",\"red\",\"yellow\"],"
-            + "\"cells\":[" + string.Join(",", cells.Select(s => "\"" + s + "\"")) + "],\"objects\":[" + string.Join(",", objects) + "]" + more + "}";
-        Fresh.Level("test_level", json, seed);
-        var map = GamePlayController.gamePlayController.mapController;
-        for (int i = 0; i < h; i++)
-            for (int c = 0; c < w; c++)
-                if (Name(rows[i][c]) != null && At(map, h - 1 - i, c).tileData.tileType == TileData.TileType.match_object)
-                    Assert.True(Name(rows[i][c]) == At(map, h - 1 - i, c).tileData.tileColor.ToString(), "the level was reshuffled");
-        return map;
-    }
-
-    static string Name(char c)
-    {
-        return Enum.GetNames(typeof(TileData.TileColor)).FirstOrDefault(n => n[0] == c);
-    }
-
     // Recolours the loaded gems (rows top first), for boards the load would have reshuffled.
     static void Paint(MapController map, string[] rows)
     {
@@ -53,8 +22,6 @@ public class BoardTests
                 t.UpdateTileDisplay();
             }
     }
-
-    static Tile At(MapController map, int row, int col) { return map.GetGrid(row, col).GetTile(); }
 
     static string Sprite(MapController map, int row, int col) { return At(map, row, col).mainRender.sprite.name; }
 
@@ -159,9 +126,7 @@ public class BoardTests
         var map = Start(new[] { "ygpbo", "bpgyo", "grbog", "pboyo" }, Obj(1, 2, type, "red"));
         var special = At(map, 1, 2);
         map.ExecuteTile(special, map.GetGrid(1, 2), false, false);
-        var hit = map.gridList.Where(g => g.GetTile() != special && g.GetTile().isOnClearingProcess)
-            .Select(g => g.gridPosition.Row + "," + g.gridPosition.Column).OrderBy(s => s);
-        Assert.Equal(reach.Split(' ').OrderBy(s => s), hit);
+        Assert.Equal(reach.Split(' ').Append("1,2").OrderBy(s => s), Clearing(map));
         Assert.True(special.isOnClearingProcess);
         map.StartProcessingPhase(false);           // as a booster does after its hit
         Engine.Run(3f);
@@ -182,8 +147,7 @@ public class BoardTests
         map = Start(rows, Obj(1, 1, "row_breaker", "red") + "," + Obj(1, 2, "column_breaker", "blue"));
         Host.Execute("press 1 1");
         Host.Execute("move 2 1");                  // now the column breaker is in column 1, the row breaker in row 1
-        var hit = map.gridList.Where(g => g.GetTile().isOnClearingProcess).Select(g => g.gridPosition.Row + "," + g.gridPosition.Column).OrderBy(s => s);
-        Assert.Equal(new[] { "0,1", "1,0", "1,1", "1,2", "1,3", "2,1", "3,1" }, hit);
+        Assert.Equal(new[] { "0,1", "1,0", "1,1", "1,2", "1,3", "2,1", "3,1" }, Clearing(map));
     }
 
     [Fact]

@@ -22,12 +22,6 @@ public class BoosterTests
 
     static bool Enabled(Booster b) { return b.GetComponentInParent<UnityEngine.UI.Button>().enabled; }
 
-    static string[] Clearing(MapController map)
-    {
-        return map.gridList.Where(g => g.GetTile() != null && g.GetTile().isOnClearingProcess)
-            .Select(g => g.gridPosition.Row + "," + g.gridPosition.Column).OrderBy(s => s).ToArray();
-    }
-
     static void AssertSettled(MapController map)
     {
         Assert.Equal(0, GamePlayController.gamePlayController.gameInterceptorCount);

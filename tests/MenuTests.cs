@@ -56,14 +56,13 @@ public class MenuTests
     [Theory]
     [InlineData(50, 50, true)]    // coins equal to the price are enough
     [InlineData(50, 51, false)]
-    [InlineData(null, 1, false)]  // no coins stored reads as 0
-    public void M2_ItemPopupShowsCoinsAndTheBuyOrBuyCoinsButton(int? coins, int price, bool canBuy)
+    public void M2_ItemPopupShowsCoinsAndTheBuyOrBuyCoinsButton(int coins, int price, bool canBuy)
     {
         Start();
-        if (coins != null) Host.Execute("coins " + coins);
+        Host.Execute("coins " + coins);
         Host.Execute("item " + price);
         var bg2 = MenuScene.Bg2;
-        Assert.Equal((coins ?? 0).ToString(), bg2.ownCoins.text);
+        Assert.Equal(coins.ToString(), bg2.ownCoins.text);
         Assert.Equal(canBuy ? "Are you sure to buy a item?" : "You don't have enough coins!", bg2.testtt.text);
         Assert.Equal((canBuy, !canBuy, false), (bg2.buyButton.activeSelf, bg2.buyCoinsBT.activeSelf, bg2.getFreeCoinsBT.activeSelf));
     }

@@ -8,6 +8,7 @@ using NetWorkPayC;
 using PayCenter;
 using UnityEngine;
 using Xunit;
+using static Fresh;
 
 public class NetworkTests : IDisposable
 {
@@ -22,7 +23,6 @@ public class NetworkTests : IDisposable
 
     public void Dispose() { server.Dispose(); }
 
-    static bool Until(Func<bool> done) { return Engine.RunUntil(done, 60); }
 
     /// <summary>Sends with the overlay key "net" and runs frames until its reply is handled.</summary>
     static List<Response> Send(HttpRequest req, bool get = false)

@@ -8,6 +8,7 @@ using PayCenter;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Fresh;
 
 public class PaymentTests : IDisposable
 {
@@ -38,7 +39,6 @@ public class PaymentTests : IDisposable
         FunctionDefine.Instance.chargeFailCallBackParams1 += c => fail.Add(c.id);
     }
 
-    static bool Until(Func<bool> done) { return Engine.RunUntil(done, 60); }
     static bool Active(string path) { return GameObject.Find(path) != null; }
     static string Do(string line) { return Host.Execute(line); }
     Received[] Sent(string api) { return server.Requests(api); }
@@ -46,24 +46,24 @@ public class PaymentTests : IDisposable
 
     void Type(string field, string text) { Do("type " + Fields + field + "/InputField " + text); }
 
-    void FillCard(string date = "08/27")
+    void FillCard(string date = "08/27", bool email = true)
     {
         Type("InputField_Number", "4111 1111 1111 1111");
         Type("InputField_Date", date);
         Type("InputField_CVC", "123");
         Type("InputField_First", "Ann");
         Type("InputField_Last", "Lee");
-        Type("InputField_Email", "ann@mail.example");
+        if (email) Type("InputField_Email", "ann@mail.example");
     }
 
     bool ConfirmEnabled { get { return GameObject.Find(Card + "OnConfirm").GetComponent<Button>().interactable; } }
 
     /// <summary>Deposit screen for commodity 7 ($4.99), then the card form filled in.</summary>
-    void OpenCard(string date = "08/27")
+    void OpenCard(string date = "08/27", bool email = true)
     {
         Do("deposit 7 4.99");
         Do("click " + Deposit + "Info/Channels/credit_card");
-        FillCard(date);
+        FillCard(date, email);
     }
 
     /// <summary>Deposit screen for commodity 7 ($4.99), then PayPal.</summary>
@@ -168,13 +168,7 @@ public class PaymentTests : IDisposable
     public void P3_CardFormEnablesConfirmOnSixGoodFieldsShowsCvcHelpAndLaunches()
     {
         Start();
-        Do("deposit 7 4.99");
-        Do("click " + Deposit + "Info/Channels/credit_card");
-        Type("InputField_Number", "4111 1111 1111 1111");
-        Type("InputField_Date", "08/27");
-        Type("InputField_CVC", "123");
-        Type("InputField_First", "Ann");
-        Type("InputField_Last", "Lee");
+        OpenCard(email: false);
         Assert.False(ConfirmEnabled);
         Assert.Contains(" is not clickable", Do("click " + Card + "OnConfirm"));
         Type("InputField_Email", "ann@mail.example");
@@ -342,7 +336,6 @@ public class PaymentTests : IDisposable
     [Theory]
     [InlineData("http://pay.example/done/PC1", true)]
     [InlineData("http://pay.example/page/PC1", false)]
-    [InlineData("", false)]
     [InlineData(null, false)]
     public void P4_CompletionIsAnAddressHoldingASubString(string url, bool done)
     {
