@@ -9,8 +9,6 @@ using UnityEngine;
 
 public static class GameplayScene
 {
-    public static GamePlayController Controller;
-
     static readonly string[] Colors = Enum.GetNames(typeof(TileData.TileColor));
 
     /// <summary>args: [level [seed]] (a file of Resources/Levels, default level_1; a seed makes the
@@ -111,11 +109,11 @@ public static class GameplayScene
         bottle.bottleBase.position = bottle.originPoint.position;
         bottle.tileList = new System.Collections.Generic.List<Tile>();
 
-        Controller = Host.Add<GamePlayController>("GamePlayController");
-        Controller.levelName = args.Length > 0 ? args[0] : "level_1";
-        Controller.mapController = map;
-        Controller.effectControll = effects;
-        Controller.noMoreMoveBottle = bottle;
+        var controller = Host.Add<GamePlayController>("GamePlayController");
+        controller.levelName = args.Length > 0 ? args[0] : "level_1";
+        controller.mapController = map;
+        controller.effectControll = effects;
+        controller.noMoreMoveBottle = bottle;
 
         BoosterScene.Build(map);
         Host.Looks.Add(Board);
@@ -155,7 +153,8 @@ public static class GameplayScene
     /// under the tile), then the orders left.</summary>
     public static string Board()
     {
-        var map = Controller.mapController;
+        var controller = GamePlayController.gamePlayController;
+        var map = controller.mapController;
         var cells = new string[Contance.height, Contance.width];
         int width = 3;
         for (int row = 0; row < Contance.height; row++)
@@ -180,10 +179,10 @@ public static class GameplayScene
         }
         sb.Append("   ");
         for (int column = 0; column < Contance.width; column++) sb.Append(column.ToString().PadRight(width));
-        var orders = GameManager.gameMode == GameManager.GameMode.BOSS_BATTLE ? Controller.effectControll.bossScript : Controller.effectControll.loadModeGame;
+        var orders = GameManager.gameMode == GameManager.GameMode.BOSS_BATTLE ? controller.effectControll.bossScript : controller.effectControll.loadModeGame;
         sb.AppendLine().Append("orders:");
         foreach (var goal in orders.listGoal) sb.Append(' ').Append(LoadModeGame.GetOrderKey(goal)).Append(' ').Append(goal.value_Goal_Object);
-        if (Controller.isWin) sb.Append(" (won)");
+        if (controller.isWin) sb.Append(" (won)");
         return sb.ToString();
     }
 }
