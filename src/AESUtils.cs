@@ -38,8 +38,8 @@ public class AESUtils
             {
                 using (CryptoStream cStream = new CryptoStream(mStream, aes.CreateEncryptor(key, aes.IV), CryptoStreamMode.Write))
                 {
-
-                    cStream.Write(aes.IV, 0, aes.IV.Length);
+                    // The IV goes ahead of the ciphertext as it is, for the decrypt to read it back.
+                    mStream.Write(aes.IV, 0, aes.IV.Length);
 
                     cStream.Write(byteArray, 0, byteArray.Length);
 
@@ -77,7 +77,7 @@ public class AESUtils
         byte[] decryptedBytes = null;
         Rijndael aes = Rijndael.Create();
         aes.Mode = cipherMode;
-        aes.Padding = PaddingMode.None;
+        aes.Padding = PaddingMode.PKCS7;
         try
         {
             using (MemoryStream mStream = new MemoryStream())

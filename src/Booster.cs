@@ -271,8 +271,14 @@ public class Booster : UsableItem
                 grid.GetTile().gameObject.transform.localPosition = new Vector3(grid.GetTile().gameObject.transform.localPosition.x, grid.GetTile().gameObject.transform.localPosition.y, zGemPos);
             }
 
+            // The item and the hand are dragged to the target while they show.
+            LeanTween.move(obj, destPos, timeMoveHand / 15f);
+            LeanTween.move(hand, new Vector3(destPos.x, destPos.y, zHandPos), timeMoveHand / 15f);
+
             yield return new WaitForSeconds(timeMoveHand / 15f);
 
+            LeanTween.cancel(obj);
+            LeanTween.cancel(hand);
             obj.SetActive(false);
             hand.SetActive(false);
 

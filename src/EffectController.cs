@@ -586,7 +586,7 @@ public class EffectController : MonoBehaviour
 			}
 			}
 		}
-		else
+		else if (posGrid.GetTile() != null)
 		{
 			switch (posGrid.GetTile().tileData.tileColor)
 			{
@@ -759,7 +759,7 @@ public class EffectController : MonoBehaviour
 				{
 					GameObject obj11 = GameObject.Instantiate<GameObject>(this.effectBreakerRight[4], posGrid.transform.position, Quaternion.identity);
 					LeanTween.rotate(obj11, new Vector3(0f, 0f, angle), 0.01f).setLoopOnce();
-					Vector3 a11 = new Vector3(0.33f * (float)Xcell, (float)Ycell, 1f);
+					Vector3 a11 = new Vector3(0.35f * (float)Xcell, (float)Ycell, 1f);
 					LeanTween.scale(obj11, a11, time).setLoopOnce();
 					UnityEngine.Object.Destroy(obj11, time);
 					return;

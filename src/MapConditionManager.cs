@@ -70,12 +70,11 @@ public class MapConditionCheckerMatch2x2 : IMapConditionChecker
         if (checkingGroup.Count < 4)
             return false;
 
-        // For each member i, checkingCount grows with each matching member in j order and is not
-        // reset on a mismatch. Once at least three members match, the mismatching member j is the
-        // odd cell. With kinds A,A,A,B, i=0 reaches 3 at j=2, so j=3 (B) becomes the odd cell.
+        // For each member i, checkingCount is the number of members of i's kind, i included. With
+        // at least three, the mismatching member j is the odd cell, wherever it stands in the list.
         for (int i = 0; i < checkingGroup.Count; i++)
         {
-            int checkingCount = 1;
+            int checkingCount = checkingGroup.FindAll(g => Tile.CheckSameHit(checkingGroup[i].GetTile(), g.GetTile())).Count;
 
             for (int j = 0; j < checkingGroup.Count; j++)
             {
@@ -85,11 +84,7 @@ public class MapConditionCheckerMatch2x2 : IMapConditionChecker
                 Tile gridTile1 = checkingGroup[i].GetTile();
                 Tile gridTile2 = checkingGroup[j].GetTile();
 
-                if (Tile.CheckSameHit(gridTile1, gridTile2))
-                {
-                    checkingCount++;
-                }
-                else
+                if (!Tile.CheckSameHit(gridTile1, gridTile2))
                 {
                     //2x2 에서는 if (checkingCount == 2) 가 아니라
                     if (checkingCount >= 3) // 3x3 에서는 if (checkingCount == 2) 이다.
@@ -463,7 +458,7 @@ public class MapConditionCheckerMatch3 : IMapConditionChecker
                 if (nextTile1 != null && nextTile1.isHit)
                 {
                     Grid nextGrid2 = nextGrid1.GetGridInDir(currDir);
-                    if (nextGrid2 != null && nextGrid1.gridData.gridType != GridData.GridType.NULL_GRID)
+                    if (nextGrid2 != null && nextGrid2.gridData.gridType != GridData.GridType.NULL_GRID)
                     {
                         Tile nextTile2 = nextGrid2.GetTile();
                         if (nextTile2 != null && nextTile2.isHit && Tile.CheckSameHit(originTile, nextTile1, nextTile2))

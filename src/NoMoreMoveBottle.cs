@@ -151,7 +151,7 @@ public class NoMoreMoveBottle : MonoBehaviour
                 Tile t = tileList[i];
                 if (t.grid != null)
                 {
-                    Vector3 destination = Vector3.zero;
+                    Vector3 destination = t.grid.transform.position;
                     Vector3[] verticleArrayPath = new Vector3[5]
                     {
                     t.transform.position,

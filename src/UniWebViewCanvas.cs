@@ -224,7 +224,7 @@ public class UniWebViewCanvas : InstanceMonoBase<UniWebViewCanvas>
         gob_Editor.transform.Find("Close").GetComponent<Button>().onClick.AddListener(() => { OnClose(); });
 
         // Only the first script is copied.
-        if_js.transform.Find("Copy").GetComponent<Button>().onClick.AddListener(()=> { if (null!=uniWebViewParams && null != uniWebViewParams.javascripts) GUIUtility.systemCopyBuffer = uniWebViewParams.javascripts[0].script; });
+        if_js.transform.Find("Copy").GetComponent<Button>().onClick.AddListener(()=> { if (null!=uniWebViewParams && null != uniWebViewParams.javascripts && uniWebViewParams.javascripts.Length > 0) GUIUtility.systemCopyBuffer = uniWebViewParams.javascripts[0].script; });
 
         // The canvas stays hidden until Show turns it on.
         gameObject.SetActive(false);

@@ -47,9 +47,9 @@ public class WaittingUI : InstanceMonoBase<WaittingUI>
     }
     public void Show(string _show, Transform _p = null, string _desc = "")
     {
-        // A key is created once; a later call with a different parent still reuses the first
-        // overlay where it was placed.
-        if (!usedCells.TryGetValue(_show, out var cell))
+        // A key is created once, and again if its overlay went with a destroyed parent; a later
+        // call with a different parent still reuses a live overlay where it was placed.
+        if (!usedCells.TryGetValue(_show, out var cell) || !cell.gameObject)
         {
             if (!_p)
             {
@@ -57,7 +57,7 @@ public class WaittingUI : InstanceMonoBase<WaittingUI>
             }
 
             cell = new Cell(Instantiate(cellTemp, _p).transform);
-            usedCells.Add(_show, cell);
+            usedCells[_show] = cell;
             cells.Add(cell);
         }
         // Nothing here ever sets status above zero, so this early exit only matters if other code
@@ -81,7 +81,7 @@ public class WaittingUI : InstanceMonoBase<WaittingUI>
 
     public void Hide(string _show)
     {
-        if (usedCells.TryGetValue(_show, out var cell))
+        if (usedCells.TryGetValue(_show, out var cell) && cell.gameObject)
         {
             cell.status = 0;
             cell.gameObject.SetActive(false);
@@ -95,7 +95,7 @@ public class WaittingUI : InstanceMonoBase<WaittingUI>
     {
         var index = 0;
         while(index < cells.Count){
-            if (cells[index].gameObject.activeSelf)
+            if (cells[index].gameObject && cells[index].gameObject.activeSelf)
             {
                 return true;
             }

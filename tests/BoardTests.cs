@@ -208,6 +208,10 @@ public class BoardTests
         Host.Execute("press 3 3");
         Assert.Null(map.helpGrid1);
 
+        Paint(map, new[] { "gpyo", "orrg", "pbry", "yrgp" });   // one 2x2 move: its odd cell (1,1) is the block's anchor
+        Assert.True(map.mapConditionCheckerMatch2x2.CheckAvailableMove());
+        Assert.Equal(new[] { map.GetGrid(1, 1), map.GetGrid(0, 1) }, new[] { map.helpGrid1, map.helpGrid2 });
+
         Paint(map, new[] { "bgrb", "rbgr", "grbg", "bgrb" });   // diagonal stripes: no move
         Assert.False(map.mapConditionChecker.CheckAvailableMove() || map.mapConditionCheckerMatch2x2.CheckAvailableMove());
         var bottle = GamePlayController.gamePlayController.noMoreMoveBottle;
@@ -215,6 +219,10 @@ public class BoardTests
         Engine.Run(1.7f);
         Assert.True(bottle.animating);
         Assert.Equal(16, bottle.tileList.Count);
+        Assert.True(Until(() => bottle.tileList.Count == 0));   // the tiles fly back
+        Engine.Run(0.9f);
+        var far = map.GetGrid(3, 3);
+        Assert.True(Vector2.Distance(far.GetTile().transform.position, far.transform.position) < Vector2.Distance(far.GetTile().transform.position, Vector2.zero));
         Engine.Run(6f);
         Assert.False(bottle.animating);
         Assert.Equal(0, GamePlayController.gamePlayController.gameInterceptorCount);
@@ -260,6 +268,10 @@ public class BoardTests
         Assert.Equal(tile.transform.position, pools.List_Effect_bonus_star[0].transform.position);
         effects.CreateEffectStarEnd(tile);
         Assert.Empty(pools.List_bonus_star);
+
+        var empty = map.GetGrid(3, 3);
+        empty.SetTile(null);
+        effects.CreateEffectRowBreaker(empty, 3, 1, false);    // no beam on a cell without a tile
     }
 
     [Theory]

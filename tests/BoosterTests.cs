@@ -115,12 +115,16 @@ public class BoosterTests
         var tile = map.GetGrid(2, 2).GetTile();
         int children = booster.transform.childCount;
         booster.ShowTutorialCombo(map.GetGrid(2, 2));
+        Vector3 start = booster.hand.transform.position;
         Engine.Frame();
         Assert.True(booster.hand.activeSelf);
         Assert.Equal(children + 1, booster.transform.childCount);                       // the moving copy
         Assert.Equal(-1f, tile.transform.localPosition.z);
-        Engine.Run(0.6f);
+        Engine.Run(0.45f);
+        Assert.True(Vector2.Distance(booster.hand.transform.position, tile.transform.position) < Vector2.Distance(start, tile.transform.position) / 4);   // dragged to the tile
+        Engine.Run(0.15f);
         Assert.False(booster.hand.activeSelf);
+        Assert.Equal(start, booster.hand.transform.position);                          // and back for the next round
         Engine.Run(6f);                                                                 // three more rounds
         Assert.True(Booster.instructing);
         Booster.instructing = false;

@@ -29,14 +29,13 @@ public class CryptoTests
     public void P8_BothAesUtilsSchemesShareTheIvPrefixedFormat(string text)
     {
         string first = AESUtils.AESEncrypt(Key16, text);
+        Assert.NotEqual(first, AESUtils.AESEncrypt(Key16, text));  // a fresh IV each time
         Assert.Equal(text, AESUtils.AESDecrypt(Key16, Encoding.UTF8.GetBytes(first)));
         byte[] second = AESUtils.AesEncrypt2(Key16, Encoding.UTF8.GetBytes(text));
         Assert.Equal(text, Encoding.UTF8.GetString(AESUtils.AesDecrypt2(Key16, second)));
         Assert.Equal(text, AESUtils.AESDecrypt(Key16, second));
         Assert.Equal(text, Encoding.UTF8.GetString(AESUtils.AesDecrypt2(Key16, Encoding.UTF8.GetBytes(first))));
-        byte[] raw = AESUtils.AESDecryptBytes(Key16, second);      // no unpadding: whole blocks
-        Assert.Equal(0, raw.Length % 16);
-        Assert.StartsWith(text, Encoding.UTF8.GetString(raw));
+        Assert.Equal(text, Encoding.UTF8.GetString(AESUtils.AESDecryptBytes(Key16, second)));
     }
 
     [Fact]

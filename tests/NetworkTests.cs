@@ -103,6 +103,14 @@ public class NetworkTests : IDisposable
         ui.Show("a");
         Assert.True(cell.gameObject.activeSelf);
         Assert.Equal(3, ui.transform.childCount + parent.childCount);
+
+        UnityEngine.Object.DestroyImmediate(parent.gameObject);   // its overlay goes with it
+        var panel = Host.Make("Panel").transform;
+        ui.Show(panel);
+        Assert.True(panel.Find("Waitting_Panel").gameObject.activeInHierarchy);
+        ui.Hide("a");
+        ui.Hide("Panel");
+        Assert.False(ui.HasOpenedUI());
     }
 
     [Fact]
@@ -116,6 +124,10 @@ public class NetworkTests : IDisposable
         var resp = Assert.Single(Send(new KYCCompleteRequest("L2", 3, null)));
         Assert.Equal(ERROR_CODE.C1099, resp.code);
         Assert.False(server.Requests("kyc/submit")[1].SignOk);
+
+        var form = new KYCCompleteRequest("L2", 3, null);
+        form.AddParam("user_id", 3000000000L);               // past the int range
+        Assert.NotNull(form.GenWWWForm());
     }
 
     [Fact]

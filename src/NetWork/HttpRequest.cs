@@ -346,9 +346,8 @@ namespace NetWork
                          pair.Value.GetType() == typeof(long) ||
                          pair.Value.GetType() == typeof(ulong))
                 {
-                    // Convert.ToInt32 throws OverflowException for long, ulong or uint values
-                    // above int.MaxValue.
-                    form.AddField(pair.Key, Convert.ToInt32(pair.Value));
+                    // Sent as text, as AddField(int) would, so long and ulong values past the int range go too.
+                    form.AddField(pair.Key, pair.Value.ToString());
                 }
                 else if (pair.Value.GetType() == typeof(string))
                 {
