@@ -74,7 +74,10 @@ public class MapConditionCheckerMatch2x2 : IMapConditionChecker
         // at least three, the mismatching member j is the odd cell, wherever it stands in the list.
         for (int i = 0; i < checkingGroup.Count; i++)
         {
-            int checkingCount = checkingGroup.FindAll(g => Tile.CheckSameHit(checkingGroup[i].GetTile(), g.GetTile())).Count;
+            int checkingCount = 0;
+            for (int k = 0; k < checkingGroup.Count; k++)
+                if (Tile.CheckSameHit(checkingGroup[i].GetTile(), checkingGroup[k].GetTile()))
+                    checkingCount++;
 
             for (int j = 0; j < checkingGroup.Count; j++)
             {
