@@ -9,8 +9,7 @@ public class EffectController : MonoBehaviour
 {
 	public void CreateEffectTileType(Tile tile)
 	{
-		bool flag = tile != null;
-		if (flag)
+		if (tile != null)
 		{
 			TileData.TileType tileType = tile.tileData.tileType;
 			TileData.TileType tileType2 = tileType;
@@ -19,16 +18,14 @@ public class EffectController : MonoBehaviour
 			case TileData.TileType.sugar:
 			{
 				// Sugar with any modifier gets no burst and no layer effect.
-				bool flag2 = tile.tileData.tileModifierType != TileData.TileModifierType.none;
-				if (flag2)
+				if (tile.tileData.tileModifierType != TileData.TileModifierType.none)
 				{
 					break;
 				}
 				// Pooled and fresh shock effects behave the same way: they scale to 1.1 and fade
 				// to zero over 0.3 s. Then they are added to List_Effect_Shock_White, so fresh
 				// instances grow that pool.
-				bool flag3 = PoolingManager.poolingManager.List_Effect_Shock_White.Count > 0;
-				if (flag3)
+				if (PoolingManager.poolingManager.List_Effect_Shock_White.Count > 0)
 				{
 					GameObject bgsugar = PoolingManager.poolingManager.GetEffectShockColorFromPool(PoolingManager.poolingManager.List_Effect_Shock_White, tile);
 					LeanTween.scale(bgsugar, new Vector3(1.1f, 1.1f, 1f), 0.3f);
@@ -53,11 +50,9 @@ public class EffectController : MonoBehaviour
 				// the pool is empty. Data 0 gives -1, and so does any value at or below zero, so
 				// no layer effect follows.
 				int sugarLeft = (tile.tileData.data <= 0) ? (tile.tileData.data - 1) : tile.tileData.data;
-				bool flag4 = sugarLeft <= 0;
-				if (!flag4)
+				if (sugarLeft > 0)
 				{
-					bool flag5 = PoolingManager.poolingManager.List_Effect_Sugar.Count > 0;
-					if (flag5)
+					if (PoolingManager.poolingManager.List_Effect_Sugar.Count > 0)
 					{
 						GameObject bgsugar = PoolingManager.poolingManager.GetEffectShockColorFromPool(PoolingManager.poolingManager.List_Effect_Sugar, tile);
 						// No tween here. The layer effect simply stays for 0.45 s and is then
@@ -96,8 +91,7 @@ public class EffectController : MonoBehaviour
 				}
 				else
 				{
-					bool flag6 = GameManager.gameMode == GameManager.GameMode.BOSS_BATTLE;
-					if (flag6)
+					if (GameManager.gameMode == GameManager.GameMode.BOSS_BATTLE)
 					{
 						base.StartCoroutine(this.bossScript.HandleEffectGoal("muffin", tile));
 					}
@@ -110,8 +104,7 @@ public class EffectController : MonoBehaviour
 				}
 				else
 				{
-					bool flag7 = GameManager.gameMode == GameManager.GameMode.BOSS_BATTLE;
-					if (flag7)
+					if (GameManager.gameMode == GameManager.GameMode.BOSS_BATTLE)
 					{
 						base.StartCoroutine(this.bossScript.HandleEffectGoal("cow", tile));
 					}
@@ -122,8 +115,7 @@ public class EffectController : MonoBehaviour
 			// Same white burst as sugar, followed by a goal report under the key "coconut_2".
 			case TileData.TileType.coconut_2:
 			{
-				bool flag8 = PoolingManager.poolingManager.List_Effect_Shock_White.Count > 0;
-				if (flag8)
+				if (PoolingManager.poolingManager.List_Effect_Shock_White.Count > 0)
 				{
 					GameObject bgsugar = PoolingManager.poolingManager.GetEffectShockColorFromPool(PoolingManager.poolingManager.List_Effect_Shock_White, tile);
 					LeanTween.scale(bgsugar, new Vector3(1.1f, 1.1f, 1f), 0.3f);
@@ -143,15 +135,13 @@ public class EffectController : MonoBehaviour
 						PoolingManager.poolingManager.AddShockColorToPool(bgsugar, PoolingManager.poolingManager.List_Effect_Shock_White);
 					});
 				}
-				bool flag9 = GameManager.gameMode == GameManager.GameMode.CLASSIC;
-				if (flag9)
+				if (GameManager.gameMode == GameManager.GameMode.CLASSIC)
 				{
 					this.loadModeGame.CheckHaveOrder("coconut_2", tile);
 				}
 				else
 				{
-					bool flag10 = GameManager.gameMode == GameManager.GameMode.BOSS_BATTLE;
-					if (flag10)
+					if (GameManager.gameMode == GameManager.GameMode.BOSS_BATTLE)
 					{
 						base.StartCoroutine(this.bossScript.HandleEffectGoal("coconut_2", tile));
 					}
@@ -166,8 +156,7 @@ public class EffectController : MonoBehaviour
 	{
 		// Only match_object tiles have a coloured burst. A null tile or any other tile type does
 		// nothing.
-		bool flag = tile != null && tile.tileData.tileType == TileData.TileType.match_object;
-		if (flag)
+		if (tile != null && tile.tileData.tileType == TileData.TileType.match_object)
 		{
 			TileData.TileColor tileColor = tile.tileData.tileColor;
 			TileData.TileColor tileColor2 = tileColor;
@@ -181,8 +170,7 @@ public class EffectController : MonoBehaviour
 				// An empty pool falls back to a new instance, which is still returned to the same
 				// colour pool after 0.3 s. The 0.3 s matches the fade, so objects re-enter the
 				// pool fully transparent.
-				bool flag2 = PoolingManager.poolingManager.List_Effect_Shock_Blue.Count <= 0;
-				if (flag2)
+				if (PoolingManager.poolingManager.List_Effect_Shock_Blue.Count <= 0)
 				{
 					GameObject blue = GameObject.Instantiate<GameObject>(this.effect_Color[0], tile.transform.position, Quaternion.identity);
 					LeanTween.scale(blue, new Vector3(1.1f, 1.1f, 1f), 0.3f).setLoopOnce();
@@ -203,15 +191,13 @@ public class EffectController : MonoBehaviour
 						PoolingManager.poolingManager.AddShockColorToPool(blue, PoolingManager.poolingManager.List_Effect_Shock_Blue);
 					}).setLoopOnce();
 				}
-				bool flag3 = GameManager.gameMode == GameManager.GameMode.CLASSIC;
-				if (flag3)
+				if (GameManager.gameMode == GameManager.GameMode.CLASSIC)
 				{
 					this.loadModeGame.CheckHaveOrder("blue", tile);
 				}
 				else
 				{
-					bool flag4 = GameManager.gameMode == GameManager.GameMode.BOSS_BATTLE;
-					if (flag4)
+					if (GameManager.gameMode == GameManager.GameMode.BOSS_BATTLE)
 					{
 						base.StartCoroutine(this.bossScript.HandleEffectGoal("blue", tile));
 					}
@@ -220,8 +206,7 @@ public class EffectController : MonoBehaviour
 			}
 			case TileData.TileColor.green:
 			{
-				bool flag5 = PoolingManager.poolingManager.List_Effect_Shock_Green.Count <= 0;
-				if (flag5)
+				if (PoolingManager.poolingManager.List_Effect_Shock_Green.Count <= 0)
 				{
 					GameObject green = GameObject.Instantiate<GameObject>(this.effect_Color[1], tile.transform.position, Quaternion.identity);
 					LeanTween.scale(green, new Vector3(1.1f, 1.1f, 1f), 0.3f).setLoopOnce();
@@ -241,15 +226,13 @@ public class EffectController : MonoBehaviour
 						PoolingManager.poolingManager.AddShockColorToPool(green, PoolingManager.poolingManager.List_Effect_Shock_Green);
 					}).setLoopOnce();
 				}
-				bool flag6 = GameManager.gameMode == GameManager.GameMode.CLASSIC;
-				if (flag6)
+				if (GameManager.gameMode == GameManager.GameMode.CLASSIC)
 				{
 					this.loadModeGame.CheckHaveOrder("green", tile);
 				}
 				else
 				{
-					bool flag7 = GameManager.gameMode == GameManager.GameMode.BOSS_BATTLE;
-					if (flag7)
+					if (GameManager.gameMode == GameManager.GameMode.BOSS_BATTLE)
 					{
 						base.StartCoroutine(this.bossScript.HandleEffectGoal("green", tile));
 					}
@@ -258,8 +241,7 @@ public class EffectController : MonoBehaviour
 			}
 			case TileData.TileColor.orange:
 			{
-				bool flag8 = PoolingManager.poolingManager.List_Effect_Shock_Orange.Count <= 0;
-				if (flag8)
+				if (PoolingManager.poolingManager.List_Effect_Shock_Orange.Count <= 0)
 				{
 					GameObject orange = GameObject.Instantiate<GameObject>(this.effect_Color[2], tile.transform.position, Quaternion.identity);
 					LeanTween.scale(orange, new Vector3(1.1f, 1.1f, 1f), 0.3f).setLoopOnce();
@@ -279,15 +261,13 @@ public class EffectController : MonoBehaviour
 						PoolingManager.poolingManager.AddShockColorToPool(orange, PoolingManager.poolingManager.List_Effect_Shock_Orange);
 					}).setLoopOnce();
 				}
-				bool flag9 = GameManager.gameMode == GameManager.GameMode.CLASSIC;
-				if (flag9)
+				if (GameManager.gameMode == GameManager.GameMode.CLASSIC)
 				{
 					this.loadModeGame.CheckHaveOrder("orange", tile);
 				}
 				else
 				{
-					bool flag10 = GameManager.gameMode == GameManager.GameMode.BOSS_BATTLE;
-					if (flag10)
+					if (GameManager.gameMode == GameManager.GameMode.BOSS_BATTLE)
 					{
 						base.StartCoroutine(this.bossScript.HandleEffectGoal("orange", tile));
 					}
@@ -296,8 +276,7 @@ public class EffectController : MonoBehaviour
 			}
 			case TileData.TileColor.purple:
 			{
-				bool flag11 = PoolingManager.poolingManager.List_Effect_Shock_Purple.Count <= 0;
-				if (flag11)
+				if (PoolingManager.poolingManager.List_Effect_Shock_Purple.Count <= 0)
 				{
 					GameObject purple = GameObject.Instantiate<GameObject>(this.effect_Color[3], tile.transform.position, Quaternion.identity);
 					LeanTween.scale(purple, new Vector3(1.1f, 1.1f, 1f), 0.3f).setLoopOnce();
@@ -317,15 +296,13 @@ public class EffectController : MonoBehaviour
 						PoolingManager.poolingManager.AddShockColorToPool(purple, PoolingManager.poolingManager.List_Effect_Shock_Purple);
 					}).setLoopOnce();
 				}
-				bool flag12 = GameManager.gameMode == GameManager.GameMode.CLASSIC;
-				if (flag12)
+				if (GameManager.gameMode == GameManager.GameMode.CLASSIC)
 				{
 					this.loadModeGame.CheckHaveOrder("purple", tile);
 				}
 				else
 				{
-					bool flag13 = GameManager.gameMode == GameManager.GameMode.BOSS_BATTLE;
-					if (flag13)
+					if (GameManager.gameMode == GameManager.GameMode.BOSS_BATTLE)
 					{
 						base.StartCoroutine(this.bossScript.HandleEffectGoal("purple", tile));
 					}
@@ -334,8 +311,7 @@ public class EffectController : MonoBehaviour
 			}
 			case TileData.TileColor.red:
 			{
-				bool flag14 = PoolingManager.poolingManager.List_Effect_Shock_Red.Count <= 0;
-				if (flag14)
+				if (PoolingManager.poolingManager.List_Effect_Shock_Red.Count <= 0)
 				{
 					GameObject red = GameObject.Instantiate<GameObject>(this.effect_Color[4], tile.transform.position, Quaternion.identity);
 					LeanTween.scale(red, new Vector3(1.1f, 1.1f, 1f), 0.3f).setLoopOnce();
@@ -355,15 +331,13 @@ public class EffectController : MonoBehaviour
 						PoolingManager.poolingManager.AddShockColorToPool(red, PoolingManager.poolingManager.List_Effect_Shock_Red);
 					}).setLoopOnce();
 				}
-				bool flag15 = GameManager.gameMode == GameManager.GameMode.CLASSIC;
-				if (flag15)
+				if (GameManager.gameMode == GameManager.GameMode.CLASSIC)
 				{
 					this.loadModeGame.CheckHaveOrder("red", tile);
 				}
 				else
 				{
-					bool flag16 = GameManager.gameMode == GameManager.GameMode.BOSS_BATTLE;
-					if (flag16)
+					if (GameManager.gameMode == GameManager.GameMode.BOSS_BATTLE)
 					{
 						base.StartCoroutine(this.bossScript.HandleEffectGoal("red", tile));
 					}
@@ -372,8 +346,7 @@ public class EffectController : MonoBehaviour
 			}
 			case TileData.TileColor.yellow:
 			{
-				bool flag17 = PoolingManager.poolingManager.List_Effect_Shock_Yellow.Count <= 0;
-				if (flag17)
+				if (PoolingManager.poolingManager.List_Effect_Shock_Yellow.Count <= 0)
 				{
 					GameObject yellow = GameObject.Instantiate<GameObject>(this.effect_Color[5], tile.transform.position, Quaternion.identity);
 					LeanTween.scale(yellow, new Vector3(1.1f, 1.1f, 1f), 0.3f).setLoopOnce();
@@ -393,15 +366,13 @@ public class EffectController : MonoBehaviour
 						PoolingManager.poolingManager.AddShockColorToPool(yellow, PoolingManager.poolingManager.List_Effect_Shock_Yellow);
 					}).setLoopOnce();
 				}
-				bool flag18 = GameManager.gameMode == GameManager.GameMode.CLASSIC;
-				if (flag18)
+				if (GameManager.gameMode == GameManager.GameMode.CLASSIC)
 				{
 					this.loadModeGame.CheckHaveOrder("yellow", tile);
 				}
 				else
 				{
-					bool flag19 = GameManager.gameMode == GameManager.GameMode.BOSS_BATTLE;
-					if (flag19)
+					if (GameManager.gameMode == GameManager.GameMode.BOSS_BATTLE)
 					{
 						base.StartCoroutine(this.bossScript.HandleEffectGoal("yellow", tile));
 					}
@@ -446,8 +417,7 @@ public class EffectController : MonoBehaviour
 	/// </summary>
 	private void CreateEff(Tile posTile)
 	{
-		bool flag = PoolingManager.poolingManager.List_Effect_bonus_star.Count > 0;
-		if (flag)
+		if (PoolingManager.poolingManager.List_Effect_bonus_star.Count > 0)
 		{
 			// Positioned at the tile by the pool, while the fallback instantiates at the tile's
 			// position. Both are returned to List_Effect_bonus_star after 0.7 s, so fresh
@@ -473,18 +443,15 @@ public class EffectController : MonoBehaviour
 	{
 		// Honey reports a goal only, using the tile currently on the grid. Ice shows a burst for
 		// 0.7 s, and a cracker grid is passed to clear_Juice. Other grid types do nothing.
-		bool flag = posGrid.gridData.gridDynamicType == GridData.GridDynamicType.HONEY_GRID;
-		if (flag)
+		if (posGrid.gridData.gridDynamicType == GridData.GridDynamicType.HONEY_GRID)
 		{
-			bool flag2 = GameManager.gameMode == GameManager.GameMode.CLASSIC;
-			if (flag2)
+			if (GameManager.gameMode == GameManager.GameMode.CLASSIC)
 			{
 				this.loadModeGame.CheckHaveOrder("honey", posGrid.GetTile());
 			}
 			else
 			{
-				bool flag3 = GameManager.gameMode == GameManager.GameMode.BOSS_BATTLE;
-				if (flag3)
+				if (GameManager.gameMode == GameManager.GameMode.BOSS_BATTLE)
 				{
 					base.StartCoroutine(this.bossScript.HandleEffectGoal("honey", posGrid.GetTile()));
 				}
@@ -492,11 +459,9 @@ public class EffectController : MonoBehaviour
 		}
 		else
 		{
-			bool flag4 = posGrid.gridData.gridDynamicType == GridData.GridDynamicType.ICE_GRID;
-			if (flag4)
+			if (posGrid.gridData.gridDynamicType == GridData.GridDynamicType.ICE_GRID)
 			{
-				bool flag5 = PoolingManager.poolingManager.List_Effect_Ice.Count > 0;
-				if (flag5)
+				if (PoolingManager.poolingManager.List_Effect_Ice.Count > 0)
 				{
 					// The pooled ice effect is placed by the grid's tile, while the fallback is
 					// placed at the grid's own position.
@@ -517,8 +482,7 @@ public class EffectController : MonoBehaviour
 			}
 			else
 			{
-				bool flag6 = posGrid.gridData.gridDynamicType == GridData.GridDynamicType.CRACKER_GRID;
-				if (flag6)
+				if (posGrid.gridData.gridDynamicType == GridData.GridDynamicType.CRACKER_GRID)
 				{
 					this.clear_Juice.MoveCrackFinish(posGrid);
 				}
@@ -713,8 +677,7 @@ public class EffectController : MonoBehaviour
 		}
 		else
 		{
-			bool flag = posGrid != null && posGrid.GetTile() != null;
-			if (flag)
+			if (posGrid != null && posGrid.GetTile() != null)
 			{
 				TileData.TileColor tileColor = posGrid.GetTile().tileData.tileColor;
 				switch (tileColor)
@@ -825,15 +788,13 @@ public class EffectController : MonoBehaviour
 	/// </summary>
 	public void CreateEffectYogurt(Tile posTile)
 	{
-		bool flag = GameManager.gameMode == GameManager.GameMode.CLASSIC;
-		if (flag)
+		if (GameManager.gameMode == GameManager.GameMode.CLASSIC)
 		{
 			this.loadModeGame.CheckHaveOrder("yogurt", posTile);
 		}
 		else
 		{
-			bool flag2 = GameManager.gameMode == GameManager.GameMode.BOSS_BATTLE;
-			if (flag2)
+			if (GameManager.gameMode == GameManager.GameMode.BOSS_BATTLE)
 			{
 				base.StartCoroutine(this.bossScript.HandleEffectGoal("yogurt", posTile));
 			}
@@ -842,8 +803,7 @@ public class EffectController : MonoBehaviour
 
 	public void CreateEffectStarEnd(Tile tile)
 	{
-		bool flag = PoolingManager.poolingManager.List_bonus_star.Count > 0;
-		if (flag)
+		if (PoolingManager.poolingManager.List_bonus_star.Count > 0)
 		{
 			// Reuses a pooled star when one exists, otherwise instantiates the prefab. Either way
 			// it ends up in List_bonus_star.
