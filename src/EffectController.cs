@@ -12,8 +12,7 @@ public class EffectController : MonoBehaviour
 		if (tile != null)
 		{
 			TileData.TileType tileType = tile.tileData.tileType;
-			TileData.TileType tileType2 = tileType;
-			switch (tileType2)
+			switch (tileType)
 			{
 			case TileData.TileType.sugar:
 			{
@@ -159,8 +158,7 @@ public class EffectController : MonoBehaviour
 		if (tile != null && tile.tileData.tileType == TileData.TileType.match_object)
 		{
 			TileData.TileColor tileColor = tile.tileData.tileColor;
-			TileData.TileColor tileColor2 = tileColor;
-			switch (tileColor2)
+			switch (tileColor)
 			{
 			// Colour index order is blue 0, green 1, orange 2, purple 3, red 4, yellow 5. The same
 			// order holds for effect_Color, effectBreakerLeft, effectBreakerRight, effectBombBreak
