@@ -500,8 +500,7 @@ public class EffectController : MonoBehaviour
 			case TileData.TileColor.blue:
 			{
 				GameObject obj = GameObject.Instantiate<GameObject>(this.effectBreakerLeft[0], posGrid.transform.position, Quaternion.identity);
-				Vector3 a = new Vector3(0.3f * (float)Xcell, (float)Ycell, 1f);
-				LeanTween.scale(obj, a, time).setLoopOnce();
+				LeanTween.scale(obj, new Vector3(0.3f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
 				// Destroyed exactly when the stretch ends. Beams are not pooled.
 				UnityEngine.Object.Destroy(obj, time);
 				return;
@@ -509,40 +508,35 @@ public class EffectController : MonoBehaviour
 			case TileData.TileColor.green:
 			{
 				GameObject obj2 = GameObject.Instantiate<GameObject>(this.effectBreakerLeft[1], posGrid.transform.position, Quaternion.identity);
-				Vector3 a2 = new Vector3(0.3f * (float)Xcell, (float)Ycell, 1f);
-				LeanTween.scale(obj2, a2, time).setLoopOnce();
+				LeanTween.scale(obj2, new Vector3(0.3f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
 				UnityEngine.Object.Destroy(obj2, time);
 				return;
 			}
 			case TileData.TileColor.orange:
 			{
 				GameObject obj3 = GameObject.Instantiate<GameObject>(this.effectBreakerLeft[2], posGrid.transform.position, Quaternion.identity);
-				Vector3 a3 = new Vector3(0.3f * (float)Xcell, (float)Ycell, 1f);
-				LeanTween.scale(obj3, a3, time).setLoopOnce();
+				LeanTween.scale(obj3, new Vector3(0.3f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
 				UnityEngine.Object.Destroy(obj3, time);
 				return;
 			}
 			case TileData.TileColor.purple:
 			{
 				GameObject obj4 = GameObject.Instantiate<GameObject>(this.effectBreakerLeft[3], posGrid.transform.position, Quaternion.identity);
-				Vector3 a4 = new Vector3(0.3f * (float)Xcell, (float)Ycell, 1f);
-				LeanTween.scale(obj4, a4, time).setLoopOnce();
+				LeanTween.scale(obj4, new Vector3(0.3f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
 				UnityEngine.Object.Destroy(obj4, time);
 				return;
 			}
 			case TileData.TileColor.red:
 			{
 				GameObject obj5 = GameObject.Instantiate<GameObject>(this.effectBreakerLeft[4], posGrid.transform.position, Quaternion.identity);
-				Vector3 a5 = new Vector3(0.3f * (float)Xcell, (float)Ycell, 1f);
-				LeanTween.scale(obj5, a5, time).setLoopOnce();
+				LeanTween.scale(obj5, new Vector3(0.3f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
 				UnityEngine.Object.Destroy(obj5, time);
 				return;
 			}
 			case TileData.TileColor.yellow:
 			{
 				GameObject obj6 = GameObject.Instantiate<GameObject>(this.effectBreakerLeft[5], posGrid.transform.position, Quaternion.identity);
-				Vector3 a6 = new Vector3(0.3f * (float)Xcell, (float)Ycell, 1f);
-				LeanTween.scale(obj6, a6, time).setLoopOnce();
+				LeanTween.scale(obj6, new Vector3(0.3f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
 				UnityEngine.Object.Destroy(obj6, time);
 				return;
 			}
@@ -555,48 +549,42 @@ public class EffectController : MonoBehaviour
 			case TileData.TileColor.blue:
 			{
 				GameObject obj7 = GameObject.Instantiate<GameObject>(this.effectBreakerRight[0], posGrid.transform.position, Quaternion.identity);
-				Vector3 a7 = new Vector3(0.3f * (float)Xcell, (float)Ycell, 1f);
-				LeanTween.scale(obj7, a7, time).setLoopOnce();
+				LeanTween.scale(obj7, new Vector3(0.3f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
 				UnityEngine.Object.Destroy(obj7, time);
 				return;
 			}
 			case TileData.TileColor.green:
 			{
 				GameObject obj8 = GameObject.Instantiate<GameObject>(this.effectBreakerRight[1], posGrid.transform.position, Quaternion.identity);
-				Vector3 a8 = new Vector3(0.3f * (float)Xcell, (float)Ycell, 1f);
-				LeanTween.scale(obj8, a8, time).setLoopOnce();
+				LeanTween.scale(obj8, new Vector3(0.3f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
 				UnityEngine.Object.Destroy(obj8, time);
 				return;
 			}
 			case TileData.TileColor.orange:
 			{
 				GameObject obj9 = GameObject.Instantiate<GameObject>(this.effectBreakerRight[2], posGrid.transform.position, Quaternion.identity);
-				Vector3 a9 = new Vector3(0.3f * (float)Xcell, (float)Ycell, 1f);
-				LeanTween.scale(obj9, a9, time).setLoopOnce();
+				LeanTween.scale(obj9, new Vector3(0.3f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
 				UnityEngine.Object.Destroy(obj9, time);
 				return;
 			}
 			case TileData.TileColor.purple:
 			{
 				GameObject obj10 = GameObject.Instantiate<GameObject>(this.effectBreakerRight[3], posGrid.transform.position, Quaternion.identity);
-				Vector3 a10 = new Vector3(0.3f * (float)Xcell, (float)Ycell, 1f);
-				LeanTween.scale(obj10, a10, time).setLoopOnce();
+				LeanTween.scale(obj10, new Vector3(0.3f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
 				UnityEngine.Object.Destroy(obj10, time);
 				return;
 			}
 			case TileData.TileColor.red:
 			{
 				GameObject obj11 = GameObject.Instantiate<GameObject>(this.effectBreakerRight[4], posGrid.transform.position, Quaternion.identity);
-				Vector3 a11 = new Vector3(0.3f * (float)Xcell, (float)Ycell, 1f);
-				LeanTween.scale(obj11, a11, time).setLoopOnce();
+				LeanTween.scale(obj11, new Vector3(0.3f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
 				UnityEngine.Object.Destroy(obj11, time);
 				return;
 			}
 			case TileData.TileColor.yellow:
 			{
 				GameObject obj12 = GameObject.Instantiate<GameObject>(this.effectBreakerRight[5], posGrid.transform.position, Quaternion.identity);
-				Vector3 a12 = new Vector3(0.3f * (float)Xcell, (float)Ycell, 1f);
-				LeanTween.scale(obj12, a12, time).setLoopOnce();
+				LeanTween.scale(obj12, new Vector3(0.3f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
 				UnityEngine.Object.Destroy(obj12, time);
 				return;
 			}
@@ -621,8 +609,7 @@ public class EffectController : MonoBehaviour
 				// A 0.01 s rotation turns the beam to the given angle almost at once, before it
 				// visibly stretches.
 				LeanTween.rotate(obj, new Vector3(0f, 0f, angle), 0.01f).setLoopOnce();
-				Vector3 a = new Vector3(0.35f * (float)Xcell, (float)Ycell, 1f);
-				LeanTween.scale(obj, a, time).setLoopOnce();
+				LeanTween.scale(obj, new Vector3(0.35f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
 				UnityEngine.Object.Destroy(obj, time);
 				return;
 			}
@@ -630,8 +617,7 @@ public class EffectController : MonoBehaviour
 			{
 				GameObject obj2 = GameObject.Instantiate<GameObject>(this.effectBreakerLeft[1], posGrid.transform.position, Quaternion.identity);
 				LeanTween.rotate(obj2, new Vector3(0f, 0f, angle), 0.01f).setLoopOnce();
-				Vector3 a2 = new Vector3(0.35f * (float)Xcell, (float)Ycell, 1f);
-				LeanTween.scale(obj2, a2, time).setLoopOnce();
+				LeanTween.scale(obj2, new Vector3(0.35f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
 				UnityEngine.Object.Destroy(obj2, time);
 				return;
 			}
@@ -639,8 +625,7 @@ public class EffectController : MonoBehaviour
 			{
 				GameObject obj3 = GameObject.Instantiate<GameObject>(this.effectBreakerLeft[2], posGrid.transform.position, Quaternion.identity);
 				LeanTween.rotate(obj3, new Vector3(0f, 0f, angle), 0.01f).setLoopOnce();
-				Vector3 a3 = new Vector3(0.35f * (float)Xcell, (float)Ycell, 1f);
-				LeanTween.scale(obj3, a3, time).setLoopOnce();
+				LeanTween.scale(obj3, new Vector3(0.35f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
 				UnityEngine.Object.Destroy(obj3, time);
 				return;
 			}
@@ -648,8 +633,7 @@ public class EffectController : MonoBehaviour
 			{
 				GameObject obj4 = GameObject.Instantiate<GameObject>(this.effectBreakerLeft[3], posGrid.transform.position, Quaternion.identity);
 				LeanTween.rotate(obj4, new Vector3(0f, 0f, angle), 0.01f).setLoopOnce();
-				Vector3 a4 = new Vector3(0.35f * (float)Xcell, (float)Ycell, 1f);
-				LeanTween.scale(obj4, a4, time).setLoopOnce();
+				LeanTween.scale(obj4, new Vector3(0.35f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
 				UnityEngine.Object.Destroy(obj4, time);
 				return;
 			}
@@ -657,8 +641,7 @@ public class EffectController : MonoBehaviour
 			{
 				GameObject obj5 = GameObject.Instantiate<GameObject>(this.effectBreakerLeft[4], posGrid.transform.position, Quaternion.identity);
 				LeanTween.rotate(obj5, new Vector3(0f, 0f, angle), 0.01f).setLoopOnce();
-				Vector3 a5 = new Vector3(0.35f * (float)Xcell, (float)Ycell, 1f);
-				LeanTween.scale(obj5, a5, time).setLoopOnce();
+				LeanTween.scale(obj5, new Vector3(0.35f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
 				UnityEngine.Object.Destroy(obj5, time);
 				return;
 			}
@@ -666,8 +649,7 @@ public class EffectController : MonoBehaviour
 			{
 				GameObject obj6 = GameObject.Instantiate<GameObject>(this.effectBreakerLeft[5], posGrid.transform.position, Quaternion.identity);
 				LeanTween.rotate(obj6, new Vector3(0f, 0f, angle), 0.01f).setLoopOnce();
-				Vector3 a6 = new Vector3(0.35f * (float)Xcell, (float)Ycell, 1f);
-				LeanTween.scale(obj6, a6, time).setLoopOnce();
+				LeanTween.scale(obj6, new Vector3(0.35f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
 				UnityEngine.Object.Destroy(obj6, time);
 				return;
 			}
@@ -684,8 +666,7 @@ public class EffectController : MonoBehaviour
 				{
 					GameObject obj7 = GameObject.Instantiate<GameObject>(this.effectBreakerRight[0], posGrid.transform.position, Quaternion.identity);
 					LeanTween.rotate(obj7, new Vector3(0f, 0f, angle), 0.01f).setLoopOnce();
-					Vector3 a7 = new Vector3(0.35f * (float)Xcell, (float)Ycell, 1f);
-					LeanTween.scale(obj7, a7, time).setLoopOnce();
+					LeanTween.scale(obj7, new Vector3(0.35f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
 					UnityEngine.Object.Destroy(obj7, time);
 					return;
 				}
@@ -693,8 +674,7 @@ public class EffectController : MonoBehaviour
 				{
 					GameObject obj8 = GameObject.Instantiate<GameObject>(this.effectBreakerRight[1], posGrid.transform.position, Quaternion.identity);
 					LeanTween.rotate(obj8, new Vector3(0f, 0f, angle), 0.01f).setLoopOnce();
-					Vector3 a8 = new Vector3(0.35f * (float)Xcell, (float)Ycell, 1f);
-					LeanTween.scale(obj8, a8, time).setLoopOnce();
+					LeanTween.scale(obj8, new Vector3(0.35f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
 					UnityEngine.Object.Destroy(obj8, time);
 					return;
 				}
@@ -702,8 +682,7 @@ public class EffectController : MonoBehaviour
 				{
 					GameObject obj9 = GameObject.Instantiate<GameObject>(this.effectBreakerRight[2], posGrid.transform.position, Quaternion.identity);
 					LeanTween.rotate(obj9, new Vector3(0f, 0f, angle), 0.01f).setLoopOnce();
-					Vector3 a9 = new Vector3(0.35f * (float)Xcell, (float)Ycell, 1f);
-					LeanTween.scale(obj9, a9, time).setLoopOnce();
+					LeanTween.scale(obj9, new Vector3(0.35f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
 					UnityEngine.Object.Destroy(obj9, time);
 					return;
 				}
@@ -711,8 +690,7 @@ public class EffectController : MonoBehaviour
 				{
 					GameObject obj10 = GameObject.Instantiate<GameObject>(this.effectBreakerRight[3], posGrid.transform.position, Quaternion.identity);
 					LeanTween.rotate(obj10, new Vector3(0f, 0f, angle), 0.01f).setLoopOnce();
-					Vector3 a10 = new Vector3(0.35f * (float)Xcell, (float)Ycell, 1f);
-					LeanTween.scale(obj10, a10, time).setLoopOnce();
+					LeanTween.scale(obj10, new Vector3(0.35f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
 					UnityEngine.Object.Destroy(obj10, time);
 					return;
 				}
@@ -720,8 +698,7 @@ public class EffectController : MonoBehaviour
 				{
 					GameObject obj11 = GameObject.Instantiate<GameObject>(this.effectBreakerRight[4], posGrid.transform.position, Quaternion.identity);
 					LeanTween.rotate(obj11, new Vector3(0f, 0f, angle), 0.01f).setLoopOnce();
-					Vector3 a11 = new Vector3(0.35f * (float)Xcell, (float)Ycell, 1f);
-					LeanTween.scale(obj11, a11, time).setLoopOnce();
+					LeanTween.scale(obj11, new Vector3(0.35f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
 					UnityEngine.Object.Destroy(obj11, time);
 					return;
 				}
@@ -729,8 +706,7 @@ public class EffectController : MonoBehaviour
 				{
 					GameObject obj12 = GameObject.Instantiate<GameObject>(this.effectBreakerRight[5], posGrid.transform.position, Quaternion.identity);
 					LeanTween.rotate(obj12, new Vector3(0f, 0f, angle), 0.01f).setLoopOnce();
-					Vector3 a12 = new Vector3(0.35f * (float)Xcell, (float)Ycell, 1f);
-					LeanTween.scale(obj12, a12, time).setLoopOnce();
+					LeanTween.scale(obj12, new Vector3(0.35f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
 					UnityEngine.Object.Destroy(obj12, time);
 					return;
 				}
