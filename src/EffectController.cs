@@ -507,37 +507,37 @@ public class EffectController : MonoBehaviour
 			}
 			case TileData.TileColor.green:
 			{
-				GameObject obj2 = GameObject.Instantiate<GameObject>(this.effectBreakerLeft[1], posGrid.transform.position, Quaternion.identity);
-				LeanTween.scale(obj2, new Vector3(0.3f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
-				UnityEngine.Object.Destroy(obj2, time);
+				GameObject obj = GameObject.Instantiate<GameObject>(this.effectBreakerLeft[1], posGrid.transform.position, Quaternion.identity);
+				LeanTween.scale(obj, new Vector3(0.3f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
+				UnityEngine.Object.Destroy(obj, time);
 				return;
 			}
 			case TileData.TileColor.orange:
 			{
-				GameObject obj3 = GameObject.Instantiate<GameObject>(this.effectBreakerLeft[2], posGrid.transform.position, Quaternion.identity);
-				LeanTween.scale(obj3, new Vector3(0.3f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
-				UnityEngine.Object.Destroy(obj3, time);
+				GameObject obj = GameObject.Instantiate<GameObject>(this.effectBreakerLeft[2], posGrid.transform.position, Quaternion.identity);
+				LeanTween.scale(obj, new Vector3(0.3f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
+				UnityEngine.Object.Destroy(obj, time);
 				return;
 			}
 			case TileData.TileColor.purple:
 			{
-				GameObject obj4 = GameObject.Instantiate<GameObject>(this.effectBreakerLeft[3], posGrid.transform.position, Quaternion.identity);
-				LeanTween.scale(obj4, new Vector3(0.3f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
-				UnityEngine.Object.Destroy(obj4, time);
+				GameObject obj = GameObject.Instantiate<GameObject>(this.effectBreakerLeft[3], posGrid.transform.position, Quaternion.identity);
+				LeanTween.scale(obj, new Vector3(0.3f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
+				UnityEngine.Object.Destroy(obj, time);
 				return;
 			}
 			case TileData.TileColor.red:
 			{
-				GameObject obj5 = GameObject.Instantiate<GameObject>(this.effectBreakerLeft[4], posGrid.transform.position, Quaternion.identity);
-				LeanTween.scale(obj5, new Vector3(0.3f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
-				UnityEngine.Object.Destroy(obj5, time);
+				GameObject obj = GameObject.Instantiate<GameObject>(this.effectBreakerLeft[4], posGrid.transform.position, Quaternion.identity);
+				LeanTween.scale(obj, new Vector3(0.3f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
+				UnityEngine.Object.Destroy(obj, time);
 				return;
 			}
 			case TileData.TileColor.yellow:
 			{
-				GameObject obj6 = GameObject.Instantiate<GameObject>(this.effectBreakerLeft[5], posGrid.transform.position, Quaternion.identity);
-				LeanTween.scale(obj6, new Vector3(0.3f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
-				UnityEngine.Object.Destroy(obj6, time);
+				GameObject obj = GameObject.Instantiate<GameObject>(this.effectBreakerLeft[5], posGrid.transform.position, Quaternion.identity);
+				LeanTween.scale(obj, new Vector3(0.3f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
+				UnityEngine.Object.Destroy(obj, time);
 				return;
 			}
 			}
@@ -548,44 +548,44 @@ public class EffectController : MonoBehaviour
 			{
 			case TileData.TileColor.blue:
 			{
-				GameObject obj7 = GameObject.Instantiate<GameObject>(this.effectBreakerRight[0], posGrid.transform.position, Quaternion.identity);
-				LeanTween.scale(obj7, new Vector3(0.3f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
-				UnityEngine.Object.Destroy(obj7, time);
+				GameObject obj = GameObject.Instantiate<GameObject>(this.effectBreakerRight[0], posGrid.transform.position, Quaternion.identity);
+				LeanTween.scale(obj, new Vector3(0.3f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
+				UnityEngine.Object.Destroy(obj, time);
 				return;
 			}
 			case TileData.TileColor.green:
 			{
-				GameObject obj8 = GameObject.Instantiate<GameObject>(this.effectBreakerRight[1], posGrid.transform.position, Quaternion.identity);
-				LeanTween.scale(obj8, new Vector3(0.3f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
-				UnityEngine.Object.Destroy(obj8, time);
+				GameObject obj = GameObject.Instantiate<GameObject>(this.effectBreakerRight[1], posGrid.transform.position, Quaternion.identity);
+				LeanTween.scale(obj, new Vector3(0.3f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
+				UnityEngine.Object.Destroy(obj, time);
 				return;
 			}
 			case TileData.TileColor.orange:
 			{
-				GameObject obj9 = GameObject.Instantiate<GameObject>(this.effectBreakerRight[2], posGrid.transform.position, Quaternion.identity);
-				LeanTween.scale(obj9, new Vector3(0.3f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
-				UnityEngine.Object.Destroy(obj9, time);
+				GameObject obj = GameObject.Instantiate<GameObject>(this.effectBreakerRight[2], posGrid.transform.position, Quaternion.identity);
+				LeanTween.scale(obj, new Vector3(0.3f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
+				UnityEngine.Object.Destroy(obj, time);
 				return;
 			}
 			case TileData.TileColor.purple:
 			{
-				GameObject obj10 = GameObject.Instantiate<GameObject>(this.effectBreakerRight[3], posGrid.transform.position, Quaternion.identity);
-				LeanTween.scale(obj10, new Vector3(0.3f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
-				UnityEngine.Object.Destroy(obj10, time);
+				GameObject obj = GameObject.Instantiate<GameObject>(this.effectBreakerRight[3], posGrid.transform.position, Quaternion.identity);
+				LeanTween.scale(obj, new Vector3(0.3f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
+				UnityEngine.Object.Destroy(obj, time);
 				return;
 			}
 			case TileData.TileColor.red:
 			{
-				GameObject obj11 = GameObject.Instantiate<GameObject>(this.effectBreakerRight[4], posGrid.transform.position, Quaternion.identity);
-				LeanTween.scale(obj11, new Vector3(0.3f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
-				UnityEngine.Object.Destroy(obj11, time);
+				GameObject obj = GameObject.Instantiate<GameObject>(this.effectBreakerRight[4], posGrid.transform.position, Quaternion.identity);
+				LeanTween.scale(obj, new Vector3(0.3f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
+				UnityEngine.Object.Destroy(obj, time);
 				return;
 			}
 			case TileData.TileColor.yellow:
 			{
-				GameObject obj12 = GameObject.Instantiate<GameObject>(this.effectBreakerRight[5], posGrid.transform.position, Quaternion.identity);
-				LeanTween.scale(obj12, new Vector3(0.3f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
-				UnityEngine.Object.Destroy(obj12, time);
+				GameObject obj = GameObject.Instantiate<GameObject>(this.effectBreakerRight[5], posGrid.transform.position, Quaternion.identity);
+				LeanTween.scale(obj, new Vector3(0.3f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
+				UnityEngine.Object.Destroy(obj, time);
 				return;
 			}
 			}
@@ -615,42 +615,42 @@ public class EffectController : MonoBehaviour
 			}
 			case TileData.TileColor.green:
 			{
-				GameObject obj2 = GameObject.Instantiate<GameObject>(this.effectBreakerLeft[1], posGrid.transform.position, Quaternion.identity);
-				LeanTween.rotate(obj2, new Vector3(0f, 0f, angle), 0.01f).setLoopOnce();
-				LeanTween.scale(obj2, new Vector3(0.35f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
-				UnityEngine.Object.Destroy(obj2, time);
+				GameObject obj = GameObject.Instantiate<GameObject>(this.effectBreakerLeft[1], posGrid.transform.position, Quaternion.identity);
+				LeanTween.rotate(obj, new Vector3(0f, 0f, angle), 0.01f).setLoopOnce();
+				LeanTween.scale(obj, new Vector3(0.35f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
+				UnityEngine.Object.Destroy(obj, time);
 				return;
 			}
 			case TileData.TileColor.orange:
 			{
-				GameObject obj3 = GameObject.Instantiate<GameObject>(this.effectBreakerLeft[2], posGrid.transform.position, Quaternion.identity);
-				LeanTween.rotate(obj3, new Vector3(0f, 0f, angle), 0.01f).setLoopOnce();
-				LeanTween.scale(obj3, new Vector3(0.35f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
-				UnityEngine.Object.Destroy(obj3, time);
+				GameObject obj = GameObject.Instantiate<GameObject>(this.effectBreakerLeft[2], posGrid.transform.position, Quaternion.identity);
+				LeanTween.rotate(obj, new Vector3(0f, 0f, angle), 0.01f).setLoopOnce();
+				LeanTween.scale(obj, new Vector3(0.35f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
+				UnityEngine.Object.Destroy(obj, time);
 				return;
 			}
 			case TileData.TileColor.purple:
 			{
-				GameObject obj4 = GameObject.Instantiate<GameObject>(this.effectBreakerLeft[3], posGrid.transform.position, Quaternion.identity);
-				LeanTween.rotate(obj4, new Vector3(0f, 0f, angle), 0.01f).setLoopOnce();
-				LeanTween.scale(obj4, new Vector3(0.35f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
-				UnityEngine.Object.Destroy(obj4, time);
+				GameObject obj = GameObject.Instantiate<GameObject>(this.effectBreakerLeft[3], posGrid.transform.position, Quaternion.identity);
+				LeanTween.rotate(obj, new Vector3(0f, 0f, angle), 0.01f).setLoopOnce();
+				LeanTween.scale(obj, new Vector3(0.35f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
+				UnityEngine.Object.Destroy(obj, time);
 				return;
 			}
 			case TileData.TileColor.red:
 			{
-				GameObject obj5 = GameObject.Instantiate<GameObject>(this.effectBreakerLeft[4], posGrid.transform.position, Quaternion.identity);
-				LeanTween.rotate(obj5, new Vector3(0f, 0f, angle), 0.01f).setLoopOnce();
-				LeanTween.scale(obj5, new Vector3(0.35f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
-				UnityEngine.Object.Destroy(obj5, time);
+				GameObject obj = GameObject.Instantiate<GameObject>(this.effectBreakerLeft[4], posGrid.transform.position, Quaternion.identity);
+				LeanTween.rotate(obj, new Vector3(0f, 0f, angle), 0.01f).setLoopOnce();
+				LeanTween.scale(obj, new Vector3(0.35f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
+				UnityEngine.Object.Destroy(obj, time);
 				return;
 			}
 			case TileData.TileColor.yellow:
 			{
-				GameObject obj6 = GameObject.Instantiate<GameObject>(this.effectBreakerLeft[5], posGrid.transform.position, Quaternion.identity);
-				LeanTween.rotate(obj6, new Vector3(0f, 0f, angle), 0.01f).setLoopOnce();
-				LeanTween.scale(obj6, new Vector3(0.35f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
-				UnityEngine.Object.Destroy(obj6, time);
+				GameObject obj = GameObject.Instantiate<GameObject>(this.effectBreakerLeft[5], posGrid.transform.position, Quaternion.identity);
+				LeanTween.rotate(obj, new Vector3(0f, 0f, angle), 0.01f).setLoopOnce();
+				LeanTween.scale(obj, new Vector3(0.35f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
+				UnityEngine.Object.Destroy(obj, time);
 				return;
 			}
 			}
@@ -664,50 +664,50 @@ public class EffectController : MonoBehaviour
 				{
 				case TileData.TileColor.blue:
 				{
-					GameObject obj7 = GameObject.Instantiate<GameObject>(this.effectBreakerRight[0], posGrid.transform.position, Quaternion.identity);
-					LeanTween.rotate(obj7, new Vector3(0f, 0f, angle), 0.01f).setLoopOnce();
-					LeanTween.scale(obj7, new Vector3(0.35f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
-					UnityEngine.Object.Destroy(obj7, time);
+					GameObject obj = GameObject.Instantiate<GameObject>(this.effectBreakerRight[0], posGrid.transform.position, Quaternion.identity);
+					LeanTween.rotate(obj, new Vector3(0f, 0f, angle), 0.01f).setLoopOnce();
+					LeanTween.scale(obj, new Vector3(0.35f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
+					UnityEngine.Object.Destroy(obj, time);
 					return;
 				}
 				case TileData.TileColor.green:
 				{
-					GameObject obj8 = GameObject.Instantiate<GameObject>(this.effectBreakerRight[1], posGrid.transform.position, Quaternion.identity);
-					LeanTween.rotate(obj8, new Vector3(0f, 0f, angle), 0.01f).setLoopOnce();
-					LeanTween.scale(obj8, new Vector3(0.35f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
-					UnityEngine.Object.Destroy(obj8, time);
+					GameObject obj = GameObject.Instantiate<GameObject>(this.effectBreakerRight[1], posGrid.transform.position, Quaternion.identity);
+					LeanTween.rotate(obj, new Vector3(0f, 0f, angle), 0.01f).setLoopOnce();
+					LeanTween.scale(obj, new Vector3(0.35f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
+					UnityEngine.Object.Destroy(obj, time);
 					return;
 				}
 				case TileData.TileColor.orange:
 				{
-					GameObject obj9 = GameObject.Instantiate<GameObject>(this.effectBreakerRight[2], posGrid.transform.position, Quaternion.identity);
-					LeanTween.rotate(obj9, new Vector3(0f, 0f, angle), 0.01f).setLoopOnce();
-					LeanTween.scale(obj9, new Vector3(0.35f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
-					UnityEngine.Object.Destroy(obj9, time);
+					GameObject obj = GameObject.Instantiate<GameObject>(this.effectBreakerRight[2], posGrid.transform.position, Quaternion.identity);
+					LeanTween.rotate(obj, new Vector3(0f, 0f, angle), 0.01f).setLoopOnce();
+					LeanTween.scale(obj, new Vector3(0.35f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
+					UnityEngine.Object.Destroy(obj, time);
 					return;
 				}
 				case TileData.TileColor.purple:
 				{
-					GameObject obj10 = GameObject.Instantiate<GameObject>(this.effectBreakerRight[3], posGrid.transform.position, Quaternion.identity);
-					LeanTween.rotate(obj10, new Vector3(0f, 0f, angle), 0.01f).setLoopOnce();
-					LeanTween.scale(obj10, new Vector3(0.35f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
-					UnityEngine.Object.Destroy(obj10, time);
+					GameObject obj = GameObject.Instantiate<GameObject>(this.effectBreakerRight[3], posGrid.transform.position, Quaternion.identity);
+					LeanTween.rotate(obj, new Vector3(0f, 0f, angle), 0.01f).setLoopOnce();
+					LeanTween.scale(obj, new Vector3(0.35f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
+					UnityEngine.Object.Destroy(obj, time);
 					return;
 				}
 				case TileData.TileColor.red:
 				{
-					GameObject obj11 = GameObject.Instantiate<GameObject>(this.effectBreakerRight[4], posGrid.transform.position, Quaternion.identity);
-					LeanTween.rotate(obj11, new Vector3(0f, 0f, angle), 0.01f).setLoopOnce();
-					LeanTween.scale(obj11, new Vector3(0.35f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
-					UnityEngine.Object.Destroy(obj11, time);
+					GameObject obj = GameObject.Instantiate<GameObject>(this.effectBreakerRight[4], posGrid.transform.position, Quaternion.identity);
+					LeanTween.rotate(obj, new Vector3(0f, 0f, angle), 0.01f).setLoopOnce();
+					LeanTween.scale(obj, new Vector3(0.35f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
+					UnityEngine.Object.Destroy(obj, time);
 					return;
 				}
 				case TileData.TileColor.yellow:
 				{
-					GameObject obj12 = GameObject.Instantiate<GameObject>(this.effectBreakerRight[5], posGrid.transform.position, Quaternion.identity);
-					LeanTween.rotate(obj12, new Vector3(0f, 0f, angle), 0.01f).setLoopOnce();
-					LeanTween.scale(obj12, new Vector3(0.35f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
-					UnityEngine.Object.Destroy(obj12, time);
+					GameObject obj = GameObject.Instantiate<GameObject>(this.effectBreakerRight[5], posGrid.transform.position, Quaternion.identity);
+					LeanTween.rotate(obj, new Vector3(0f, 0f, angle), 0.01f).setLoopOnce();
+					LeanTween.scale(obj, new Vector3(0.35f * (float)Xcell, (float)Ycell, 1f), time).setLoopOnce();
+					UnityEngine.Object.Destroy(obj, time);
 					return;
 				}
 				}
