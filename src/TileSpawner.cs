@@ -580,7 +580,7 @@ public class TileSpawner : MonoBehaviour
 		for (int i = 0; i < startedList.Count; i++)
 		{
 			Grid grid = mapController.gridList[startedList[i]];
-			if (!(grid == null) && grid.gridData.gridType != GridData.GridType.NULL_GRID && !ignoredGrids.Contains(grid))
+			if (grid != null && grid.gridData.gridType != GridData.GridType.NULL_GRID && !ignoredGrids.Contains(grid))
 			{
 				float spawnTime = SpawnTileAtGridPatch(grid, direction);
 				result = ((result <= spawnTime) ? spawnTime : result);
@@ -646,7 +646,7 @@ public class TileSpawner : MonoBehaviour
 			for (int i = 0; i < processingGroup.Count; i++)
 			{
 				Grid grid = processingGroup[i];
-				if (!(grid.GetTile() != null))
+				if (grid.GetTile() == null)
 				{
 					if (grid.gridData.gridStaticType == GridData.GridStaticType.PORTAL_GRID && grid.portal != null && grid.portal.portalType == Portal.PortalType.OUTLET && grid.portal.portalMatched != null && grid.portal.portalMatched.grid != null)
 					{
@@ -690,7 +690,7 @@ public class TileSpawner : MonoBehaviour
 				// has to pass through the portal to reach it.
 				bool throughPortal = portalOutGrid != null && portalIndex >= k;
 				Grid targetGrid = processingGroup[k];
-				if (!(targetGrid != null) || targetGrid.gridData.gridType == GridData.GridType.NULL_GRID)
+				if (targetGrid == null || targetGrid.gridData.gridType == GridData.GridType.NULL_GRID)
 				{
 					continue;
 				}
@@ -786,10 +786,10 @@ public class TileSpawner : MonoBehaviour
 			for (int i = 0; i < indices.Count; i++)
 			{
 				Grid grid = mapController.gridList[indices[i]];
-				if (!(grid == null) && grid.gridData.gridType != GridData.GridType.NULL_GRID)
+				if (grid != null && grid.gridData.gridType != GridData.GridType.NULL_GRID)
 				{
 					Tile tile = grid.GetTile();
-					if (!(tile == null) && tile.isDroppable && !tile.isMoving && !tile.isOnClearingProcess)
+					if (tile != null && tile.isDroppable && !tile.isMoving && !tile.isOnClearingProcess)
 					{
 						float dropTime = ShrinkTileAtGridDiagonal(grid, direction);
 						result = ((result <= dropTime) ? dropTime : result);
@@ -802,7 +802,7 @@ public class TileSpawner : MonoBehaviour
 			for (int j = 0; j < indices.Count; j++)
 			{
 				Grid emptyGrid = mapController.gridList[indices[j]];
-				if (!(emptyGrid == null) && emptyGrid.gridData.gridType != GridData.GridType.NULL_GRID && !(emptyGrid.GetTile() != null))
+				if (emptyGrid != null && emptyGrid.gridData.gridType != GridData.GridType.NULL_GRID && emptyGrid.GetTile() == null)
 				{
 					bool hasDropPortal = false;
 					float dropTime = ShrinkTileAtGrid(emptyGrid, direction, ref hasDropPortal);
@@ -957,7 +957,7 @@ public class TileSpawner : MonoBehaviour
 			}
 			// Only the first free diagonal is used. The move always covers one cell, taking 0.1
 			// times that diagonal's modifier.
-			if (!(diagonalGrid.GetTile() != null))
+			if (diagonalGrid.GetTile() == null)
 			{
 				diagonalGrid.SetTile(rootGrid.GetTile(), animate: false);
 				rootGrid.SetTile(null, animate: false);
