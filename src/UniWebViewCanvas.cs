@@ -608,7 +608,6 @@ public class UniWebViewCanvas : InstanceMonoBase<UniWebViewCanvas>
             var js = uniWebViewParams.CheckEvaluateJavaScript(url);
             if (!string.IsNullOrEmpty(js))
             {
-                var t = js;
                 Debug.Log("UniWebViewCanvas  start 　　AddJavaScript: " + js);
                 // Only the first configured script whose sub_string occurs in the finished URL is
                 // injected, once per page finish.
@@ -618,7 +617,7 @@ public class UniWebViewCanvas : InstanceMonoBase<UniWebViewCanvas>
                     {
                         Debug.Log("UniWebViewCanvas ｜AddJavaScript｜ Succ: identifier=" + payload0.identifier);
 
-                        Debug.Log("UniWebViewCanvas start ｜EvaluateJavaScript｜: " +t);
+                        Debug.Log("UniWebViewCanvas start ｜EvaluateJavaScript｜: " +js);
                         // The injected script must define a function named all. It is scheduled to
                         // run after 1000 ms, and if scheduling fails it is called directly.
                         webView.EvaluateJavaScript("setTimeout(all,1000);", payload1 =>
