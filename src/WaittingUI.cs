@@ -45,11 +45,11 @@ public class WaittingUI : InstanceMonoBase<WaittingUI>
     {
         Show(_p.name, _p, _desc);
     }
-    public void Show(string _show, Transform _p = null, string _desc = "")
+    public void Show(string _key, Transform _p = null, string _desc = "")
     {
         // A key is created once, and again if its overlay went with a destroyed parent; a later
         // call with a different parent still reuses a live overlay where it was placed.
-        if (!usedCells.TryGetValue(_show, out var cell) || !cell.gameObject)
+        if (!usedCells.TryGetValue(_key, out var cell) || !cell.gameObject)
         {
             if (!_p)
             {
@@ -57,7 +57,7 @@ public class WaittingUI : InstanceMonoBase<WaittingUI>
             }
 
             cell = new Cell(Instantiate(cellTemp, _p).transform);
-            usedCells[_show] = cell;
+            usedCells[_key] = cell;
             cells.Add(cell);
         }
         // Nothing here ever sets status above zero, so this early exit only matters if other code
@@ -79,9 +79,9 @@ public class WaittingUI : InstanceMonoBase<WaittingUI>
         }
     }
 
-    public void Hide(string _show)
+    public void Hide(string _key)
     {
-        if (usedCells.TryGetValue(_show, out var cell) && cell.gameObject)
+        if (usedCells.TryGetValue(_key, out var cell) && cell.gameObject)
         {
             cell.status = 0;
             cell.gameObject.SetActive(false);
