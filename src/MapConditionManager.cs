@@ -188,9 +188,9 @@ public class MapConditionCheckerMatch2x2 : IMapConditionChecker
     /// <summary>
     /// The moved tile must be hit to take part in a match.
     /// </summary>
-    public bool CheckMatchSwap(Tile testIile, Grid targetGrid, Grid.Direction comeDir)
+    public bool CheckMatchSwap(Tile testTile, Grid targetGrid, Grid.Direction comeDir)
     {
-        return (testIile != null) && testIile.isHit && CheckMatchNormalSwap(testIile, targetGrid, comeDir);
+        return (testTile != null) && testTile.isHit && CheckMatchNormalSwap(testTile, targetGrid, comeDir);
     }
 
     /// <summary>
@@ -646,7 +646,7 @@ public class MapConditionCheckerMatch3 : IMapConditionChecker
         return result;
     }
 
-    private bool TestColorMatchWildCard(Tile testIile, Grid targetGrid, Grid.Direction comeDir)
+    private bool TestColorMatchWildCard(Tile testTile, Grid targetGrid, Grid.Direction comeDir)
     {
         int maxCount = 0;
         int countMoreThan3 = 0;
