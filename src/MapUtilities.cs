@@ -240,11 +240,11 @@ public static class MapUtilities
                 continue;
             }
 
-            bool isBreakThird = false;
+            bool isStartCell = false;
 
             if (upGrid == null)
             {
-                isBreakThird = true;
+                isStartCell = true;
             }
 
             while (upGrid != null && upGrid.gridData.gridType == GridData.GridType.NULL_GRID)
@@ -253,7 +253,7 @@ public static class MapUtilities
 
                 if (upGrid == null)
                 {
-                    isBreakThird = true;
+                    isStartCell = true;
                     break;
                 }
 
@@ -261,18 +261,18 @@ public static class MapUtilities
                 // source whatever its own type.
                 if(upGrid.gridData.gridStaticType == GridData.GridStaticType.SPAWNER_GRID)
                 {
-                    isBreakThird = true;
+                    isStartCell = true;
                     break;
                 }
 
                 if (upGrid.gridData.gridType != GridData.GridType.NULL_GRID)
                 {
-                    isBreakThird = false;
+                    isStartCell = false;
                     break;
                 }
             }
 
-            if (isBreakThird)
+            if (isStartCell)
             {
                 startedIndexList.Add(i);
             }
