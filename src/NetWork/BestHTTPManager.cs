@@ -347,7 +347,7 @@ namespace NetWork
                 }
 
                 // Code 20001 is not logged.
-                if (response.code != 20001)
+                if (response.code != HttpRespCode.CommonErrorCode)
                 {
                     DebugLog.Log(string.Format("{0} BestHTTP.HTTPRequest Success! but srever api={1} code={2} message={3} error={4}{5}\njson text start ----------------------------------------------------------------\n{6}\njson text end ----------------------------------------------------------------", new object[]
                     {
