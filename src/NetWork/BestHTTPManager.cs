@@ -120,9 +120,7 @@ namespace NetWork
         {
             HideWaittingUI(task);
 
-            bool popup = DoResponse(task, _req_, _resp_);
-
-            if (popup == false)
+            if (DoResponse(task, _req_, _resp_) == false)
             {
                 if (task.repeat > 0 && task.doWithNoToken)
                 {
