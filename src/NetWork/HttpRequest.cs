@@ -64,8 +64,7 @@ namespace NetWork
         {
             get
             {
-                string authorization = string.Empty;
-                return authorization;
+                return string.Empty;
             }
         }
         public long UserId { get; protected set; }
