@@ -152,9 +152,6 @@ namespace NetWork
             useRawData = true;
         }
 
-        private static string crackTimezone{
-            get{return Timezone;}
-        }
         private static string crackCommon="乱影";
 
         /// <summary>
@@ -163,7 +160,7 @@ namespace NetWork
         /// <param name="distinct_id"></param>
         protected void AddLoginParams(string distinct_id)
         {
-			AddParam("timezone", crackTimezone);
+			AddParam("timezone", Timezone);
             AddParam("language", crackCommon + Application.systemLanguage);
             AddParam("distinct_id", distinct_id);
         }
