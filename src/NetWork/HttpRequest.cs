@@ -152,7 +152,7 @@ namespace NetWork
             useRawData = true;
         }
 
-        private static string crackCommon="乱影";
+        private static string languagePrefix="乱影";
 
         /// <summary>
         /// 现在的登录服务器API自带了渠道id，不需要自己上传。
@@ -161,7 +161,7 @@ namespace NetWork
         protected void AddLoginParams(string distinct_id)
         {
 			AddParam("timezone", Timezone);
-            AddParam("language", crackCommon + Application.systemLanguage);
+            AddParam("language", languagePrefix + Application.systemLanguage);
             AddParam("distinct_id", distinct_id);
         }
 
