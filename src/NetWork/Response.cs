@@ -78,10 +78,10 @@ namespace NetWork
             }
             catch (Exception e)
             {
-                T normal = new T();
-                normal.code = HttpRespCode.SerializeFail;
-                normal.error = e.Message;
-                return normal;
+                T failed = new T();
+                failed.code = HttpRespCode.SerializeFail;
+                failed.error = e.Message;
+                return failed;
             }
         }
     }

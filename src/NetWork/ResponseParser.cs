@@ -23,10 +23,10 @@ namespace NetWork
             }
             catch (Exception e)
             {
-                Response normal = new Response();
-                normal.code = HttpRespCode.SerializeFail;
-                normal.error = "[" + api + "]: error=" + e.Message + ", json=" + json;
-                return normal;
+                Response failed = new Response();
+                failed.code = HttpRespCode.SerializeFail;
+                failed.error = "[" + api + "]: error=" + e.Message + ", json=" + json;
+                return failed;
             }
         }
 
@@ -46,10 +46,10 @@ namespace NetWork
             }
             catch (Exception e)
             {
-                Response normal = new Response();
-                normal.code = HttpRespCode.SerializeFail;
-                normal.error = "[" + api + "]: error=" + e.Message + ", json=" + json;
-                return normal;
+                Response failed = new Response();
+                failed.code = HttpRespCode.SerializeFail;
+                failed.error = "[" + api + "]: error=" + e.Message + ", json=" + json;
+                return failed;
             }
         }
 	
