@@ -87,17 +87,17 @@ public class PayCenterCall
                 // Takes the text between the first "(" and the next ")" after it, so a display
                 // name like "(UTC+08:00) Beijing" yields "UTC+08:00". With no parentheses the
                 // getter returns the cached field, which is still null or empty here.
-                var dates = local.DisplayName;
-                int startIndex = dates.IndexOf("(");
+                var displayName = local.DisplayName;
+                int startIndex = displayName.IndexOf("(");
                 if (startIndex >= 0)
                 {
-                    dates = dates.Substring(startIndex + 1);
-                    startIndex = dates.IndexOf(")");
+                    displayName = displayName.Substring(startIndex + 1);
+                    startIndex = displayName.IndexOf(")");
                     if (startIndex >= 0)
                     {
-                        dates = dates.Substring(0, startIndex);
-                        Debug.Log("use timezone = " + dates);
-                        return dates;
+                        displayName = displayName.Substring(0, startIndex);
+                        Debug.Log("use timezone = " + displayName);
+                        return displayName;
                     }
                 }
             }
