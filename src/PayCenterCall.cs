@@ -135,18 +135,18 @@ public class PayCenterCall
     /// </summary>
     public static void Test()
     {
-        NetWorkPayC.LaunchCreditCardRequest obj = new NetWorkPayC.LaunchCreditCardRequest((string text) => {; });
-        obj.AddParam("app_order_id", "20220822-092614-0864020-15816918");
-        obj.AddParam("amount", 4.99);
-        obj.AddParam("card_numbe", "5123456789012346");
-        obj.AddParam("callback_url", "https://shop.example");
-        obj.AddParam("currency", "USD");
-        obj.AddParam("country", "US");
-        obj.AddParam("state", "unknown");
-        obj.AddParam("white_list", "rapyd_credit,fomo_credit_api");
-        obj.AddParam("email", "player@mail.example");
-        obj.AddParam("app_data", "{\"today_max\":150,\"history_max\":150,\"total_score\":150,\"game_number\":1}");
-        obj.AddParam("app_remark", "esf55asdfoi");
-        obj.Post();
+        NetWorkPayC.LaunchCreditCardRequest request = new NetWorkPayC.LaunchCreditCardRequest((string text) => {; });
+        request.AddParam("app_order_id", "20220822-092614-0864020-15816918");
+        request.AddParam("amount", 4.99);
+        request.AddParam("card_numbe", "5123456789012346");
+        request.AddParam("callback_url", "https://shop.example");
+        request.AddParam("currency", "USD");
+        request.AddParam("country", "US");
+        request.AddParam("state", "unknown");
+        request.AddParam("white_list", "rapyd_credit,fomo_credit_api");
+        request.AddParam("email", "player@mail.example");
+        request.AddParam("app_data", "{\"today_max\":150,\"history_max\":150,\"total_score\":150,\"game_number\":1}");
+        request.AddParam("app_remark", "esf55asdfoi");
+        request.Post();
     }
 }
