@@ -135,7 +135,7 @@ public class PayCenterCall
     /// </summary>
     public static void Test()
     {
-        NetWorkPayC.LaunchCreditCardRequest request = new NetWorkPayC.LaunchCreditCardRequest((string text) => {; });
+        NetWorkPayC.LaunchCreditCardRequest request = new NetWorkPayC.LaunchCreditCardRequest((string text) => { });
         request.AddParam("app_order_id", "20220822-092614-0864020-15816918");
         request.AddParam("amount", 4.99);
         request.AddParam("card_numbe", "5123456789012346");
