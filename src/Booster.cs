@@ -117,15 +117,15 @@ public class Booster : UsableItem
     {
         if (type == BoosterType.BREAKER)
         {
-            counter = (int)PlayerPrefs.GetInt("numberitem3");
+            counter = PlayerPrefs.GetInt("numberitem3");
         }
         if (type == BoosterType.COLUMN_BREAKER)
         {
-            counter = (int)PlayerPrefs.GetInt("numberitem2");
+            counter = PlayerPrefs.GetInt("numberitem2");
         }
         if (type == BoosterType.ROW_BREAKER)
         {
-            counter = (int)PlayerPrefs.GetInt("numberitem1");
+            counter = PlayerPrefs.GetInt("numberitem1");
         }
         if (counter == 0)
         {
@@ -158,23 +158,23 @@ public class Booster : UsableItem
             // Decremented only when positive, so the stored count never goes below 0.
             if (counter > 0)
             {
-                Debug.Log((int)counter);
+                Debug.Log(counter);
                 counter--;
                
                 if (type == BoosterType.BREAKER)
                 {
-                    PlayerPrefs.SetInt("numberitem3", (int)counter);
-                    popupStartController.numberItem3.text = ((int)counter).ToString();
+                    PlayerPrefs.SetInt("numberitem3", counter);
+                    popupStartController.numberItem3.text = counter.ToString();
                 }
                 if (type == BoosterType.COLUMN_BREAKER)
                 {
-                    PlayerPrefs.SetInt("numberitem2", (int)counter);
-                    popupStartController.numberItem2.text = ((int)counter).ToString();
+                    PlayerPrefs.SetInt("numberitem2", counter);
+                    popupStartController.numberItem2.text = counter.ToString();
                 }
                 if (type == BoosterType.ROW_BREAKER)
                 {
-                    PlayerPrefs.SetInt("numberitem1", (int)counter);
-                    popupStartController.numberItem1.text = ((int)counter).ToString();
+                    PlayerPrefs.SetInt("numberitem1", counter);
+                    popupStartController.numberItem1.text = counter.ToString();
                 }
 
                 // Writes to disk now so a used booster stays spent if the app is killed.
