@@ -68,18 +68,15 @@ public class Booster : UsableItem
 
         if (type == BoosterType.BREAKER)
         {
-            int numberBreaker = PlayerPrefs.GetInt("numberitem3");
-            counter = numberBreaker;
+            counter = PlayerPrefs.GetInt("numberitem3");
         }
         if(type == BoosterType.COLUMN_BREAKER)
         {
-            int numberRow = PlayerPrefs.GetInt("numberitem2");
-            counter = numberRow;
+            counter = PlayerPrefs.GetInt("numberitem2");
         }
         if (type == BoosterType.ROW_BREAKER)
         {
-            int numberColumn = PlayerPrefs.GetInt("numberitem1");
-            counter = numberColumn;
+            counter = PlayerPrefs.GetInt("numberitem1");
         }
         UpdateDisplay();
         // The parent Button stays disabled until OnFailedToUse re-enables it.
