@@ -186,7 +186,7 @@ public class Booster : UsableItem
             UpdateDisplay();
 
             GamePlayController.gamePlayController.mapController.HideHelp();
-            GamePlayController.gamePlayController.helpDelay = 10f;
+            GamePlayController.gamePlayController.helpDelay = GamePlayController.HELP_DELAY;
         }
 
         // Runs even when activation failed, so the sprite always returns and processing restarts.
