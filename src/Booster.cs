@@ -210,8 +210,7 @@ public class Booster : UsableItem
 
     private Grid GetCurrentGrid()
     {
-        Vector3 testPosition = Input.mousePosition;
-        Vector2 point = (Vector2)Camera.main.ScreenToWorldPoint(testPosition);
+        Vector2 point = (Vector2)Camera.main.ScreenToWorldPoint(Input.mousePosition);
 
         hit = Physics2D.Raycast(point, Vector2.zero, Mathf.Infinity, touchInputMask);
         if (hit.collider != null)
