@@ -47,8 +47,8 @@ public class ColumnBreaker
 		int secondDir = 0;
 		for (int i = 0; i < GameConstants.DIRECTIONS_TILE_CLEAR_COLUMN.Count; i++)
 		{
-			Grid gridData = grid.GetGridInDir(GameConstants.DIRECTIONS_TILE_CLEAR_COLUMN[i]);
-			while (gridData != null)
+			Grid nextGrid = grid.GetGridInDir(GameConstants.DIRECTIONS_TILE_CLEAR_COLUMN[i]);
+			while (nextGrid != null)
 			{
 				totalTileAffect++;
 				// Counts every grid walked, NULL_GRID included, and stops a direction after ten,
@@ -58,12 +58,12 @@ public class ColumnBreaker
 					Debug.Log("Out of map");
 					break;
 				}
-				if (gridData.gridData.gridType != GridData.GridType.NULL_GRID)
+				if (nextGrid.gridData.gridType != GridData.GridType.NULL_GRID)
 				{
-					Tile tile = gridData.GetTile();
+					Tile tile = nextGrid.GetTile();
 					if (tile != null && ! tile.isMoving && !tile.isOnClearingProcess)
 					{
-						GamePlayController.gamePlayController.mapController.ExecuteTile(tile, gridData, false, false);
+						GamePlayController.gamePlayController.mapController.ExecuteTile(tile, nextGrid, false, false);
 						if (tile.tileData.tileModifierType == TileData.TileModifierType.color)
 						{			
 							tile.tileData.data--;
@@ -73,7 +73,7 @@ public class ColumnBreaker
 						}
 					}
 				}
-				gridData = gridData.GetGridInDir(GameConstants.DIRECTIONS_TILE_CLEAR_COLUMN[i]);
+				nextGrid = nextGrid.GetGridInDir(GameConstants.DIRECTIONS_TILE_CLEAR_COLUMN[i]);
 			}
 			// The first direction fills firstDir; every later one overwrites secondDir.
 			if(i == 0)
