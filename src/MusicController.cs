@@ -66,10 +66,10 @@ public class MusicController : MonoBehaviour
 	public void PlayOnGamePlay()
 	{
 		audioSource.Stop ();
-		int num;
+		int clipIndex;
 		if(Contance.MODE == "boss_battle")
 		{
-			num = musicClips.Length - 1;
+			clipIndex = musicClips.Length - 1;
 			audioSource.volume = bg_Volume[musicClips.Length - 1];
 		}
 		else
@@ -77,10 +77,10 @@ public class MusicController : MonoBehaviour
 			// Random.Range with ints excludes the upper bound, so this picks clip 1 or 2. Clip 0
 			// is home and map music and the last is boss music, so at least three clips with
 			// matching volumes are needed.
-			num = UnityEngine.Random.Range (1, 3);
-			audioSource.volume = bg_Volume[num];
+			clipIndex = UnityEngine.Random.Range (1, 3);
+			audioSource.volume = bg_Volume[clipIndex];
 		}
-		audioSource.clip = musicClips[num];
+		audioSource.clip = musicClips[clipIndex];
 		audioSource.loop = true;
 		audioSource.Play ();
 	}
