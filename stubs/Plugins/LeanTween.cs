@@ -1,4 +1,4 @@
-// Stands in for LeanTween: the static tweens the game calls (Action overloads only, gaps.md A.3) and
+// Stands in for LeanTween: the static tweens the game calls (Action overloads only) and
 // the LTDescr chain, run on the engine clock by TweenRun.
 using System;
 using System.Linq;
