@@ -1,4 +1,4 @@
-// P8: the crypto and card tools of the first commit.
+// P8: the crypto and card tools.
 using System;
 using System.Security.Cryptography;
 using System.Text;
