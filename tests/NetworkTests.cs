@@ -36,13 +36,17 @@ public class NetworkTests : IDisposable
         return got;
     }
 
-    static string SendPayC(PayCenterRequest req, bool get = false)
+    string payCText;
+
+    void ReplyPayC(string text) { payCText = text; }
+
+    /// <summary>Sends a request made with ReplyPayC as its callback and runs frames until it replies.</summary>
+    string SendPayC(PayCenterRequest req, bool get = false)
     {
-        string text = null;
-        req.OnResult = t => text = t;
+        payCText = null;
         if (get) req.Get(); else req.Post();
-        Assert.True(Until(() => text != null));
-        return text;
+        Assert.True(Until(() => payCText != null));
+        return payCText;
     }
 
     class ZipChannelRequest : ChargeChannelRequest
@@ -255,7 +259,7 @@ public class NetworkTests : IDisposable
     [Fact]
     public void P7_PayCenterRequestsAreSignedAndTheirRepliesParsed()
     {
-        var launch = new LaunchPaypalRequest(null) { waitName = "DepositInfoUI" };
+        var launch = new LaunchPaypalRequest(ReplyPayC) { waitName = "DepositInfoUI" };
         launch.AddParam("app_order_id", HelperFuncs.GenerateOrderId(HelperFuncs.GetUserId()));
         launch.AddParam("amount", 4.99);
         var paypal = PayCenterResponse.ToObject<LaunchPaypalResponse>(SendPayC(launch));
@@ -268,15 +272,15 @@ public class NetworkTests : IDisposable
         Assert.Equal(PayCenterHost.AppKey, rec.Params["app_key"]);
 
         string order = paypal.data.order_no;
-        var query = PayCenterResponse.ToObject<QueryOrderResponse>(SendPayC(new QueryOrderRequest(order, null), true));
+        var query = PayCenterResponse.ToObject<QueryOrderResponse>(SendPayC(new QueryOrderRequest(order, ReplyPayC), true));
         Assert.Equal((order, 0), (query.data.order_no, query.data.status));
         Assert.Equal("GET", server.Requests("pay/query")[0].Method);
 
-        var card = PayCenterResponse.ToObject<LaunchCreditCardResponse>(SendPayC(new LaunchCreditCardRequest(null)));
+        var card = PayCenterResponse.ToObject<LaunchCreditCardResponse>(SendPayC(new LaunchCreditCardRequest(ReplyPayC)));
         Assert.StartsWith("function all()", HelperFuncs.Base64StringToString(card.data.HelperToJavaScript()[0].script));
 
         FunctionDefine.Instance.payCenterAppSecret = "other";
-        var bad = PayCenterResponse.ToObject<QueryOrderResponse>(SendPayC(new QueryOrderRequest(order, null), true));
+        var bad = PayCenterResponse.ToObject<QueryOrderResponse>(SendPayC(new QueryOrderRequest(order, ReplyPayC), true));
         Assert.True(bad.IsFailed);
         Assert.Equal("error_code=1099 error_msg=sign error", bad.ErrorString());
         Assert.True(PayCenterResponse.ToObject<QueryOrderResponse>("").IsFailed);

@@ -16,7 +16,7 @@ namespace NetWorkPayC
         public string api;
         public string waitName;          //等待提示名字
         public int timeout = 15;
-        public CallbackDef.OnCallBack1String OnResult;
+        protected CallbackDef.OnCallBack1String OnResult;
         protected List<KeyValuePair<string, object>> Params = new List<KeyValuePair<string, object>>();
 
         public PayCenterRequest(CallbackDef.OnCallBack1String _OnResult)
